@@ -1,0 +1,129 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+using Galretix.Framework.Util;
+
+public class EffectGallery : MonoBehaviour {
+
+	public UiScrolling uiScrolling;
+	
+	public GameObject SlotTemplate;
+	public GameObject UiTemplate;
+
+    public int StartingDataIndex;
+    public int StartingSlotIndex = 3;
+
+    private List<string> DataIDList = new List<string>();
+
+
+    public GameObject EmptyScrolling;
+
+    public Sprite LockStadium;
+	public Button NextButton;
+
+	public bool needReset;
+	float AntiSpamTimer;
+    public Sprite Default;
+
+    public ItemDatabase SetIteamDataBase
+	{
+		set { itemDataBase = value; }
+	}
+
+	private ItemDatabase itemDataBase;
+
+	public void Initialization()
+	{
+		uiScrolling.OnDoubleClick 		+= 	OnDoubleClick;
+		uiScrolling.onScrolling			+=  ScrollingSoundEffect;
+		uiScrolling.OnSelectedCurrent	+=	OnSelectedCurrent;
+		uiScrolling.OnSelectedPrevious	+=	OnSelectedPervious;
+		uiScrolling.OnUiCreated			+=  OnCreated;
+		uiScrolling.DisableAutoScrollingSound = true;
+
+        List<string> temp = itemDataBase.GetItemIDList(ItemType.EffectItem);
+
+        for (int i = 0; i < temp.Count; i++)
+        {
+            if (itemDataBase.GetItem(ItemType.EffectItem, temp[i]).UnlockDefault == false)
+                DataIDList.Add(temp[i]);
+        }
+
+		GameObject temp1 = uiScrolling.Load(DataIDList.Count, SlotTemplate ,UiTemplate , StartingSlotIndex , StartingDataIndex , "Ui Scrolling: StadiumSelection");
+        temp1.transform.SetParent(EmptyScrolling.gameObject.transform);
+        temp1.transform.localPosition = Vector3.zero;
+        temp1.transform.localScale = Vector3.one;
+
+	}
+
+	private void OnDoubleClick(UiScrollEvent ui,int index) {
+		if (uiScrolling.Interactable && uiScrolling.GetMainSlot != index && uiScrolling.MoveSlot == 0) {
+			uiScrolling.MoveUiSlotToMain (uiScrolling.GetUiSlot (ui), false);
+		}
+	}
+
+	private void OnSelectedCurrent(UiScrollEvent ui,int index)
+	{
+		ui.transform.GetChild (1).gameObject.SetActive (true);
+        ui.transform.GetChild(1).transform.GetChild(0).GetComponent<Text>().text = itemDataBase.GetItem(ItemType.EffectItem, DataIDList[index]).ItemName;
+        CheckCurrentMain();
+	}
+	
+	private void OnSelectedPervious(UiScrollEvent ui,int index)
+	{
+		ui.transform.GetChild (1).gameObject.SetActive (false);
+
+	}
+	
+	private void OnCreated(UiScrollEvent ui,int index)
+	{
+        ItemData item = itemDataBase.GetItem(ItemType.EffectItem, DataIDList[index]);
+		
+		Image image = (Image)ui.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(1).GetComponent<Image>();
+
+        image.sprite = item.ItemPreview;
+        image.SetNativeSize();
+        image.transform.localScale = Vector3.one;
+
+        if (item.Unlock || item.UnlockDefault)
+        {
+			ui.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
+            ui.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+            ui.transform.GetChild(0).GetChild(3).gameObject.SetActive(false);
+        }
+        else
+        {
+            for (int i = 0; i < 9; i++)
+            {
+                if (item.PiecesProgress[i])
+                {
+                    image = (Image)ui.transform.GetChild(0).GetChild(1).GetChild(i).GetChild(0).GetComponent<Image>();
+                    image.gameObject.SetActive(false);
+                }
+            }
+        }	
+	}
+
+
+	public void Interactable(bool isInteractable) { 
+		NextButton.interactable = isInteractable; 
+	}
+
+	public void CheckCurrentMain()
+	{
+        if (itemDataBase.GetItem(ItemType.EffectItem, DataIDList[uiScrolling.GetMainSlot]).Unlock == true)
+			NextButton.transform.parent.gameObject.SetActive (false);
+		else
+			NextButton.transform.parent.gameObject.SetActive (true);
+
+		Interactable (true);
+	}
+
+	public void ScrollingSoundEffect() {
+		GameAudio.Instance.Play(UISoundEffect.SOFT_BUTTON, 0.0f, GameDataManager.Instance.GameData.AudioChannelUISFX);
+	}
+
+	public void Reset() { uiScrolling.Reset(uiScrolling.GetMainSlot); }
+
+	public ItemData GetMainSlotItemData() { return (itemDataBase.GetItem (ItemType.EffectItem, DataIDList [uiScrolling.GetMainSlot])); }
+}
