@@ -8,6 +8,7 @@ using Galretix.Framework.Util;
 public enum MenuPage
 {
     NONE,
+    FIRST_PAGE,
     MAIN,
     TOUCH_TO_PLAY,
     TEAM,
@@ -15,6 +16,7 @@ public enum MenuPage
     EFFECT,
     SLOT_MECHINE,
     INVENTORY_MENU,
+    INVENTORY_GALLERY,
     GAME_ROUND,
     TUTORIAL
 }

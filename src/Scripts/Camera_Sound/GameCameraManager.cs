@@ -7,6 +7,7 @@ public enum CameraBehavior
     CAMERA_ON_BEIGN,
     CAMERA_ON_NORMAL,
     CAMERA_ON_CUSTOM,
+    CAMERA_ON_SERVE = CAMERA_ON_BEIGN,
 }
 
 public class GameCameraManager : MonoBehaviour
@@ -96,7 +97,7 @@ public class GameCameraManager : MonoBehaviour
         return 0f;
     }
     
-    public void CameraOnCharacter(CameraBehavior _behavior, Transform newTarget, float transitionTime, float _delay)
+    public void CameraOnCharacter(CameraBehavior _behavior, Transform newTarget, float transitionTime, float _delay = 0f)
     {
         target = newTarget;
         followGameObject = true;

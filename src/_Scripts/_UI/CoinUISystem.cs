@@ -1,5 +1,4 @@
 using UnityEngine;
-using Galretix.Framework.UI;
 using Galretix.Framework.Util;
 
 public class CoinUISystem : MonoBehaviour
@@ -79,7 +78,7 @@ public class CoinUISystem : MonoBehaviour
         this.barVisibilityState = state;
     }
 
-    public void SetCoinValue(int value, System.Action onCompleteCallback)
+    public void SetCoinValue(int value, System.Action onCompleteCallback = null)
     {
         this.bar.TransitionIn(false);
         this.bar.SetValue(value, onCompleteCallback);

@@ -1,5 +1,4 @@
 using System;
-using Galretix.Framework.Service;
 using Galretix.Framework.Util;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using Galretix.Framework.Context;
 using UnityEngine;
 using UnityEngine.UI;
 

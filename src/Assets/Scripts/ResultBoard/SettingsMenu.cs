@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Galretix.Framework.Context;
 using UnityEngine;
 using UnityEngine.UI;
 

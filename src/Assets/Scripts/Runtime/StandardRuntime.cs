@@ -144,7 +144,7 @@ public class StandardRuntime : GameRuntime
     
     protected override void StartGameInternal()
     {
-        GameAudio.Instance.Play(BGM.InGame, channelName: "InGame");
+        GameAudio.Instance.Play(BGM.InGame, channel: "InGame");
         
         ResetMatch();
         UpdateScoreBoard();
@@ -174,7 +174,7 @@ public class StandardRuntime : GameRuntime
                 yield return new WaitForSeconds(0.75f);
         }
         
-        GameAudio.Instance.Play(SFX.CrowdCheerAmbient, time: 0.0f, channelName: Singleton<GameDataManager>.Instance.GameData.AudioChannelAmbient, loop: true);
+        GameAudio.Instance.Play(SFX.CrowdCheerAmbient, delay: 0.0f, channel: Singleton<GameDataManager>.Instance.GameData.AudioChannelAmbient, isLoop: true);
         
         isFirstRound = false;
     }

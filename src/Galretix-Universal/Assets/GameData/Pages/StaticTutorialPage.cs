@@ -1,6 +1,5 @@
 #region
 
-using Galretix.Basic.Data;
 using Galretix.Framework.Util;
 using UnityEngine;
 using UnityEngine.UI;

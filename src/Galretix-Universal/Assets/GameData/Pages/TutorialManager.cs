@@ -1,7 +1,6 @@
 #region
 
 using System.Collections;
-using Galretix.Basic.Data;
 using Galretix.Framework.Util;
 using UnityEngine;
 

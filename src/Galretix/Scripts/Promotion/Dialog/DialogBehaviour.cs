@@ -22,7 +22,7 @@ public abstract class DialogBehaviour : MonoBehaviour
 	private bool isShowing;
 	private bool previousBackNavigationState;
 
-	public void Show(Action onDismissCallback)
+	public void Show(Action onDismissCallback = null)
 	{
 		if (this.isShowing)
         { 

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 
 using Galretix.Framework.Util;
-using Galretix.Framework.UI;
 
 public class RateUsDialog : DialogBehaviour
 {

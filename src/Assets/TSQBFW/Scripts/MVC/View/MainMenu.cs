@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Rotorz.Tile;
 using UnityEngine.UI;
 using Galretix.Framework.Util;
 

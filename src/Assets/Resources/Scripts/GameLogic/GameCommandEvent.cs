@@ -1,0 +1,13 @@
+public enum GameCommandEvent
+{
+	MOVE,
+	BALL,
+	STRONG,
+	WEAK
+}
+
+public enum PlayerType
+{
+	HUMAN,
+	AI
+}

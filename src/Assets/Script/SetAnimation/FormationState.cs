@@ -1,0 +1,9 @@
+public enum FormationState
+{
+	NONE,
+	SERVE,
+	DEFENCE_SERVE,
+	COUNTER,
+	DEFENCE_COUNTER,
+	NORMAL
+}

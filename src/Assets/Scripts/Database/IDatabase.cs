@@ -1,0 +1,4 @@
+public interface IDatabase
+{
+	void LoadDatabase();
+}

@@ -1,0 +1,7 @@
+// Index of each character in a team's character list.
+public enum CharacterType
+{
+	Tekong,
+	Feeder,
+	Striker
+}

@@ -1,0 +1,8 @@
+public enum ActionRating
+{
+	Perfect,
+	Good,
+	Fair,
+	Bad,
+	Godly
+}

@@ -1,0 +1,5 @@
+public enum GameDataType
+{
+	GAME_CONFIG,
+	GAME_PROGRESS
+}

@@ -1,0 +1,117 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+// An inventory tab as EffectGallery is: the items of one type that are not unlocked by default, each cell showing
+// the item's preview under the covers of its locked pieces; the open-puzzle button shows only for a locked item.
+public abstract class ItemGallery : MonoBehaviour {
+
+	public UiScrolling uiScrolling;
+
+	public GameObject SlotTemplate;
+	public GameObject UiTemplate;
+
+	public int StartingDataIndex;
+	public int StartingSlotIndex = 3;
+
+	private List<string> DataIDList = new List<string>();
+
+	public GameObject EmptyScrolling;
+
+	public Button NextButton;
+
+	public ItemDatabase SetIteamDataBase
+	{
+		set { itemDataBase = value; }
+	}
+
+	private ItemDatabase itemDataBase;
+
+	protected abstract ItemType Type { get; }
+
+	// The scale of the preview in a cell.
+	protected virtual float PreviewScale { get { return 1f; } }
+
+	public void Initialization()
+	{
+		uiScrolling.OnDoubleClick 		+= 	OnDoubleClick;
+		uiScrolling.onScrolling			+=  ScrollingSoundEffect;
+		uiScrolling.OnSelectedCurrent	+=	OnSelectedCurrent;
+		uiScrolling.OnSelectedPrevious	+=	OnSelectedPervious;
+		uiScrolling.OnUiCreated			+=  OnCreated;
+		uiScrolling.DisableAutoScrollingSound = true;
+
+		List<string> temp = itemDataBase.GetItemIDList(Type);
+
+		for (int i = 0; i < temp.Count; i++)
+		{
+			if (itemDataBase.GetItem(Type, temp[i]).UnlockDefault == false)
+				DataIDList.Add(temp[i]);
+		}
+
+		GameObject temp1 = uiScrolling.Load(DataIDList.Count, SlotTemplate ,UiTemplate , StartingSlotIndex , StartingDataIndex , "Ui Scrolling: " + GetType().Name);
+		temp1.transform.SetParent(EmptyScrolling.gameObject.transform);
+		temp1.transform.localPosition = Vector3.zero;
+		temp1.transform.localScale = Vector3.one;
+	}
+
+	private void OnDoubleClick(UiScrollEvent ui,int index) {
+		if (uiScrolling.Interactable && uiScrolling.GetMainSlot != index && uiScrolling.MoveSlot == 0) {
+			uiScrolling.MoveUiSlotToMain (uiScrolling.GetUiSlot (ui), false);
+		}
+	}
+
+	private void OnSelectedCurrent(UiScrollEvent ui,int index)
+	{
+		ui.transform.GetChild (1).gameObject.SetActive (true);
+		ui.transform.GetChild(1).transform.GetChild(0).GetComponent<Text>().text = itemDataBase.GetItem(Type, DataIDList[index]).ItemName;
+		CheckCurrentMain();
+	}
+
+	private void OnSelectedPervious(UiScrollEvent ui,int index)
+	{
+		ui.transform.GetChild (1).gameObject.SetActive (false);
+	}
+
+	private void OnCreated(UiScrollEvent ui,int index)
+	{
+		ItemData item = itemDataBase.GetItem(Type, DataIDList[index]);
+
+		Image image = ui.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(1).GetComponent<Image>();
+
+		image.sprite = item.ItemPreview;
+		image.SetNativeSize();
+		image.transform.localScale = Vector3.one * PreviewScale;
+
+		if (item.Unlock)
+		{
+			ui.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
+			ui.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+			ui.transform.GetChild(0).GetChild(3).gameObject.SetActive(false);
+		}
+		else
+		{
+			for (int i = 0; i < 9; i++)
+			{
+				if (item.PiecesProgress[i])
+				{
+					ui.transform.GetChild(0).GetChild(1).GetChild(i).GetChild(0).gameObject.SetActive(false);
+				}
+			}
+		}
+	}
+
+	public void CheckCurrentMain()
+	{
+		NextButton.transform.parent.gameObject.SetActive(!GetMainSlotItemData().Unlock);
+		NextButton.interactable = true;
+	}
+
+	private void ScrollingSoundEffect() {
+		GameAudio.Instance.Play(UISoundEffect.SOFT_BUTTON, 0.0f, GameDataManager.Instance.GameData.AudioChannelUISFX);
+	}
+
+	public void Reset() { uiScrolling.Reset(uiScrolling.GetMainSlot); }
+
+	public ItemData GetMainSlotItemData() { return itemDataBase.GetItem(Type, DataIDList[uiScrolling.GetMainSlot]); }
+}

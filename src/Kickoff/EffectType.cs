@@ -1,0 +1,7 @@
+public enum EffectType
+{
+	NONE,
+	HIT,
+	BALL_TRAIL,
+	GROUND_IMPACT
+}

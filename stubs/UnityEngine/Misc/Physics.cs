@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Physics (Unity engine): no physics engine, only the gravity the trajectories read.
+namespace UnityEngine
+{
+	public static class Physics
+	{
+		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+	}
+}
