@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static int Main(string[] args)
 	{
@@ -45,7 +45,8 @@ static class Program
 		return 2;
 	}
 
-	static bool Run(string command, string[] a)
+	// One command of the table in the README; false ends the session.
+	public static bool Run(string command, string[] a)
 	{
 		switch (command)
 		{

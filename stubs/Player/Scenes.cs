@@ -3,18 +3,18 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	// In build order (OnLevelWasLoaded gets the index). Each builder makes its roots with Host.Root and sets values with Host.Set.
 	public static readonly Dictionary<string, Action> Table = new Dictionary<string, Action>
 	{
-		["Startup"] = () => { },
-		["ForceUpdate"] = () => { },
-		["MainMenu"] = () => { },
-		["LoadingScene"] = () => { },
-		["GameScene"] = () => { },
-		["InventoryScene"] = () => { },
-		["CreditsScene"] = () => { },
+		["Startup"] = () => Host.Root("GameFramework", typeof(GameFramework)),
+		["ForceUpdate"] = ForceUpdate,
+		["MainMenu"] = MainMenu,
+		["LoadingScene"] = LoadingScene,
+		["GameScene"] = GameScene,
+		["InventoryScene"] = InventoryScene,
+		["CreditsScene"] = CreditsScene,
 		["LocalAnalyticsScene"] = () => { },
 	};
 }

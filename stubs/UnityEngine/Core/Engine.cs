@@ -164,13 +164,18 @@ namespace UnityEngine
 		internal static void Frame()
 		{
 			Time.Advance();
+			// Start, also for behaviours that a Start creates: all have started before any Update.
 			MonoBehaviour[] all = Behaviours();
-			foreach (MonoBehaviour mb in all)
-				if (!mb.started && Ready(mb))
-				{
-					mb.started = true;
-					Send(mb, "Start");
-				}
+			for (bool any = true; any; all = any ? Behaviours() : all)
+			{
+				any = false;
+				foreach (MonoBehaviour mb in all)
+					if (!mb.started && Ready(mb))
+					{
+						mb.started = any = true;
+						Send(mb, "Start");
+					}
+			}
 			foreach (MonoBehaviour mb in all) if (mb.started && Ready(mb)) Send(mb, "Update");
 			RunCoroutines();
 			foreach (MonoBehaviour mb in all) if (mb.started && Ready(mb)) Send(mb, "LateUpdate");
@@ -273,6 +278,7 @@ namespace UnityEngine
 			Application.loadedLevelName = "";
 			Application.online = true;
 			Application.quitting = false;
+			Social.Active = new SocialPlatforms.Local();
 		}
 	}
 }
