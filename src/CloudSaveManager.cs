@@ -1237,11 +1237,11 @@ public class CloudSaveManager : MonoBehaviour
 
 		if(state)
 		{
+			lastSuspensionTime = Time.realtimeSinceStartup;
+
 			if(autoSaveOnSuspension && savedMetadata.IsOpen)
 			{
 				Log("auto-saving data...", true);
-
-				lastSuspensionTime = Time.realtimeSinceStartup;
 
 				ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 

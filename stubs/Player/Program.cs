@@ -16,6 +16,7 @@ public static class Program
 			else if (args[i] == "--data") Host.DataFolder = value;
 			else if (args[i] == "--cloud") Host.CloudFolder = value;
 			else if (args[i] == "--social") Host.SocialFolder = value;
+			else if (args[i] == "--assets") Host.DataPath = value;
 			else return Usage();
 		}
 		Host.SetScenes(Scenes.Table);
@@ -41,7 +42,7 @@ public static class Program
 
 	static int Usage()
 	{
-		Console.Error.WriteLine("usage: Player [--data DIR] [--cloud DIR] [--social DIR] < commands");
+		Console.Error.WriteLine("usage: Player [--data DIR] [--cloud DIR] [--social DIR] [--assets DIR] < commands");
 		return 2;
 	}
 
@@ -66,10 +67,21 @@ public static class Program
 				if (a.Length > 1) Host.Key(key, a[1] == "down");
 				else { Host.Key(key, true); Host.Key(key, false); }
 				break;
-			case "touch": Host.Tap(new Vector2(F(a[0]), F(a[1]))); break;
+			case "touch":
+				if (a.Length > 2) Host.Touch(new Vector2(F(a[0]), F(a[1])), a[2] == "down");
+				else Host.Tap(new Vector2(F(a[0]), F(a[1])));
+				break;
 			case "mouse": Host.Mouse(new Vector3(F(a[0]), F(a[1]), 0f)); break;
 			case "screen": foreach (string s in Host.Screen()) Console.WriteLine(s); break;
-			case "add": Host.Add(a[0]); Host.RunFrames(1); break;
+			case "add":
+				if (Scenes.Tools.TryGetValue(a[0], out Action tool)) Host.Add(tool);
+				else Host.Add(a[0]);
+				Host.RunFrames(1);
+				break;
+			case "set":
+				int at = a[0].LastIndexOf('.');
+				Host.SetField(a[0].Substring(0, at), a[0].Substring(at + 1), string.Join(" ", a.Skip(1)));
+				break;
 			case "app": Host.Pause(a[0] == "pause"); Host.RunFrames(1); break;
 			case "net": Host.Online = a[0] == "on"; break;
 			case "quit": return false;

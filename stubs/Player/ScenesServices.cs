@@ -19,7 +19,7 @@ public static partial class Scenes
 	{
 		GameObject root = Host.Root("CreditsMenu", typeof(CreditsMenu), typeof(UISystemController));
 		CreditsMenu menu = root.GetComponent<CreditsMenu>();
-		GameObject page = Child(root, "CreditsPage", "Credits\nRoll Spike by Galretix");
+		GameObject page = Child(root, "CreditsPage", "Credits");
 		page.SetActive(false);
 		foreach (string id in new[] { "A", "B", "C" }) Child(page, id, null, () => menu.OnSecretTap(id));
 		Child(page, "BackButton", "Back", menu.OnTapBack);

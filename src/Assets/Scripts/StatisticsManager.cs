@@ -292,7 +292,7 @@ public class StatisticsManager : MonoBehaviour {
 	}
 
 	private const string TIME_FORMAT = "yyyy-MM-dd-HH:mm:ss";
-	private const string SERVER_URL = "http://192.168.0.79/roll_spike";
+	public static string SERVER_URL = "localhost/roll_spike"; // the local analytics server (host/path, as the url of the calls below)
 	private const string ROW_COUNT_KEY = "AnalyticsRowCount";
 	private const string ROW_ID = "AnalyticsSessionData";
 	private const string ROW_SENT_ID = "AnalyticsSentRows";

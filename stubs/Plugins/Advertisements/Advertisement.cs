@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Advertisements (Unity Ads SDK): ads are ready once initialized; a shown ad finishes on a later frame.
+// Stand-in for UnityEngine.Advertisements (Unity Ads SDK): ads are ready once initialized, while online; a shown ad finishes on a later frame.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -12,6 +12,8 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
+		static Advertisement() { Host.Resetting += () => showing = isInitialized = false; }
+
 		private static bool showing;
 
 		public static bool isInitialized { get; private set; }
@@ -24,7 +26,7 @@ namespace UnityEngine.Advertisements
 
 		public static bool IsReady(string placementId = null)
 		{
-			return isInitialized && !showing;
+			return isInitialized && !showing && Application.internetReachability != NetworkReachability.NotReachable;
 		}
 
 		public static void Show(string placementId = null, ShowOptions options = null)

@@ -11,6 +11,8 @@ namespace Facebook.Unity
 {
 	public static class FB
 	{
+		static FB() { Host.Resetting += () => IsInitialized = false; }
+
 		private static string TokenFile { get { return Path.Combine(Application.persistentDataPath, "facebook-token"); } }
 
 		private static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }

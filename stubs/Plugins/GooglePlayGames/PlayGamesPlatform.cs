@@ -11,6 +11,8 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform : ISocialPlatform
 	{
+		static PlayGamesPlatform() { Host.Resetting += () => instance = null; }
+
 		private static PlayGamesPlatform instance;
 
 		private readonly PlayGamesClientConfiguration config;

@@ -7,6 +7,8 @@ namespace Prime31
 {
 	public static class EtceteraAndroid
 	{
+		static EtceteraAndroid() { Host.Resetting += () => scheduled.Clear(); }
+
 		private static readonly List<string> scheduled = new List<string>();
 
 		// Returns the notification's id.

@@ -5,6 +5,8 @@ using UnityEngine;
 
 public static class GoogleIAB
 {
+	static GoogleIAB() { Host.Resetting += () => { bound = false; orders = 0; owned.Clear(); TestAnswerPaid = false; }; }
+
 	private const string PRICE = "$0.99";
 
 	private static bool bound;

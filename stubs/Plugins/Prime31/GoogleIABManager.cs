@@ -1,9 +1,12 @@
 // Stand-in for Prime31's GoogleIABManager (Android in-app billing plugin): the events the billing service answers through.
 using System;
+using UnityEngine;
 using System.Collections.Generic;
 
 public static class GoogleIABManager
 {
+	static GoogleIABManager() { Host.Resetting += () => { queryInventorySucceededEvent = null; queryInventoryFailedEvent = null; purchaseSucceededEvent = null; purchaseFailedEvent = null; consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null; }; }
+
 	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 	public static event Action<string> queryInventoryFailedEvent;
 	public static event Action<GooglePurchase> purchaseSucceededEvent;

@@ -5,6 +5,8 @@ using UnityEngine;
 
 internal class NextFrame : MonoBehaviour
 {
+	static NextFrame() { Host.Resetting += () => queue.Clear(); }
+
 	private static NextFrame runner;
 	private static readonly Queue<Action> queue = new Queue<Action>();
 

@@ -14,7 +14,8 @@ namespace UnityEngine
 		internal static bool quitting;
 
 		public static string loadedLevelName { get; internal set; } = "";
-		public static string dataPath { get; } = Path.Combine(Repo(AppContext.BaseDirectory) ?? ".", "src", "Assets");
+		internal static readonly string assets = Path.Combine(Repo(AppContext.BaseDirectory) ?? ".", "src", "Assets");
+		public static string dataPath { get; internal set; } = assets;
 		public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "RollSpike");
 		public static string streamingAssetsPath => dataPath + "/StreamingAssets";
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;

@@ -264,7 +264,9 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			defer = 0;
-			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+			// Destroying can make objects (an OnDisable that gets a singleton, which would outlive the reset): those go too.
+			for (int i = 0; i < 5 && objects.Count > 0; i++)
+				foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			objects.Clear();
 			coroutines.Clear();
 			toDestroy.Clear();
@@ -276,6 +278,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.NextFrame();
 			Application.loadedLevelName = "";
+			Application.dataPath = Application.assets;
 			Application.online = true;
 			Application.quitting = false;
 			Social.Active = new SocialPlatforms.Local();

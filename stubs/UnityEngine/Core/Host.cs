@@ -1,9 +1,12 @@
 // Stand-in only (no Unity counterpart): how the Player and the tests drive the engine stand-in: data folders, scenes, frames, input, app state, inspection.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -28,6 +31,9 @@ namespace UnityEngine
 		public static string CloudFolder { get => cloud ?? Path.Combine(DataFolder, "cloud"); set => cloud = value; }
 		public static string SocialFolder { get => social ?? Path.Combine(DataFolder, "social"); set => social = value; }
 
+		// Application.dataPath (src/Assets: Resources are read there, editor tools write there); tests point it at a copy. Reset puts it back.
+		public static string DataPath { get => Application.dataPath; set => Application.dataPath = value; }
+
 		// True once Application.Quit() was called.
 		public static bool QuitRequested => Application.quitting;
 
@@ -50,7 +56,14 @@ namespace UnityEngine
 		}
 
 		// Destroys everything and puts time, scenes and flags back to the start, so the next test starts fresh.
-		public static void Reset() => Engine.Reset();
+		public static void Reset()
+		{
+			Engine.Reset();
+			if (Resetting != null) Resetting();
+		}
+
+		// The SDK stand-ins put their own state back here, as a new start of the app would.
+		public static event Action Resetting;
 
 		public static void RunFrames(int frames)
 		{
@@ -70,6 +83,13 @@ namespace UnityEngine
 			Input.HostTouch(point, TouchPhase.Began);
 			Engine.Frame();
 			Input.HostTouch(point, TouchPhase.Ended);
+			Engine.Frame();
+		}
+
+		// Finger 0 goes down (or moves, if it is down) at a screen point and stays down, or lifts there; then a frame.
+		public static void Touch(Vector2 point, bool down)
+		{
+			Input.HostFinger(point, down);
 			Engine.Frame();
 		}
 
@@ -94,15 +114,25 @@ namespace UnityEngine
 		// The app ends: OnApplicationQuit.
 		public static void Quit() => Engine.SendAll("OnApplicationQuit");
 
-		// Invokes onClick of the newest active Button on an object of that name, as a tap on it would; false if there is none or it is not interactable.
+		// Invokes onClick of the newest active Button on an object of that name (or path ending), as a tap on it would; false if there is none
+		// or it is not interactable. Without a Button, the object's pointer-click handlers get the tap.
 		public static bool Click(string name)
 		{
-			Button b = Engine.objects.Where(go => go.name == name && go.activeInHierarchy).Reverse()
-				.Select(go => go.Find(typeof(Button)) as Button).FirstOrDefault(x => x != null && x.enabled);
-			if (b == null || !b.interactable) return false;
+			GameObject[] named = Engine.objects.Where(go => go.activeInHierarchy && (go.name == name || PathOf(go.transform).EndsWith("/" + name))).Reverse().ToArray();
+			Button b = named.Select(go => go.Find(typeof(Button)) as Button).FirstOrDefault(x => x != null && x.enabled);
+			if (b == null)
+			{
+				var handlers = named.Select(go => go.components.OfType<IPointerClickHandler>().ToArray()).FirstOrDefault(h => h.Length > 0);
+				if (handlers == null) return false;
+				foreach (IPointerClickHandler h in handlers) Catch(() => h.OnPointerClick(new PointerEventData()));
+				return true;
+			}
+			if (!b.interactable) return false;
 			Catch(() => b.onClick.Invoke());
 			return true;
 		}
+
+		static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
 		// What the screen would show: each active Text as "path: text", in hierarchy order.
 		public static List<string> Screen()
@@ -119,20 +149,47 @@ namespace UnityEngine
 			foreach (Transform c in t.children.ToArray()) Texts(c, path + "/" + c.name, lines);
 		}
 
-		// Calls a public method of the newest active component of the type, with arguments converted from text.
+		// Calls a public method of the newest active component of the type, with arguments converted from text; a parameter that
+		// takes a callback gets one that prints its call.
 		public static object Call(string type, string method, params string[] args)
 		{
 			Type t = Loader.FindType(type) ?? throw new ArgumentException("unknown type " + type);
-			Component c = Engine.objects.Where(go => go.activeInHierarchy).Reverse().Select(go => go.Find(t)).FirstOrDefault(x => x != null)
-				?? throw new ArgumentException("no active " + type);
-			MethodInfo m = t.GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
+			Component c = Active(t);
+			MethodInfo m = t.GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !IsCallback(p.ParameterType)) == args.Length)
 				?? throw new ArgumentException("no method " + type + "." + method + " with " + args.Length + " arguments");
-			object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
-				: Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			int i = 0;
+			object[] values = m.GetParameters().Select(p => IsCallback(p.ParameterType) ? Callback(p) : Value(args[i++], p.ParameterType)).ToArray();
 			object result = null;
 			Catch(() => result = m.Invoke(c, values));
 			return result;
 		}
+
+		// Sets a serialized field of the newest active component of the type, as the editor's inspector does while playing.
+		public static void SetField(string type, string field, string value)
+		{
+			Type t = Loader.FindType(type) ?? throw new ArgumentException("unknown type " + type);
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				?? throw new ArgumentException("no field " + type + "." + field);
+			f.SetValue(Active(t), Value(value, f.FieldType));
+		}
+
+		static Component Active(Type t) => Engine.objects.Where(go => go.activeInHierarchy).Reverse().Select(go => go.Find(t)).FirstOrDefault(x => x != null)
+			?? throw new ArgumentException("no active " + t.Name);
+
+		static object Value(string s, Type t) => t.IsEnum ? Enum.Parse(t, s, true) : Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
+
+		static bool IsCallback(Type t) => typeof(Delegate).IsAssignableFrom(t);
+
+		static Delegate Callback(ParameterInfo p)
+		{
+			ParameterExpression[] args = p.ParameterType.GetMethod("Invoke").GetParameters().Select(x => Expression.Parameter(x.ParameterType)).ToArray();
+			Expression call = Expression.Call(typeof(Host).GetMethod(nameof(Called), BindingFlags.NonPublic | BindingFlags.Static), Expression.Constant(p.Name),
+				Expression.NewArrayInit(typeof(object), args.Select(x => Expression.Convert(x, typeof(object)))));
+			return Expression.Lambda(p.ParameterType, call, args).Compile();
+		}
+
+		static void Called(string name, object[] args) =>
+			Console.WriteLine("-> " + name + "(" + string.Join(", ", args.Select(a => a is IEnumerable e && !(a is string) ? "[" + string.Join(", ", e.Cast<object>()) + "]" : a)) + ")");
 
 		// Adds an object carrying the behaviour to the current scene, wired and woken as a scene's root would be.
 		public static GameObject Add(string type)
@@ -140,6 +197,9 @@ namespace UnityEngine
 			Type t = Loader.FindType(type) ?? throw new ArgumentException("unknown type " + type);
 			return Engine.Build(() => Root(t.Name, t)).First();
 		}
+
+		// Adds the roots a builder makes (see Root) to the current scene.
+		public static void Add(Action builder) => Engine.Build(builder);
 
 		// Runs game code as the engine does: an exception is logged and the run goes on.
 		public static void Catch(Action action)

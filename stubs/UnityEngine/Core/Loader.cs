@@ -117,6 +117,8 @@ namespace UnityEngine
 			if (o is ScriptableObject)
 			{
 				WireFields(o, host, roots ?? new List<GameObject>(), 0, 0);
+				// Missing art inside a missing asset takes the asset's name (so a sprite holder's sprite is named as the holder).
+				if (roots == null) foreach (FieldInfo f in Fields(t)) if (f.GetValue(o) is Object art && art.name == f.Name) art.name = name;
 				Engine.Send(o, "Awake");
 				Engine.Send(o, "OnEnable");
 			}
@@ -154,6 +156,18 @@ namespace UnityEngine
 				kept.Clear();
 				Engine.asset = was;
 			}
+		}
+
+		// Builds the data asset (a ScriptableObject) that a description <path>.asset.json stands for: its listed fields, then Awake/OnEnable.
+		internal static Object Asset(string file, Type t, string name)
+		{
+			var o = (Object)New(t);
+			o.name = name;
+			using (JsonDocument doc = JsonDocument.Parse(System.IO.File.ReadAllText(file)))
+				foreach (JsonProperty p in doc.RootElement.EnumerateObject()) Set(o, p.Name, Value(p.Value, MemberType(o, p.Name), null));
+			Engine.Send(o, "Awake");
+			Engine.Send(o, "OnEnable");
+			return o;
 		}
 
 		static GameObject Build(string name, JsonElement e, Transform parent, List<(Component, JsonElement)> values)

@@ -18,7 +18,8 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type type)
 		{
-			if (!cache.TryGetValue((path, type), out Object o) || !o) cache[(path, type)] = o = Find(path, type);
+			// A text file is read again each time, so that data written while running (editor tools) is seen.
+			if (!cache.TryGetValue((path, type), out Object o) || !o || o is TextAsset) cache[(path, type)] = o = Find(path, type);
 			return o;
 		}
 
@@ -31,6 +32,8 @@ namespace UnityEngine
 		{
 			string name = path.Split('/').Last();
 			if (type.IsAssignableFrom(typeof(GameObject)) && File(path + ".prefab.json") is string prefab) return Loader.Prefab(prefab, name);
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && File(path + ".asset.json") is string data) return Loader.Asset(data, type, name);
+			if (type.IsAssignableFrom(typeof(AudioClip)) && File(path + ".wav") != null) return Loader.Placeholder(typeof(AudioClip), name, null, null); // blank: not decoded
 			if (type.IsAssignableFrom(typeof(TextAsset)) && textKinds.Select(k => File(path + k)).FirstOrDefault(f => f != null) is string text)
 				return new TextAsset { name = name, text = System.IO.File.ReadAllText(text) };
 			if (type == typeof(TextAsset)) return null;

@@ -6,7 +6,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static bool mouseHeld, mouseDown, mouseUp;
+		static bool mouseHeld, mouseDown, mouseUp, fingerHeld;
 		static readonly List<Touch> touches = new List<Touch>();
 
 		// Key events of this frame, for OnGUI.
@@ -46,12 +46,21 @@ namespace UnityEngine
 			touches.Add(new Touch { fingerId = 0, position = position, phase = phase });
 		}
 
+		// Finger 0 put down (moved, if it is down) or lifted; while down, it stays on the screen in the frames that follow.
+		internal static void HostFinger(Vector2 position, bool isDown)
+		{
+			HostTouch(position, !isDown ? TouchPhase.Ended : fingerHeld ? TouchPhase.Moved : TouchPhase.Began);
+			fingerHeld = isDown;
+		}
+
 		internal static void NextFrame()
 		{
 			down.Clear();
 			up.Clear();
 			mouseDown = mouseUp = false;
+			Touch last = touches.Count > 0 ? touches[0] : default(Touch);
 			touches.Clear();
+			if (fingerHeld) HostTouch(last.position, TouchPhase.Stationary);
 			FrameEvents.Clear();
 		}
 	}

@@ -15,6 +15,8 @@ public class EffectDatabase : MonoBehaviour {
 	public void Init()
 	{	
 		EffectPackageHash = new Hashtable();
+		EffectPackageIDList.Clear();
+		EffectPackageNameList.Clear();
 
 		//read database
 		effectContainer = XMLController.LoadByResources<EffectContainer>("Data/Effect/EffectData");

@@ -370,7 +370,7 @@ public class ResultBoard : MonoBehaviour
 
         // First, read the whole captured buffer into in-frame texture
         RenderTexture.active = rt;
-        backgroundPhoto.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        backgroundPhoto.ReadPixels(new Rect(0, 0, screenWidth, screenHeight), 0, 0);
         backgroundPhoto.Apply();
         RenderTexture.active = null;
 
@@ -389,7 +389,7 @@ public class ResultBoard : MonoBehaviour
         // Then, use another half-backed screen capture rendering as the photo
         // (only the part we need will be copied to texture.)
         RenderTexture.active = rt;
-        inFramePhoto.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        inFramePhoto.ReadPixels(new Rect(0, 0, screenWidth, screenHeight), 0, 0);
         inFramePhoto.Apply();
         RenderTexture.active = null;
 
@@ -402,7 +402,7 @@ public class ResultBoard : MonoBehaviour
         screenCaptureSetup.Render();
 
         RenderTexture.active = rt;
-        finalComposition.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        finalComposition.ReadPixels(new Rect(0, 0, screenWidth, screenHeight), 0, 0);
         finalComposition.Apply();
         RenderTexture.active = null;
 

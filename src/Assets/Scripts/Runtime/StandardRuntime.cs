@@ -349,7 +349,7 @@ public class StandardRuntime : GameRuntime
                         
                         gameCameraManager.CameraOnCharacter(CameraBehavior.CAMERA_ON_NORMAL, mainCharacter.transform, 1.3f);
                         
-                        if(IsGameInService() == false && controlPointData.CurveType == CurveType.Normal)
+                        if(IsGameInService() == false && controlPointData.CurveType == CurveType.LiftUp)
                         {
                             if(currentContactCount == 1)
                             {
