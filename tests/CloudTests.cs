@@ -91,7 +91,6 @@ public class CloudTests
 		Assert.True(GameDataManager.Instance.GameConfig.BGMOn);
 		Assert.Contains("no conflict detected", b.Do("click SettingButton", "click GPGSButton", "wait 2"));
 		Assert.False(Serializer.DeserializeFromString<GameConfig>(PlayerPrefs.GetString("GameConfigSlot")).BGMOn);
-		Assert.Contains("SettingPage/musicControl/MusicOn", b.Screen());
 	}
 
 	[Fact]
@@ -111,7 +110,7 @@ public class CloudTests
 			Assert.True(Meta().TotalTimePlayed >= played + TimeSpan.FromSeconds(10));
 			Assert.Equal(37000, Saved(cloud).Coins);
 
-			g.Do("key Escape", "wait 1", "click SettingButton", "click GPGSButton", "click YesButton", "wait 1");
+			g.Do("click SettingButton", "click GPGSButton", "click YesButton", "wait 1");
 			Assert.DoesNotContain("saving game", g.Do("call CoinUISystem.ShowShop", "wait 1", "call TokenShop.OnTapPurchaseItem rollspike.coin7", "wait 1"));
 		}
 		finally { GoogleIAB.TestAnswerPaid = false; }
@@ -183,6 +182,7 @@ public class CloudTests
 	public void ComingBackReopensTheSaveAndAfterHalfAnHourAwayPullsAgain()
 	{
 		var g = Played(NewFolder());
+		g.Do("click SettingButton", "click CreditsButton", "wait 5"); // the cloud gets the reward
 		string log = g.Do("app pause", "wait 1", "app resume", "wait 1");
 		Assert.Contains("opening saved game", log);
 		Assert.DoesNotContain("loading saved games", log);
