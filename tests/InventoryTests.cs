@@ -85,7 +85,7 @@ public class InventoryTests
 		Assert.DoesNotContain("OPEN PUZZLE", screen); // unlocked: no puzzle to open
 
 		g.Do("call InventorySelection.SetMainButton 1", "wait 1");
-		Assert.Contains("StadiumGallery/EmptyScrolling/Ui Scrolling: StadiumGallery/SlotTemplate(Clone)/Slots/3/UiTemplate(Clone)/Child1/Child0: Thailand", g.Screen());
+		Assert.Contains("StadiumGallery/EmptyScrolling/Ui Scrolling: StadiumSelection/SlotTemplate(Clone)/Slots/3/UiTemplate(Clone)/Child1/Child0: Thailand", g.Screen());
 		g.Do("call InventorySelection.SetMainButton 2", "wait 1");
 		screen = g.Screen();
 		Assert.Contains("Child0: Sakura", screen);

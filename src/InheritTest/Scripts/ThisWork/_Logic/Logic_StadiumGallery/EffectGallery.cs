@@ -32,6 +32,12 @@ public class EffectGallery : MonoBehaviour {
 
 	private ItemDatabase itemDataBase;
 
+	// The item type of this gallery; the team and stadium galleries are this one for their type.
+	protected virtual ItemType Type { get { return ItemType.EffectItem; } }
+
+	// The scale of the preview in a cell.
+	protected virtual float PreviewScale { get { return 1f; } }
+
 	public void Initialization()
 	{
 		uiScrolling.OnDoubleClick 		+= 	OnDoubleClick;
@@ -41,11 +47,11 @@ public class EffectGallery : MonoBehaviour {
 		uiScrolling.OnUiCreated			+=  OnCreated;
 		uiScrolling.DisableAutoScrollingSound = true;
 
-        List<string> temp = itemDataBase.GetItemIDList(ItemType.EffectItem);
+        List<string> temp = itemDataBase.GetItemIDList(Type);
 
         for (int i = 0; i < temp.Count; i++)
         {
-            if (itemDataBase.GetItem(ItemType.EffectItem, temp[i]).UnlockDefault == false)
+            if (itemDataBase.GetItem(Type, temp[i]).UnlockDefault == false)
                 DataIDList.Add(temp[i]);
         }
 
@@ -65,7 +71,7 @@ public class EffectGallery : MonoBehaviour {
 	private void OnSelectedCurrent(UiScrollEvent ui,int index)
 	{
 		ui.transform.GetChild (1).gameObject.SetActive (true);
-        ui.transform.GetChild(1).transform.GetChild(0).GetComponent<Text>().text = itemDataBase.GetItem(ItemType.EffectItem, DataIDList[index]).ItemName;
+        ui.transform.GetChild(1).transform.GetChild(0).GetComponent<Text>().text = itemDataBase.GetItem(Type, DataIDList[index]).ItemName;
         CheckCurrentMain();
 	}
 	
@@ -77,13 +83,13 @@ public class EffectGallery : MonoBehaviour {
 	
 	private void OnCreated(UiScrollEvent ui,int index)
 	{
-        ItemData item = itemDataBase.GetItem(ItemType.EffectItem, DataIDList[index]);
+        ItemData item = itemDataBase.GetItem(Type, DataIDList[index]);
 		
 		Image image = (Image)ui.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(1).GetComponent<Image>();
 
         image.sprite = item.ItemPreview;
         image.SetNativeSize();
-        image.transform.localScale = Vector3.one;
+        image.transform.localScale = Vector3.one * PreviewScale;
 
         if (item.Unlock || item.UnlockDefault)
         {
@@ -111,7 +117,7 @@ public class EffectGallery : MonoBehaviour {
 
 	public void CheckCurrentMain()
 	{
-        if (itemDataBase.GetItem(ItemType.EffectItem, DataIDList[uiScrolling.GetMainSlot]).Unlock == true)
+        if (itemDataBase.GetItem(Type, DataIDList[uiScrolling.GetMainSlot]).Unlock == true)
 			NextButton.transform.parent.gameObject.SetActive (false);
 		else
 			NextButton.transform.parent.gameObject.SetActive (true);
@@ -125,5 +131,5 @@ public class EffectGallery : MonoBehaviour {
 
 	public void Reset() { uiScrolling.Reset(uiScrolling.GetMainSlot); }
 
-	public ItemData GetMainSlotItemData() { return (itemDataBase.GetItem (ItemType.EffectItem, DataIDList [uiScrolling.GetMainSlot])); }
+	public ItemData GetMainSlotItemData() { return (itemDataBase.GetItem (Type, DataIDList [uiScrolling.GetMainSlot])); }
 }

@@ -1,4 +1,4 @@
 // The inventory's stadium tab.
-public class StadiumGallery : ItemGallery {
+public class StadiumGallery : EffectGallery {
 	protected override ItemType Type { get { return ItemType.StadiumItem; } }
 }

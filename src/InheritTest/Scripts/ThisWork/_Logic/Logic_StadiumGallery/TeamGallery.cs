@@ -1,5 +1,5 @@
 // The inventory's team tab; team previews are drawn at 0.625, as the slot machine and the gallery selection draw them.
-public class TeamGallery : ItemGallery {
+public class TeamGallery : EffectGallery {
 	protected override ItemType Type { get { return ItemType.TeamItem; } }
 
 	protected override float PreviewScale { get { return 0.625f; } }
