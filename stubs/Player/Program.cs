@@ -59,7 +59,12 @@ public static class Program
 				Host.RunFrames(1);
 				break;
 			case "click":
-				if (!Host.Click(string.Join(" ", a))) Console.WriteLine("No clickable button " + string.Join(" ", a));
+				if (a.Length > 1 && (a[a.Length - 1] == "down" || a[a.Length - 1] == "up"))
+				{
+					string pressed = string.Join(" ", a.Take(a.Length - 1));
+					if (!Host.Press(pressed, a[a.Length - 1] == "down")) Console.WriteLine("No pointer handler on " + pressed);
+				}
+				else if (!Host.Click(string.Join(" ", a))) Console.WriteLine("No clickable button " + string.Join(" ", a));
 				Host.RunFrames(1);
 				break;
 			case "key":

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Galretix.Framework.Util;
 using static Scenes.Menu;
@@ -19,8 +20,9 @@ public static partial class Scenes
 		var effect = menu.GetComponent<EffectSelection>();
 		var round = menu.GetComponent<GameRoundSelection>();
 
-		// MMS switches off the text's parent when touched, so the text has a panel of its own, shown only by the touch-to-play page.
-		GameObject touch = Add(menu, "TouchToPlay");
+		// MMS switches off the text's parent when touched, so the text has a panel of its own, shown only by the touch-to-play page;
+		// a tap anywhere on it plays.
+		GameObject touch = Button(menu, "TouchToPlay", null, mms.OnTouchToPlay);
 		Put<Text>(mms, "TouchToPlayText", touch).text = "TOUCH TO PLAY";
 		touch.SetActive(false);
 
@@ -93,7 +95,21 @@ public static partial class Scenes
 		Button(settings, "CloseButton", "CLOSE", menuSettings.OnTapDismiss);
 
 		Host.Root("GameAudio", typeof(GameAudio)).GetComponent<GameAudio>().data = Resources.Load<AudioData>("Data/Audio/AudioData");
-		Host.Root("ConditionalEvents", typeof(MainMenuConditionalEventManager));
+		// The daily reward and rate-us dialogs with their buttons (the rest of each dialog is wired).
+		var events = Host.Root("ConditionalEvents", typeof(MainMenuConditionalEventManager)).GetComponent<MainMenuConditionalEventManager>();
+		var manager = Put<DailyRewardManager>(events, "dailyRewardManager", events.gameObject);
+		var daily = Put<DailyRewardDialog>(manager, "dialog", manager.gameObject);
+		Button(daily.gameObject, "DoneButton", "DONE", daily.OnTapDoneButton);
+		var rateUs = Put<RateUsManager>(events, "rateUsManager", events.gameObject);
+		var rating = Put<RateUsDialog>(rateUs, "rateUsdialog", rateUs.gameObject);
+		foreach (var (id, label, code) in new[] { ("NeverButton", "NEVER", 0), ("RateButton", "RATE NOW", 1), ("LaterButton", "LATER", 2) })
+		{
+			GameObject b = Button(rating.gameObject, id, label, () => rating.OnTapRatingButton(code));
+			if (code == 0) Host.Set(rating, "neverButton", b);
+		}
+		var feedback = Put<RateUsFeedbackDialog>(rateUs, "rateUsFeedbackDialog", rateUs.gameObject);
+		Button(feedback.gameObject, "SubmitButton", "SUBMIT", feedback.OnTapSubmitButton);
+		Button(feedback.gameObject, "LaterButton", "LATER", feedback.OnTapLaterButton);
 		Host.Root("DialogManager", typeof(MainMenuDialogManager));
 		Host.Root("Version", typeof(Text), typeof(Version));
 	}
@@ -120,10 +136,22 @@ public static partial class Scenes
 
 		internal static GameObject Button(GameObject parent, string name, string label, UnityAction tap)
 		{
-			GameObject go = Add(parent, name, typeof(RectTransform), typeof(Button), typeof(Text));
-			go.GetComponent<Text>().text = label;
+			GameObject go = Add(parent, name, typeof(RectTransform), typeof(Button));
+			if (label != null) go.AddComponent<Text>().text = label;
 			if (tap != null) go.GetComponent<Button>().onClick.AddListener(tap);
 			return go;
+		}
+
+		// A control that takes a press and a release (an EventTrigger's pointer down and up entries).
+		internal static void Pointer(GameObject control, UnityAction down, UnityAction up)
+		{
+			var trigger = control.AddComponent<EventTrigger>();
+			foreach (var (id, call) in new[] { (EventTriggerType.PointerDown, down), (EventTriggerType.PointerUp, up) })
+			{
+				var entry = new EventTrigger.Entry { eventID = id };
+				entry.callback.AddListener(e => call());
+				trigger.triggers.Add(entry);
+			}
 		}
 
 		internal static void Next(Component selection, GameObject page, UnityAction next, UnityAction back)
@@ -132,10 +160,12 @@ public static partial class Scenes
 			Button(page, "BackButton", "BACK", back);
 		}
 
-		// A selection's scroller: input over the whole screen (no camera maps touches), and a slot template of 7 slots named 0..6.
+		// A selection's scroller on its page (so it is active as the page is): input over the whole screen (no camera maps touches),
+		// and a slot template of 7 slots named 0..6.
 		internal static void Scroller(Component selection, GameObject page, string cellsField)
 		{
-			var scroller = Put<UiScrolling>(selection, "uiScrolling", page);
+			var scroller = page.AddComponent<UiScrolling>();
+			Host.Set(selection, "uiScrolling", scroller);
 			scroller.InputFullScreen = true;
 			GameObject slots = Add(Put<GameObject>(selection, "SlotTemplate", page), "Slots", typeof(RectTransform));
 			for (int i = 0; i < 7; i++) Add(slots, i.ToString(), typeof(RectTransform));

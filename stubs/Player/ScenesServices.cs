@@ -14,12 +14,13 @@ public static partial class Scenes
 	// Only its name matters: LoadingManager waits for it, then loads the target in the background.
 	static void LoadingScene() { }
 
-	// The credits page (shown by the menu's UISystemController on start) with the secret tap buttons A, B, C, and the easter egg page.
+	// The credits page (shown by the menu's UISystemController on start, scrolling by itself) with the secret tap buttons A, B, C, and the easter egg page.
 	static void CreditsScene()
 	{
 		GameObject root = Host.Root("CreditsMenu", typeof(CreditsMenu), typeof(UISystemController));
 		CreditsMenu menu = root.GetComponent<CreditsMenu>();
 		GameObject page = Child(root, "CreditsPage", "Credits");
+		page.AddComponent<AutoScrollRect>(); // the credits scroll up by themselves
 		page.SetActive(false);
 		foreach (string id in new[] { "A", "B", "C" }) Child(page, id, null, () => menu.OnSecretTap(id));
 		Child(page, "BackButton", "Back", menu.OnTapBack);

@@ -39,8 +39,13 @@ public static partial class Scenes
 			page = Add(tutorials.gameObject, name, typeof(RectTransform));
 			Host.Set(tutorials, name == "ContentMenu" ? "contentPage" : "selectionPage", page);
 			foreach (string way in new[] { "-In", "-Out" }) pages.Add(new UISystemController.UIElement { id = name + way, target = page.GetComponent<RectTransform>() });
+			// The list holds the one tutorial of the data (Data/Gameplay/TutorialData.xml).
+			if (name == "SelectionMenu") Button(page, "Tutorial001", "HOW TO PLAY", () => tutorials.SetTutorialToLoad("001"));
 		}
 		Put<TutorialSlideComponent>(tutorials, "slideComponent", page);
+		Host.Set(tutorials, "prevButton", Button(page, "PreviousButton", "PREVIOUS", tutorials.OnClickPrevious));
+		Host.Set(tutorials, "nextButton", Button(page, "NextButton", "NEXT", tutorials.OnClickNext));
+		Host.Set(tutorials, "backButton", Button(tutorials.gameObject, "BackButton", "BACK", tutorials.OnClickBack));
 		Host.Set(Put<UISystemController>(tutorials, "UISystemController", tutorials.gameObject), "elements", pages);
 	}
 

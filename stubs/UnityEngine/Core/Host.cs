@@ -118,7 +118,7 @@ namespace UnityEngine
 		// or it is not interactable. Without a Button, the object's pointer-click handlers get the tap.
 		public static bool Click(string name)
 		{
-			GameObject[] named = Engine.objects.Where(go => go.activeInHierarchy && (go.name == name || PathOf(go.transform).EndsWith("/" + name))).Reverse().ToArray();
+			GameObject[] named = Named(name);
 			Button b = named.Select(go => go.Find(typeof(Button)) as Button).FirstOrDefault(x => x != null && x.enabled);
 			if (b == null)
 			{
@@ -131,6 +131,19 @@ namespace UnityEngine
 			Catch(() => b.onClick.Invoke());
 			return true;
 		}
+
+		// A pointer goes down (true) or up on the newest active object of that name (or path ending) with an EventTrigger, as a press
+		// or a release there would; false if there is none.
+		public static bool Press(string name, bool down)
+		{
+			EventTrigger trigger = Named(name).Select(go => go.Find(typeof(EventTrigger)) as EventTrigger).FirstOrDefault(x => x != null && x.enabled);
+			if (trigger == null) return false;
+			Catch(() => { if (down) trigger.OnPointerDown(new PointerEventData()); else trigger.OnPointerUp(new PointerEventData()); });
+			return true;
+		}
+
+		static GameObject[] Named(string name) =>
+			Engine.objects.Where(go => go.activeInHierarchy && (go.name == name || PathOf(go.transform).EndsWith("/" + name))).Reverse().ToArray();
 
 		static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 

@@ -209,6 +209,23 @@ namespace UnityEngine
 			else ((PropertyInfo)m).SetValue(target, value);
 		}
 
+		// A persistent listener, as a Unity prefab keeps it for a UnityEvent: { "target": path below the root (default: the root),
+		// "method": a public method of one of the target's components, "argument": its one argument (if it takes one) }.
+		static void AddPersistentCall(Events.UnityEvent e, JsonElement v, GameObject root)
+		{
+			GameObject target = v.TryGetProperty("target", out JsonElement path) ? root.transform.Find(path.GetString()).gameObject : root;
+			string name = v.GetProperty("method").GetString();
+			bool hasArgument = v.TryGetProperty("argument", out JsonElement argument);
+			foreach (Component c in target.components)
+				foreach (MethodInfo m in c.GetType().GetMethods())
+					if (m.Name == name && m.GetParameters().Length == (hasArgument ? 1 : 0))
+					{
+						e.AddPersistentListener(c, name, hasArgument ? new[] { Value(argument, m.GetParameters()[0].ParameterType, root) } : new object[0]);
+						return;
+					}
+			throw new MissingMethodException(target.name, name);
+		}
+
 		// A JSON value as the member's type: numbers, true/false, names of enum values, arrays and lists, objects field by field;
 		// for a reference to a GameObject or component, a path below the prefab's root, else a Resources path.
 		static object Value(JsonElement v, Type t, GameObject root)
@@ -225,6 +242,11 @@ namespace UnityEngine
 					return list;
 				case JsonValueKind.Object:
 					object o = Activator.CreateInstance(t, true);
+					if (o is Events.UnityEvent e)
+					{
+						AddPersistentCall(e, v, root);
+						return o;
+					}
 					foreach (JsonProperty p in v.EnumerateObject()) Set(o, p.Name, Value(p.Value, MemberType(o, p.Name), root));
 					return o;
 				case JsonValueKind.String:
