@@ -20,7 +20,7 @@ public class CloudTests
 	{
 		var g = new Game(data: data);
 		Host.CloudFolder = cloud;
-		g.Do("wait 1");
+		g.Do("wait 1.5");
 		return g;
 	}
 
@@ -28,7 +28,7 @@ public class CloudTests
 	static Game Played(string cloud)
 	{
 		var g = Device(cloud);
-		g.Do("call MainMenuScript.OnTouchToPlay", "wait 3", "call DailyRewardDialog.OnTapDoneButton", "wait 1");
+		g.Do("click TouchToPlay", "wait 3", "click DoneButton", "wait 1");
 		return g;
 	}
 
@@ -36,7 +36,7 @@ public class CloudTests
 	static Game PlayedOffline(string cloud)
 	{
 		var g = Device(cloud);
-		g.Do("net off", "call MainMenuScript.OnTouchToPlay", "wait 3", "click OkButton", "wait 2", "call DailyRewardDialog.OnTapDoneButton", "wait 1", "net on");
+		g.Do("net off", "click TouchToPlay", "wait 3", "click OkButton", "wait 2", "click DoneButton", "wait 1", "net on");
 		return g;
 	}
 
@@ -72,7 +72,7 @@ public class CloudTests
 		Assert.DoesNotContain("saving game to cloud", g.Do("click CreditsButton", "wait 5"));
 		// The next run remembers the choice: touch to play does not sign in.
 		g = Device(cloud, g.Data);
-		Assert.DoesNotContain("sign-in", g.Do("call MainMenuScript.OnTouchToPlay", "wait 3"));
+		Assert.DoesNotContain("sign-in", g.Do("click TouchToPlay", "wait 3"));
 		Assert.Contains("PlayButton: PLAY", g.Screen());
 	}
 
@@ -103,7 +103,7 @@ public class CloudTests
 		try
 		{
 			GoogleIAB.TestAnswerPaid = true;
-			g.Do("call CoinUISystem.ShowShop", "wait 1", "call TokenShop.OnTapPurchaseItem rollspike.coin7", "wait 0.2");
+			g.Do("click ShopButton", "wait 1", "click rollspike.coin7", "wait 0.2");
 			Assert.Contains("loadingDialog: Connecting...", g.Screen()); // not silent
 			g.Do("wait 1");
 			Assert.Equal("Coins : 37000", Meta().Description);
@@ -111,7 +111,7 @@ public class CloudTests
 			Assert.Equal(37000, Saved(cloud).Coins);
 
 			g.Do("click SettingButton", "click GPGSButton", "click YesButton", "wait 1");
-			Assert.DoesNotContain("saving game", g.Do("call CoinUISystem.ShowShop", "wait 1", "call TokenShop.OnTapPurchaseItem rollspike.coin7", "wait 1"));
+			Assert.DoesNotContain("saving game", g.Do("click ShopButton", "wait 1", "click rollspike.coin7", "wait 1"));
 		}
 		finally { GoogleIAB.TestAnswerPaid = false; }
 		Assert.Equal(73000, Progress.Coins);
@@ -129,16 +129,16 @@ public class CloudTests
 		Progress.Coins = 5000;
 		Progress.CreatedTimestamp = "2020-01-01 00:00:00";
 		Progress.LastModifiedTimestamp = "2020-01-02 00:00:00";
-		b.Do("call MainMenuScript.OnTouchToPlay", "wait 3");
+		b.Do("click TouchToPlay", "wait 3");
 		Assert.Contains("conflictDialog/localCoin: 5000", b.Screen());
 		Assert.Contains("conflictDialog/remoteCoin: 1000", b.Screen());
 		Assert.Contains("conflictDialog/remoteItems: 0/19", b.Screen());
-		b.Do("call ConflictDialog.OnTapSaveSelection false", "wait 1");
+		b.Do("click CloudButton", "wait 1");
 		Assert.Contains("MessageField: This action will overwrite your current game progress!", b.Screen());
 		b.Do("click NoButton", "wait 1"); // asked again
 		Assert.Contains("remoteCoin: 1000", b.Screen());
 		Assert.Equal(5000, Progress.Coins);
-		string log = b.Do("call ConflictDialog.OnTapSaveSelection false", "wait 1", "click YesButton", "wait 5");
+		string log = b.Do("click CloudButton", "wait 1", "click YesButton", "wait 5");
 		Assert.Contains("screen MainMenu", log);
 		Assert.Equal(1000, Progress.Coins);
 		Assert.Equal(1000, Serializer.DeserializeFromString<GameProgress>(PlayerPrefs.GetString("GameProgressSlot")).Coins);
@@ -152,16 +152,16 @@ public class CloudTests
 		Played(cloud).Do("click SettingButton", "click CreditsButton", "wait 5");
 		var b = Device(cloud);
 		Progress.CreatedTimestamp = Progress.LastModifiedTimestamp = "2020-01-01 00:00:00";
-		Assert.Contains("zero local progress detected", b.Do("call MainMenuScript.OnTouchToPlay", "wait 6"));
+		Assert.Contains("zero local progress detected", b.Do("click TouchToPlay", "wait 6"));
 		Assert.Equal(1000, Progress.Coins);
 
 		b = Device(cloud);
 		Progress.Coins = 5000;
 		Progress.CreatedTimestamp = "2020-01-01 00:00:00";
 		Progress.LastModifiedTimestamp = "2020-01-02 00:00:00";
-		b.Do("call MainMenuScript.OnTouchToPlay", "wait 3", "call ConflictDialog.OnTapSaveSelection true", "wait 1");
+		b.Do("click TouchToPlay", "wait 3", "click LocalButton", "wait 1");
 		Assert.Contains("previous save file will be replaced", b.Screen());
-		b.Do("click YesButton", "wait 3", "call DailyRewardDialog.OnTapDoneButton", "wait 1");
+		b.Do("click YesButton", "wait 3", "click DoneButton", "wait 1");
 		Assert.Equal(6000, Progress.Coins);
 		b.Do("click SettingButton", "click CreditsButton", "wait 5");
 		Assert.Equal(6000, Saved(cloud).Coins);
@@ -171,11 +171,11 @@ public class CloudTests
 		try { Played(cloud); }
 		finally { GameDataManager.Version = 1; }
 		b = Device(cloud);
-		b.Do("call MainMenuScript.OnTouchToPlay", "wait 3");
+		b.Do("click TouchToPlay", "wait 3");
 		Assert.Contains("Title: New Updates", b.Screen());
 		Assert.Contains("OpenURL market://", b.Do("click YesButton", "wait 1"));
 		Assert.Contains("Title: Connection Error", b.Screen());
-		Assert.DoesNotContain("saving game", b.Do("click OkButton", "wait 2", "call DailyRewardDialog.OnTapDoneButton", "click SettingButton", "click CreditsButton", "wait 5"));
+		Assert.DoesNotContain("saving game", b.Do("click OkButton", "wait 2", "click DoneButton", "click SettingButton", "click CreditsButton", "wait 5"));
 	}
 
 	[Fact]
@@ -197,8 +197,8 @@ public class CloudTests
 	public void AchievementsShowWhenSignedInElseTheButtonAsksToSignInAndOpensTheSettings()
 	{
 		var g = new Game();
-		Assert.Contains("[AchievementSystem] 0/0 achievements unlocked", g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3")); // refreshed after the pull
-		g.Do("call DailyRewardDialog.OnTapDoneButton", "wait 1");
+		Assert.Contains("[AchievementSystem] 0/0 achievements unlocked", g.Do("wait 1.5", "click TouchToPlay", "wait 3")); // refreshed after the pull
+		g.Do("click DoneButton", "wait 1");
 		Assert.Contains("achievements shown to Local Player", g.Do("click AchievementButton"));
 		g.Do("net off", "click AchievementButton", "wait 1");
 		Assert.Contains("MessageField: Sign in to Google Play Games to see your achievements.", g.Screen());
@@ -211,8 +211,8 @@ public class CloudTests
 	{
 		var g = new Game();
 		string social = Host.SocialFolder;
-		g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3", "call DailyRewardDialog.OnTapDoneButton", "wait 1", "click PlayButton", "wait 2",
-			"call UiScrolling.KeyTriggerInput -1 1", "wait 1", "click NextButton", "wait 2", "click NextButton", "wait 2", "click NextButton", "wait 2",
+		g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click DoneButton", "wait 1", "click PlayButton", "wait 2",
+			"click Slots/4/UiTemplate(Clone)", "click Slots/4/UiTemplate(Clone)", "wait 1", "click NextButton", "wait 2", "click NextButton", "wait 2", "click NextButton", "wait 2",
 			"click NextButton", "wait 2", "click Round1", "click NextButton", "wait 6");
 		// Player 1 serves each ball (a tap first, for the hints), until the result board shows.
 		for (int i = 0; i < 80 && !g.Screen().Contains("ResultBoard/imgResult"); i++)

@@ -6,7 +6,7 @@ using Xunit;
 public class InventoryTests
 {
 	// The lever: pressed at its top, dragged down, let go; the reels stop and the result shows after about 6.5 s.
-	static readonly string[] Pull = { "mouse 640 600", "call SlotMechineStick.OnPress", "mouse 640 100", "wait 0.5", "call SlotMechineStick.OnRelease", "wait 7" };
+	static readonly string[] Pull = { "mouse 640 600", "click Stick down", "mouse 640 100", "wait 0.5", "click Stick up", "wait 7" };
 
 	static GameProgress Progress => GameDataManager.Instance.GameProgress;
 
@@ -24,20 +24,20 @@ public class InventoryTests
 	public void TheMainMenuOpensTheInventoryWhosePagesSwitchAndLeadBack()
 	{
 		var g = new Game("MainMenu");
-		g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3", "click InventoryButton", "wait 4");
+		g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click InventoryButton", "wait 4");
 		Assert.Equal("InventoryScene", Application.loadedLevelName);
 		string screen = g.Screen();
 		Assert.Contains("InventoryPage/TotalUnlockText: 0/19", screen);
 		Assert.DoesNotContain("SlotMachineCost", screen);
 		Assert.True(Object.FindObjectOfType<TokenBar>().IsVisible); // the coin bar is pinned here
 
-		g.Do("call InvAndSlotMenu.OnSlotMechine", "wait 2");
+		g.Do("click LuckyDrawButton", "wait 2");
 		screen = g.Screen();
 		Assert.Contains("SlotMechinePage/SlotMachineCost: 500", screen);
 		Assert.DoesNotContain("TotalUnlockText", screen);
 		Assert.Equal(MenuPage.SLOT_MECHINE, GameDataManager.Instance.GameData.CurrentMenuPage);
 
-		g.Do("call InvAndSlotMenu.onInventoryBack", "wait 4");
+		g.Do("click SlotMechinePage/BackButton", "wait 4");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Equal(MenuPage.MAIN, GameDataManager.Instance.GameData.CurrentMenuPage);
 	}
@@ -55,7 +55,7 @@ public class InventoryTests
 			Assert.Contains(prize > 0 ? "TouchToContinue/Text: " + prize + " Coins" : "TouchToContinue/Text: Try Again!", screen);
 		Assert.Contains("TokenBar/tokenCount/text: " + prize.ToString("n0"), screen);
 
-		g.Do("call PuzzleAnima.Continue", "wait 1", "call InvAndSlotMenu.OnInventoryPage", "wait 2");
+		g.Do("click TouchToContinue", "wait 1", "click InventoryButton", "wait 2");
 		Assert.Equal(MenuPage.INVENTORY_MENU, GameDataManager.Instance.GameData.CurrentMenuPage); // the draw has ended
 		Assert.DoesNotContain("TouchToContinue", g.Screen());
 
@@ -79,14 +79,14 @@ public class InventoryTests
 		Transform covers = GameObject.Find("TeamGallery/EmptyScrolling").transform.GetChild(0).Find("SlotTemplate(Clone)/Slots/3/UiTemplate(Clone)").GetChild(0).GetChild(1);
 		Assert.Equal(new[] { false, true, false, true }, Enumerable.Range(0, 4).Select(i => covers.GetChild(i).GetChild(0).gameObject.activeSelf));
 
-		g.Do("call UiScrolling.KeyTriggerInput 1 1", "wait 1");
+		g.Do("click Slots/2/UiTemplate(Clone)", "click Slots/2/UiTemplate(Clone)", "wait 1");
 		screen = g.Screen();
 		Assert.Contains("Child0: Myanmar", screen);
 		Assert.DoesNotContain("OPEN PUZZLE", screen); // unlocked: no puzzle to open
 
-		g.Do("call InventorySelection.SetMainButton 1", "wait 1");
+		g.Do("click Tab1", "wait 1");
 		Assert.Contains("StadiumGallery/EmptyScrolling/Ui Scrolling: StadiumSelection/SlotTemplate(Clone)/Slots/3/UiTemplate(Clone)/Child1/Child0: Thailand", g.Screen());
-		g.Do("call InventorySelection.SetMainButton 2", "wait 1");
+		g.Do("click Tab2", "wait 1");
 		screen = g.Screen();
 		Assert.Contains("Child0: Sakura", screen);
 		Assert.DoesNotContain("Thailand", screen);
@@ -96,18 +96,18 @@ public class InventoryTests
 	public void BuyingPiecesWithCoinsUnlocksTheItemForTheMainMenu()
 	{
 		var g = Open(MenuPage.INVENTORY_MENU, 74000);
-		g.Do("call InventorySelection.OnGallery", "wait 2", "call GallerySelection.PiecesPressed 4", "call GallerySelection.OnNext", "wait 1");
+		g.Do("click OpenPuzzle/NextButton", "wait 2", "click BlackList4", "click BuyButton", "wait 1");
 		Assert.Equal(64000, Progress.Coins);
 		Assert.Equal(1 << 4, Progress.ItemProgress[0]["T3"]);
 		Assert.Contains("PurchaseButton2/Price: 64000", g.Screen()); // the remaining eight at 8000
 
-		g.Do("call GallerySelection.UnlockRemaining", "call GallerySelection.OnNext", "wait 3", "call GallerySelection.OnBack", "wait 3");
+		g.Do("click PurchaseButton2", "click BuyButton", "wait 3", "click InventoryGalleryPage/BackButton", "wait 3");
 		Assert.Equal(0, Progress.Coins);
 		Assert.Equal(511, Progress.ItemProgress[0]["T3"]);
 		Assert.Equal(1, Progress.UnlockItemsCount[0]);
 		Assert.Contains("InventoryPage/TotalUnlockText: 1/19", g.Screen());
 
-		g.Do("call InvAndSlotMenu.OnMainMenu", "wait 4", "call MainMenuScript.OnPlay", "wait 2", "call UiScrolling.KeyTriggerInput -1 2", "wait 2");
+		g.Do("click InventoryMenuPage/BackButton", "wait 5", "click DoneButton", "wait 1", "click PlayButton", "wait 2", "click Slots/5/UiTemplate(Clone)", "click Slots/5/UiTemplate(Clone)", "wait 2");
 		string screen = g.Screen();
 		Assert.Contains("TeamPage/CountryTextBox: Malaysia", screen);
 		Assert.Contains("TeamPage/NextButton: NEXT", screen); // shown only for an unlocked team
@@ -120,18 +120,18 @@ public class InventoryTests
 		GameDataManager.Instance.GameData.CurrentMenuPage = MenuPage.INVENTORY_MENU;
 		Progress.Coins = 46000;
 		Progress.ItemProgress[0]["T8"] = 510; // Myanmar lacks piece 0
-		g.Do("wait 1.5", "call InventorySelection.OnGallery", "wait 2");
+		g.Do("wait 1.5", "click OpenPuzzle/NextButton", "wait 2");
 		string screen = g.Screen();
 		Assert.Contains("PurchaseButton3/Price: 36000", screen); // no piece yet: one piece or the full set
 		Assert.DoesNotContain("PurchaseButton2", screen);
 
-		g.Do("call GallerySelection.HighlightAll", "call GallerySelection.OnNext", "wait 3", "call GallerySelection.OnBack", "wait 3",
-			"call UiScrolling.KeyTriggerInput 1 1", "wait 1", "call InventorySelection.OnGallery", "wait 2");
+		g.Do("click PurchaseButton3", "click BuyButton", "wait 3", "click InventoryGalleryPage/BackButton", "wait 3",
+			"click Slots/2/UiTemplate(Clone)", "click Slots/2/UiTemplate(Clone)", "wait 1", "click OpenPuzzle/NextButton", "wait 2");
 		Assert.Equal(10000, Progress.Coins);
 		Assert.Equal(511, Progress.ItemProgress[0]["T3"]);
 		Assert.False(Object.FindObjectOfType<GallerySelection>().ButtonList[1].interactable); // "the remaining pieces" of one piece
 
-		g.Do("call GallerySelection.PiecesPressed 0", "call GallerySelection.OnNext", "wait 2");
+		g.Do("click BlackList0", "click BuyButton", "wait 2");
 		Assert.Equal(0, Progress.Coins);
 		Assert.Equal(511, Progress.ItemProgress[0]["T8"]);
 		Assert.Equal(2, Progress.UnlockItemsCount[0]);
@@ -153,13 +153,13 @@ public class InventoryTests
 		Assert.DoesNotContain("Insufficient Coins", screen);
 		Assert.Contains("TokenShop/rollspike.coin6/priceLabel", screen);
 
-		g.Do("call TokenShop.OnTapViewVideoAd", "wait 2");
+		g.Do("click VideoButton", "wait 2");
 		Assert.Equal(1299, Progress.Coins);
 		Assert.Contains("TokenBar/tokenCount/text: 1,299", g.Screen());
 
-		g.Do("net off", "call TokenShop.OnTapViewVideoAd", "wait 1");
+		g.Do("net off", "click VideoButton", "wait 1");
 		Assert.Contains("MessageBoxOk(Clone)/TitleBox/Title: Video Unavailable", g.Screen());
-		g.Do("click OkButton", "call TokenShop.OnTapDismissButton", "wait 1");
+		g.Do("click OkButton", "click CloseButton", "wait 1");
 		screen = g.Screen();
 		Assert.DoesNotContain("TokenShop", screen);
 		Assert.DoesNotContain("Video Unavailable", screen);

@@ -13,7 +13,7 @@ public class MainMenuTests
 	static Game Menu()
 	{
 		var g = new Game();
-		g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3", "call DailyRewardDialog.OnTapDoneButton", "wait 1");
+		g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click DoneButton", "wait 1");
 		return g;
 	}
 
@@ -30,7 +30,7 @@ public class MainMenuTests
 		var g = new Game();
 		g.Do("wait 2");
 		Assert.Contains("TouchToPlayText: TOUCH TO PLAY", g.Screen());
-		Assert.Contains("successfully loaded saved game", g.Do("call MainMenuScript.OnTouchToPlay", "wait 3"));
+		Assert.Contains("successfully loaded saved game", g.Do("click TouchToPlay", "wait 3"));
 		Assert.Contains("MainMenuPage/PlayButton: PLAY", g.Screen());
 		Assert.DoesNotContain("TOUCH TO PLAY", g.Screen());
 		Assert.Equal(MenuPage.MAIN, Data.CurrentMenuPage);
@@ -40,17 +40,17 @@ public class MainMenuTests
 	public void BothPlayersChooseATeamButNotALockedOne()
 	{
 		var g = Menu();
-		g.Do("click PlayButton", "wait 2", "call UiScrolling.KeyTriggerInput -1 2", "wait 1");
+		g.Do("click PlayButton", "wait 2", "click Slots/5/UiTemplate(Clone)", "click Slots/5/UiTemplate(Clone)", "wait 1");
 		Assert.Contains("CountryTextBox: Malaysia", g.Screen());
-		Assert.Contains("No clickable button", g.Do("click NextButton", "call TeamSelection.OnNext", "wait 2"));
+		Assert.Contains("No clickable button", g.Do("click NextButton", "wait 2"));
 		Assert.Contains("Title1: PLAYER 1", g.Screen());
-		g.Do("call UiScrolling.KeyTriggerInput 1 1", "wait 1", "click NextButton", "wait 2");
+		g.Do("click Slots/2/UiTemplate(Clone)", "click Slots/2/UiTemplate(Clone)", "wait 1", "click NextButton", "wait 2");
 		Assert.Contains("Title2: PLAYER 2", g.Screen());
 		Assert.Contains("CountryTextBox: Philippines", g.Screen());
 		g.Do("click BackButton", "wait 2");
 		Assert.Contains("Title1: PLAYER 1", g.Screen());
 		Assert.Contains("CountryTextBox: Indonesia", g.Screen());
-		g.Do("call TeamSelection.StateChange false");
+		g.Do("click StateOff");
 		new Game(data: g.Data);
 		Assert.False(GameDataManager.Instance.GameConfig.ShowCharacterInfo);
 	}
@@ -68,10 +68,13 @@ public class MainMenuTests
 	{
 		var g = Stadiums();
 		Assert.Contains("StadiumName: Malaysia", g.Screen());
-		g.Do("call UiScrolling.KeyTriggerInput -1 1", "wait 1");
+		g.Do("click Slots/4/UiTemplate(Clone)", "click Slots/4/UiTemplate(Clone)", "wait 1");
 		Assert.Contains("StadiumName: Thailand", g.Screen());
 		Assert.Contains("StadiumPage/Lock: LOCKED", g.Screen());
 		Assert.Contains("No clickable button", g.Do("click NextButton"));
+		g.Do("click Slots/2/UiTemplate(Clone)", "click Slots/2/UiTemplate(Clone)", "wait 1");
+		Assert.Contains("StadiumPage/NextButton: NEXT", g.Screen());
+		Assert.Contains("StadiumName: Malaysia", g.Screen());
 		g.Do("click BackButton", "wait 2");
 		Assert.Contains("Title2: PLAYER 2", g.Screen());
 		g.Do("click NextButton", "wait 2");
@@ -87,10 +90,13 @@ public class MainMenuTests
 		g.Do("click NextButton", "wait 2");
 		Assert.Contains("EffectName: Classic", g.Screen());
 		Assert.True(UnityEngine.Object.FindObjectOfType<ShowCaseEffectManager>().isOn);
-		g.Do("call UiScrolling.KeyTriggerInput -1 1", "wait 1");
+		g.Do("click Slots/4/UiTemplate(Clone)", "click Slots/4/UiTemplate(Clone)", "wait 1");
 		Assert.Contains("EffectName: Sakura", g.Screen());
 		Assert.Contains("EffectPage/Lock: LOCKED", g.Screen());
 		Assert.Contains("No clickable button", g.Do("click NextButton"));
+		g.Do("click Slots/2/UiTemplate(Clone)", "click Slots/2/UiTemplate(Clone)", "wait 1");
+		Assert.Contains("EffectPage/NextButton: NEXT", g.Screen());
+		Assert.Contains("EffectName: Classic", g.Screen());
 		g.Do("click BackButton", "wait 2");
 		Assert.Contains("StadiumName: Malaysia", g.Screen());
 		g.Do("click NextButton", "wait 2", "click NextButton", "wait 2");
@@ -101,7 +107,7 @@ public class MainMenuTests
 	public void TheChoicesGoIntoGameDataAndTheMatchLoads()
 	{
 		var g = Menu();
-		g.Do("click PlayButton", "wait 2", "call UiScrolling.KeyTriggerInput -1 1", "wait 1", "click NextButton", "wait 2",
+		g.Do("click PlayButton", "wait 2", "click Slots/4/UiTemplate(Clone)", "click Slots/4/UiTemplate(Clone)", "wait 1", "click NextButton", "wait 2",
 			"click NextButton", "wait 2", "click NextButton", "wait 2", "click NextButton", "wait 2", "click Round5");
 		string log = g.Do("click NextButton");
 		Assert.Contains("screen GameScene", log);
@@ -164,9 +170,9 @@ public class MainMenuTests
 	public void TheDailyRewardIsGivenOncePerTimeWindow()
 	{
 		var g = new Game();
-		g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3");
+		g.Do("wait 1.5", "click TouchToPlay", "wait 3");
 		Assert.Contains("quantityText: 1,000 COINS", g.Screen());
-		g.Do("call DailyRewardDialog.OnTapDoneButton", "wait 1", "click PlayButton", "wait 2", "click BackButton", "wait 3");
+		g.Do("click DoneButton", "wait 1", "click PlayButton", "wait 2", "click BackButton", "wait 3");
 		Assert.DoesNotContain("COINS", g.Screen());
 		Progress.LastDailyRewardTime = DateTime.Now.AddDays(-1).ToString(GameProgress.TIME_FORMAT);
 		g.Do("click PlayButton", "wait 2", "click BackButton", "wait 3");
@@ -176,14 +182,15 @@ public class MainMenuTests
 		Assert.True(DateTime.Now - DateTime.Parse(Progress.LastDailyRewardTime) < TimeSpan.FromMinutes(1));
 	}
 
-	// After three wins the question comes on entering the main page; the answer is kept in GameConfig.RatingPrompt.
-	static Game RateUs(params string[] answers)
+	// After three wins the question comes on entering the main page (shown times before); the answer is kept in GameConfig.RatingPrompt.
+	static Game RateUs(int shown, params string[] answers)
 	{
 		FreshStatics();
+		typeof(RateUsManager).GetField("ratingShowCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, shown);
 		var g = new Game();
-		g.Do("wait 1");
+		g.Do("wait 1.5");
 		Data.GameWinCounts = 3;
-		g.Do("call MainMenuScript.OnTouchToPlay", "wait 3");
+		g.Do("click TouchToPlay", "wait 3");
 		g.Do(answers);
 		return g;
 	}
@@ -193,12 +200,12 @@ public class MainMenuTests
 	[Fact]
 	public void RateUsAfterThreeWins()
 	{
-		var g = RateUs();
+		var g = RateUs(0);
 		Assert.Contains("MessageField: Enjoying Roll Spike?", g.Screen());
 		g.Do("click YesButton", "wait 1");
-		Assert.Contains("market://details", g.Do("call RateUsDialog.OnTapRatingButton 1", "wait 1"));
+		Assert.Contains("market://details", g.Do("click RateButton", "wait 1"));
 		Data.GameWinCounts = 6;
-		g.Do("call DailyRewardDialog.OnTapDoneButton", "wait 1", "click PlayButton", "wait 2", "click BackButton", "wait 3");
+		g.Do("click DoneButton", "wait 1", "click PlayButton", "wait 2", "click BackButton", "wait 3");
 		Assert.DoesNotContain("Enjoying", g.Screen());
 		new Game(data: g.Data);
 		Assert.Equal(1, Prompt);
@@ -207,13 +214,13 @@ public class MainMenuTests
 	[Fact]
 	public void RateUsAnswers()
 	{
-		RateUs("click YesButton", "wait 1", "call RateUsDialog.OnTapRatingButton 2");
+		Assert.Contains("No clickable button NeverButton", RateUs(0, "click YesButton", "wait 1").Do("click NeverButton", "click LaterButton"));
 		Assert.Equal(2, Prompt);
-		RateUs("click YesButton", "wait 1", "call RateUsDialog.OnTapRatingButton 0");
+		RateUs(2, "click YesButton", "wait 1", "click NeverButton"); // offered on every third showing to one who said later
 		Assert.Equal(0, Prompt);
-		RateUs("click NoButton", "wait 1", "call RateUsFeedbackDialog.OnTapSubmitButton");
+		RateUs(0, "click NoButton", "wait 1", "click SubmitButton");
 		Assert.Equal(1, Prompt);
-		RateUs("click NoButton", "wait 1", "call RateUsFeedbackDialog.OnTapLaterButton");
+		RateUs(0, "click NoButton", "wait 1", "click LaterButton");
 		Assert.Equal(2, Prompt);
 	}
 
@@ -230,7 +237,7 @@ public class MainMenuTests
 			g.Do("call LoadingManager.LoadLevel GameScene 0", "wait 4", "call LoadingManager.LoadLevel MainMenu 0", "wait 6");
 		}
 		Assert.Contains("Title: Thank You", g.Screen());
-		g.Do("click OkButton", "call MainMenuScript.OnTouchToPlay", "wait 3", "call MainMenuOptional.NoGPGS");
+		g.Do("click OkButton", "click TouchToPlay", "wait 3", "call MainMenuOptional.NoGPGS");
 		Assert.DoesNotContain("Thank You", g.Screen());
 		Assert.DoesNotContain("ACHIEVEMENTS", g.Screen());
 	}
@@ -239,11 +246,11 @@ public class MainMenuTests
 	public void WithoutTheCloudTheMenuStillOpensAndBackFromTheInventoryItSkipsTouchToPlay()
 	{
 		var g = new Game();
-		g.Do("wait 1", "net off", "call MainMenuScript.OnTouchToPlay", "wait 3");
+		g.Do("wait 1.5", "net off", "click TouchToPlay", "wait 3");
 		Assert.Contains("Title: Connection Error", g.Screen());
-		g.Do("click OkButton", "wait 2", "call DailyRewardDialog.OnTapDoneButton", "wait 1");
+		g.Do("key Escape", "wait 2", "click DoneButton", "wait 1");
 		Assert.Contains("PlayButton: PLAY", g.Screen());
-		g.Do("click InventoryButton", "wait 5", "call InvAndSlotMenu.OnMainMenu", "wait 5");
+		g.Do("click InventoryButton", "wait 5", "click InventoryMenuPage/BackButton", "wait 5");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Contains("PlayButton: PLAY", g.Screen());
 		Assert.DoesNotContain("TOUCH TO PLAY", g.Screen());

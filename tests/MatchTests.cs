@@ -165,7 +165,7 @@ public class MatchTests
 	public void TheTutorialShowsItsHintsAndATapGoesOn()
 	{
 		var g = new Game();
-		g.Do("wait 1", "call MainMenuScript.OnTutorial", "wait 8");
+		g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click DoneButton", "wait 1", "click TutorialButton", "wait 8");
 		Assert.Equal(new[] { "T1", "T2", "S1", "E1" }, new[] { Data.Team1.TeamID, Data.Team2.TeamID, Data.Stadium.StadiumID, Data.EffectPackage1.ID });
 		Assert.Equal("serve-toss", Shown(g, "HintBox/board/serve-toss"));
 		Assert.Equal(0f, Time.timeScale);

@@ -12,7 +12,7 @@ public class StartupTests
 	static Game Menu()
 	{
 		var g = new Game();
-		g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3", "call DailyRewardDialog.OnTapDoneButton", "wait 1");
+		g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click DoneButton", "wait 1");
 		return g;
 	}
 
@@ -98,12 +98,12 @@ public class StartupTests
 	{
 		var g = Menu();
 		int count = BackNavigation.Instance.EventStackCount();
-		g.Do("call CoinUISystem.ShowShop", "wait 1", "net off", "call TokenShop.OnTapPurchaseItem rollspike.coin6");
+		g.Do("click ShopButton", "wait 1", "net off", "click rollspike.coin6");
 		Assert.Contains("Title: Purchase Failed", g.Screen());
 		g.Do("click OkButton", "wait 0.1");
 		Assert.DoesNotContain("Purchase Failed", g.Screen());
 		Assert.Equal(count + 1, BackNavigation.Instance.EventStackCount());
-		g.Do("call TokenShop.OnTapPurchaseItem rollspike.coin6", "key Escape", "wait 0.1");
+		g.Do("click rollspike.coin6", "key Escape", "wait 0.1");
 		Assert.DoesNotContain("Purchase Failed", g.Screen());
 		Assert.Contains("TokenShop/rollspike.coin6", g.Screen());
 		g.Do("key Escape", "wait 1");
@@ -132,8 +132,9 @@ public class StartupTests
 	public void CreditsShowTheirPageAndAfterTenTapsTheEasterEggThenBackToMainMenu()
 	{
 		var g = Menu();
-		g.Do("click SettingButton", "click CreditsButton", "wait 3");
+		g.Do("click SettingButton", "click CreditsButton", "wait 5");
 		Assert.Contains("CreditsMenu/CreditsPage: Credits", g.Screen());
+		Assert.InRange(UnityEngine.Object.FindObjectOfType<AutoScrollRect>().verticalNormalizedPosition, 0.8f, 0.99f); // scrolling up by itself
 		for (int i = 0; i < 9; i++) g.Do("click C");
 		Assert.DoesNotContain("easter egg", g.Screen());
 		g.Do("click C");
@@ -149,13 +150,13 @@ public class StartupTests
 	{
 		var g = Menu();
 		int coins = Progress.Coins;
-		g.Do("call CoinUISystem.ShowShop", "wait 1");
-		Assert.Contains("[IAPManager] Purchase failed", g.Do("call TokenShop.OnTapPurchaseItem rollspike.coin6", "wait 1"));
+		g.Do("click ShopButton", "wait 1");
+		Assert.Contains("[IAPManager] Purchase failed", g.Do("click rollspike.coin6", "wait 1"));
 		Assert.Equal(coins, Progress.Coins);
 		try
 		{
 			GoogleIAB.TestAnswerPaid = true;
-			Assert.Contains("Consume succeeded for rollspike.coin7", g.Do("call TokenShop.OnTapPurchaseItem rollspike.coin7", "wait 1"));
+			Assert.Contains("Consume succeeded for rollspike.coin7", g.Do("click rollspike.coin7", "wait 1"));
 		}
 		finally { GoogleIAB.TestAnswerPaid = false; }
 		Assert.Equal(coins + 36000, Progress.Coins);
@@ -167,10 +168,10 @@ public class StartupTests
 	{
 		var g = Menu();
 		int coins = Progress.Coins;
-		g.Do("call CoinUISystem.ShowShop", "wait 1", "net off", "call TokenShop.OnTapViewVideoAd");
+		g.Do("click ShopButton", "wait 1", "net off", "click VideoButton");
 		Assert.Contains("Title: Video Unavailable", g.Screen());
 		g.Do("click OkButton", "net on");
-		Assert.Contains("event category=IAP action=IAPAds", g.Do("call TokenShop.OnTapViewVideoAd", "wait 2"));
+		Assert.Contains("event category=IAP action=IAPAds", g.Do("click VideoButton", "wait 2"));
 		Assert.Equal(coins + 800, Progress.Coins);
 		Assert.Contains("TokenBar/tokenCount/text: " + (coins + 800).ToString("n0"), g.Screen()); // set on close, after the reward
 

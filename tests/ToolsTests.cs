@@ -29,15 +29,15 @@ public class ToolsTests
 		var g = Empty();
 		g.Do("add TutorialManager", "wait 1");
 		Assert.DoesNotContain("SERVE", g.Screen());
-		g.Do("call TutorialManager.SetTutorialToLoad 001", "wait 1.5");
+		g.Do("click Tutorial001", "wait 1.5");
 		Assert.Contains("slideComponent/name: SERVE: THE TOSS", g.Screen());
-		g.Do("call TutorialManager.OnClickNext");
+		g.Do("click NextButton");
 		Assert.Contains("name: SERVE: THE KICK", g.Screen());
-		g.Do("call TutorialManager.OnClickPrevious", "call TutorialManager.OnClickPrevious");
+		g.Do("click PreviousButton", "click PreviousButton");
 		Assert.Contains("name: SERVE: THE TOSS", g.Screen());
-		g.Do("call TutorialManager.OnClickBack", "wait 1.5");
+		g.Do("click BackButton", "wait 1.5");
 		Assert.DoesNotContain("SERVE", g.Screen());
-		g.Do("call TutorialManager.OnClickBack", "wait 3");
+		g.Do("click BackButton", "wait 3");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 

@@ -44,6 +44,9 @@ public static partial class Scenes
 		Put<GameObject>(team, "Title2", page).AddComponent<Text>().text = "PLAYER 2";
 		foreach (string f in new[] { "CountryTextBox", "StrengthTextBox", "AgilityTextBox", "IntellegentTextBox" }) Put<Text>(team, f, page);
 		Add(Put<Image>(team, "TeamPreview", page).gameObject, "Lock", typeof(Text)).GetComponent<Text>().text = "LOCKED";
+		// The team's figures are shown or hidden (GameConfig.ShowCharacterInfo): each switch shows while the other state is on.
+		Host.Set(team, "StateOn", Button(page, "StateOn", "SHOW INFO", () => team.StateChange(true)));
+		Host.Set(team, "StateOff", Button(page, "StateOff", "HIDE INFO", () => team.StateChange(false)));
 		Next(team, page, team.OnNext, team.OnBack);
 
 		page = Put<GameObject>(mms, "StadiumPage", menu);

@@ -143,7 +143,7 @@ namespace UnityEngine
 		}
 
 		static GameObject[] Named(string name) =>
-			Engine.objects.Where(go => go.activeInHierarchy && (go.name == name || PathOf(go.transform).EndsWith("/" + name))).Reverse().ToArray();
+			Engine.objects.Where(go => go.activeInHierarchy && ("/" + PathOf(go.transform)).EndsWith("/" + name)).Reverse().ToArray();
 
 		static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
