@@ -164,6 +164,7 @@ namespace UnityEngine
 		internal static void Frame()
 		{
 			Time.Advance();
+			WWW.Settle();
 			// Start, also for behaviours that a Start creates: all have started before any Update.
 			MonoBehaviour[] all = Behaviours();
 			for (bool any = true; any; all = any ? Behaviours() : all)
