@@ -1,9 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,7 +11,7 @@ using Xunit;
 // The behaviours that no loaded scene holds, started with the Player's `add` in an empty scene.
 public class ToolsTests
 {
-	static Game Empty() => new Game("LocalAnalyticsScene");
+	static Game Empty() => new Game("LoadingScene");
 	static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
 
 	// Points Application.dataPath at a copy of the game's data files: tools that write into it leave the repository alone.
@@ -79,7 +79,7 @@ public class ToolsTests
 		AudioSource music = Find<MainMenu>().audioSource;
 		Assert.True(music.isPlaying && music.clip.name == "BGM");
 		g.Do("call MainMenu.ConfirmStadium", "wait 0.5");
-		Assert.Equal("LocalAnalyticsScene", Application.loadedLevelName);
+		Assert.Equal("LoadingScene", Application.loadedLevelName);
 		g.Do("wait 1");
 		Assert.Equal("GameScene", Application.loadedLevelName);
 		Assert.Equal("S3", GameDataManager.Instance.GameData.Stadium.StadiumID);
@@ -194,54 +194,55 @@ public class ToolsTests
 	}
 
 	[Fact]
-	public void LocalAnalyticsSendsTheSavedSessionsOnceAndReadsThemBack()
+	public void LocalAnalyticsFromTheCreditsSendsEachSessionOnceAndReadsThemBackFromTheServer()
 	{
 		var free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
-		string url = "127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
 		free.Stop();
-		var server = new HttpListener();
-		server.Prefixes.Add("http://" + url + "/");
-		server.Start();
-		// The local analytics server on this machine: index.php keeps a device's value, show.php lists the values.
-		var rows = new System.Collections.Concurrent.ConcurrentQueue<string[]>();
-		new Thread(() =>
-		{
-			for (HttpListenerContext c; (c = Next(server)) != null; c.Response.Close())
-			{
-				var q = c.Request.QueryString;
-				if (q["value"] != null) rows.Enqueue(new[] { q["name"], q["value"] });
-				byte[] body = System.Text.Encoding.UTF8.GetBytes(q["value"] != null ? "{\"message\":\"Success\"}" : "[" + string.Join(",", rows.Select(r => "{\"value\":\"" + r[1] + "\"}")) + "]");
-				c.Response.OutputStream.Write(body, 0, body.Length);
-			}
-		}) { IsBackground = true }.Start();
+		string rows = Path.Combine(Path.GetTempPath(), "rollspike-tests", Guid.NewGuid().ToString("N"));
+		StatisticsManager.SERVER_URL = "localhost:" + port + "/roll_spike"; // as the Player's --analytics
+		Process server = Server(port, rows);
 		try
 		{
 			var g = new Game();
-			StatisticsManager.SERVER_URL = url + "/roll_spike";
-			string call = "call StatisticsManager.SendLocalSessionsToRemote " + StatisticsManager.SERVER_URL;
-			string log = Until(g, "onCompleteCallback()", g.Do("app pause", "app resume", call + " true"));
-			Assert.Contains("Successfully sent data for [AnalyticsSessionData_1]", log);
-			Assert.All(rows, r => Assert.Equal(SystemInfo.deviceUniqueIdentifier, r[0]));
-			// Sessions already sent are not sent again.
-			Until(g, "onCompleteCallback()", g.Do(call + " false"));
-			Assert.Equal(2, rows.Count);
-			log = Until(g, "onCompleteCallback(", g.Do("call StatisticsManager.GetLocalSessionsFromRemote " + StatisticsManager.SERVER_URL));
-			Assert.Equal(2, log.Split('\n').Count(l => l.Contains("[AnalyticsData]")));
+			g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3", "call DailyRewardDialog.OnTapDoneButton", "wait 1", "click SettingButton", "click CreditsButton", "wait 3");
+			g.Do(Enumerable.Repeat("click A", 5).Concat(Enumerable.Repeat("click B", 5)).ToArray());
+			// A session kept when the app went to the background, and the current one.
+			g.Do("wait 1", "app pause", "app resume", "click UploadButton", "wait 1");
+			string text = "LocalAnalyticsMenu/textArea/textField: Server: " + StatisticsManager.SERVER_URL + "\\n";
+			Assert.Contains(text + "Successfully sent data for [AnalyticsSessionData_0]\\nSuccessfully sent data for [AnalyticsSessionData_1]\\nUpload finished", g.Screen());
+			g.Do("click UploadButton", "wait 1");
+			Assert.Contains(text + "Upload finished", g.Screen());
+			// The rows outlive a restart of the server.
+			server.Kill();
+			server.WaitForExit();
+			server = Server(port, rows);
+			g.Do("click DownloadButton", "wait 1");
+			string screen = g.Screen();
+			Assert.Contains("Session 2 from device " + SystemInfo.deviceUniqueIdentifier + "\\n2 session(s) downloaded\\nSession 1: games 0", screen);
+			Assert.Matches("(?m)Session 2: games 0 \\(won 0, lost 0, aborted 0\\), matches 0, rounds 0, app time [1-9][0-9]* ms$", screen);
+			server.Kill();
+			server.WaitForExit();
+			g.Do("app pause", "app resume", "click UploadButton", "wait 1");
+			Assert.Contains(text + "Connection refused (localhost:" + port + ")\\nUpload finished", g.Screen());
+			g.Do("click BackButton", "wait 3");
+			Assert.Equal("MainMenu", Application.loadedLevelName);
 		}
-		finally { server.Stop(); }
+		finally
+		{
+			if (!server.HasExited) server.Kill();
+		}
 	}
 
-	static HttpListenerContext Next(HttpListener server)
+	// The analytics server (stubs/AnalyticsServer), built beside the tests; returns once it listens.
+	static Process Server(int port, string data)
 	{
-		try { return server.GetContext(); } catch (Exception) { return null; }
-	}
-
-	// Runs frames until the output shows the text, giving the HTTP answers real time (10 s at most).
-	static string Until(Game g, string text, string log)
-	{
-		for (var clock = System.Diagnostics.Stopwatch.StartNew(); !log.Contains(text) && clock.Elapsed.TotalSeconds < 10; Thread.Sleep(20)) log += g.Do("wait 0.05");
-		return log;
+		var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+		foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "AnalyticsServer.dll"), "--port", port.ToString(), "--data", data }) start.ArgumentList.Add(arg);
+		Process server = Process.Start(start);
+		server.StandardOutput.ReadLine();
+		return server;
 	}
 
 	[Fact]

@@ -17,6 +17,7 @@ public static class Program
 			else if (args[i] == "--cloud") Host.CloudFolder = value;
 			else if (args[i] == "--social") Host.SocialFolder = value;
 			else if (args[i] == "--assets") Host.DataPath = value;
+			else if (args[i] == "--analytics") StatisticsManager.SERVER_URL = value;
 			else return Usage();
 		}
 		Host.SetScenes(Scenes.Table);
@@ -42,7 +43,7 @@ public static class Program
 
 	static int Usage()
 	{
-		Console.Error.WriteLine("usage: Player [--data DIR] [--cloud DIR] [--social DIR] [--assets DIR] < commands");
+		Console.Error.WriteLine("usage: Player [--data DIR] [--cloud DIR] [--social DIR] [--assets DIR] [--analytics HOST:PORT/PATH] < commands");
 		return 2;
 	}
 

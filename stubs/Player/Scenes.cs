@@ -15,6 +15,6 @@ public static partial class Scenes
 		["GameScene"] = GameScene,
 		["InventoryScene"] = InventoryScene,
 		["CreditsScene"] = CreditsScene,
-		["LocalAnalyticsScene"] = () => { },
+		["LocalAnalyticsScene"] = LocalAnalyticsScene,
 	};
 }

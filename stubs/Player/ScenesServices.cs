@@ -1,4 +1,4 @@
-// Stand-in for the Unity scenes ForceUpdate, LoadingScene and CreditsScene: their root objects (see Scenes.cs).
+// Stand-in for the Unity scenes ForceUpdate, LoadingScene, CreditsScene and LocalAnalyticsScene: their root objects (see Scenes.cs).
 using System;
 using System.Collections.Generic;
 using Galretix.Framework.Util;
@@ -27,6 +27,16 @@ public static partial class Scenes
 		Host.Set(menu, "easterEggPage", egg);
 		Host.Set(root.GetComponent<UISystemController>(), "elements", new List<UISystemController.UIElement>
 			{ new UISystemController.UIElement { id = "CreditsPage", target = page.GetComponent<RectTransform>() } });
+	}
+
+	// The local analytics tool (its address starts at StatisticsManager.SERVER_URL, which the Player's --analytics sets): upload and download
+	// buttons, the way back, and the text area the calls report into (made up by the wiring).
+	static void LocalAnalyticsScene()
+	{
+		LocalAnalyticsMenu menu = Host.Root("LocalAnalyticsMenu", typeof(LocalAnalyticsMenu)).GetComponent<LocalAnalyticsMenu>();
+		Child(menu.gameObject, "UploadButton", "Upload", menu.OnTapUpload);
+		Child(menu.gameObject, "DownloadButton", "Download", menu.OnTapDownload);
+		Child(menu.gameObject, "BackButton", "Back", menu.OnTapBack);
 	}
 
 	// A UI child with a text (if any) and a button (if it has an action).

@@ -774,6 +774,7 @@ public class StatisticsManager : MonoBehaviour {
 					var data = entry as Dictionary<string, object>;
 
 					output.Add(AnalyticsData.Deserialize((string)data["value"]));
+					if(verboseReceiver != null) verboseReceiver("Session " + output.Count + " from device " + data["name"]);
 				}
 			}
 		}
