@@ -206,7 +206,7 @@ public class ToolsTests
 		try
 		{
 			var g = new Game();
-			g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3", "call DailyRewardDialog.OnTapDoneButton", "wait 1", "click SettingButton", "click CreditsButton", "wait 3");
+			g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click DoneButton", "wait 1", "click SettingButton", "click CreditsButton", "wait 3");
 			g.Do(Enumerable.Repeat("click A", 5).Concat(Enumerable.Repeat("click B", 5)).ToArray());
 			// A session kept when the app went to the background, and the current one.
 			g.Do("wait 1", "app pause", "app resume", "click UploadButton", "wait 1");
