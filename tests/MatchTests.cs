@@ -19,9 +19,10 @@ public class MatchTests
 
 	// Startup, GameData filled as MainMenuScript.onLoadGameScene does (T1 against T2 in S1), a player past the first-play hints; GameScene
 	// loaded, and each key tapped once while the stage is locked (the keyboard learns a key from its first tap).
-	static Game Match(int rounds)
+	static Game Match(int rounds, bool mobile = false)
 	{
 		var g = new Game();
+		Host.Mobile = mobile;
 		held.Clear();
 		g.Do("wait 1");
 		var db = new GameObject("db").AddComponent<DatabaseManager>();
@@ -128,6 +129,21 @@ public class MatchTests
 		Assert.Contains("action=FirstRetrieveSuccessCount", log); // took the AI's ball
 		Assert.Contains("action=ShootSuccessCount", log); // sent it back over: the AI's striker tried a block
 		Assert.Contains("action=NetBlockCount", log);
+	}
+
+	// On a phone (Player --mobile): a finger on the left third of the screen is player 1's joypad; the weak and strong buttons serve.
+	[Fact]
+	public void OnAPhonePlayerOneMovesWithTheJoypadAndServesAndPlaysAPointWithTheButtons()
+	{
+		var g = Match(1, true);
+		Transform player = Object.FindObjectOfType<CharacterManager>().GetMainCharacter(PlayerSlot.PLAYER_1).transform;
+		Until(() => !(bool)F(Core, "isStageLocked"));
+		Assert.Contains("action=ServeSuccessCount", g.Do("click ButtonWeak down", "click ButtonWeak up", "wait 0.5", "click ButtonStrong down", "click ButtonStrong up", "wait 0.5"));
+		Until(() => Turn == PlayerSlot.PLAYER_2 && Object.FindObjectOfType<InputManager>().TurnOnInput); // the ball is over the net: player 1 may move
+		Vector3 start = player.position;
+		g.Do("touch 200 300 down", "touch 300 300 down", "wait 2", "touch 300 300 up");
+		Assert.True(player.position.x > start.x + 0.5f, start + " -> " + player.position);
+		Until(() => Score(g) != "0-0 0-0");
 	}
 
 	[Fact]

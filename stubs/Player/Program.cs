@@ -11,6 +11,7 @@ public static class Program
 		Host.DataFolder = Host.DataFolder; // makes the default folder
 		for (int i = 0; i < args.Length; i += 2)
 		{
+			if (args[i] == "--mobile") { Host.Mobile = true; i--; continue; }
 			string value = i + 1 < args.Length ? args[i + 1] : null;
 			if (value == null) return Usage();
 			else if (args[i] == "--data") Host.DataFolder = value;
@@ -43,7 +44,7 @@ public static class Program
 
 	static int Usage()
 	{
-		Console.Error.WriteLine("usage: Player [--data DIR] [--cloud DIR] [--social DIR] [--assets DIR] [--analytics HOST:PORT/PATH] < commands");
+		Console.Error.WriteLine("usage: Player [--data DIR] [--cloud DIR] [--social DIR] [--assets DIR] [--analytics HOST:PORT/PATH] [--mobile] < commands");
 		return 2;
 	}
 

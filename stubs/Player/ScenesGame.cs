@@ -36,6 +36,21 @@ public static partial class Scenes
 		var input = Host.Root("InputManager", typeof(InputManager)).GetComponent<InputManager>();
 		Host.Set(input, "canvas", canvas);
 		foreach (string box in new[] { "TextBox1", "TextBox2", "TextBox3" }) Host.Set(input, box, null); // debug read-outs nothing fills
+		// The phone's touch controls of each side (on a phone only; player 2 is the AI, so only player 1's are used): the joypad, and the
+		// strong and weak buttons, which take a press and a release.
+		Host.Set(input, "Player1Touch", true);
+		Host.Set(input, "Player2Touch", false);
+		for (int player = 1; player <= 2; player++)
+		{
+			GameObject pad = Child(canvas, "VirtualJoySickController_" + player, null);
+			foreach (string image in new[] { "VirtualJoyPad", "VirtualJoyStick" }) Child(pad, image, null).AddComponent<Image>();
+			GameObject buttons = Child(canvas, "VButton_" + player, null);
+			foreach (var (name, label) in new[] { ("ButtonStrong", "STRONG"), ("ButtonWeak", "WEAK") })
+			{
+				var button = Child(buttons, name, label).AddComponent<VirtualButton>();
+				Menu.Pointer(button.gameObject, button.ButtonDown, button.ButtonUp);
+			}
+		}
 		var ui = canvas.GetComponent<InGameUIManager>();
 		Host.Set(ui, "canvas", canvas.GetComponent<Canvas>());
 		Child(canvas, "PauseButton", "PAUSE", core.OnTapPause);

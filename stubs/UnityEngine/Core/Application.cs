@@ -12,6 +12,7 @@ namespace UnityEngine
 	{
 		internal static bool online = true;
 		internal static bool quitting;
+		internal static bool mobile;
 
 		public static string loadedLevelName { get; internal set; } = "";
 		internal static readonly string assets = Path.Combine(Repo(AppContext.BaseDirectory) ?? ".", "src", "Assets");
@@ -19,7 +20,7 @@ namespace UnityEngine
 		public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "RollSpike");
 		public static string streamingAssetsPath => dataPath + "/StreamingAssets";
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-		public static bool isMobilePlatform => false;
+		public static bool isMobilePlatform => mobile;
 		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability => online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 

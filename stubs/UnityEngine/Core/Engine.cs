@@ -282,6 +282,7 @@ namespace UnityEngine
 			Application.dataPath = Application.assets;
 			Application.online = true;
 			Application.quitting = false;
+			Application.mobile = false;
 			Social.Active = new SocialPlatforms.Local();
 		}
 	}

@@ -111,6 +111,9 @@ namespace UnityEngine
 
 		public static bool Online { get => Application.online; set => Application.online = value; }
 
+		// Application.isMobilePlatform: the game runs as on a phone (touch controls instead of the keyboard).
+		public static bool Mobile { get => Application.mobile; set => Application.mobile = value; }
+
 		// The app ends: OnApplicationQuit.
 		public static void Quit() => Engine.SendAll("OnApplicationQuit");
 

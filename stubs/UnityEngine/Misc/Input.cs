@@ -39,11 +39,12 @@ namespace UnityEngine
 			mouseHeld = isDown;
 		}
 
-		// Finger 0; the touch lasts for the current frame.
+		// Finger 0; the touch lasts for the current frame. On a phone it also moves the mouse and holds its button (simulateMouseWithTouches).
 		internal static void HostTouch(Vector2 position, TouchPhase phase)
 		{
 			touches.Clear();
 			touches.Add(new Touch { fingerId = 0, position = position, phase = phase });
+			if (simulateMouseWithTouches && Application.isMobilePlatform) HostMouse(position, phase != TouchPhase.Ended);
 		}
 
 		// Finger 0 put down (moved, if it is down) or lifted; while down, it stays on the screen in the frames that follow.
