@@ -202,6 +202,7 @@ public class MainMenuTests
 	{
 		var g = RateUs(0);
 		Assert.Contains("MessageField: Enjoying Roll Spike?", g.Screen());
+		Assert.DoesNotContain("TitleBox", g.Screen()); // the question has no title
 		g.Do("click YesButton", "wait 1");
 		Assert.Contains("market://details", g.Do("click RateButton", "wait 1"));
 		Data.GameWinCounts = 6;
