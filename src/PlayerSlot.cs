@@ -1,4 +1,4 @@
-// The two sides of the court; the numbers matter (StandardRuntime casts 1 and 2 to PlayerSlot).
+// The two sides of the court.
 public enum PlayerSlot
 {
 	PLAYER_1 = 1,

@@ -1,4 +1,4 @@
-// Stand-in for the game's Unity scenes: for each scene name the code loads, a builder of the roots it holds (see DESIGN.md).
+// Stand-in for the game's Unity scenes: for each scene name the code loads, a builder of the roots it holds (see README.md).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -6,7 +6,6 @@ public enum AnalyticsGameFlowEvent
 	Round
 }
 
-// Victory and Defeat (as GameSessionStatistics says) are Win and Lose (as StatisticsManager counts); Win and Lose print.
 public enum AnalyticsGameResult
 {
 	Win,

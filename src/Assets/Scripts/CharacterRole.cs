@@ -1,4 +1,3 @@
-// Order tekong, feeder, striker: the AI receives (int)Role.
 public enum CharacterRole
 {
 	TEKONG,

@@ -1,4 +1,3 @@
-// NONE must be 0: InputManager compares a never-assigned field with it.
 public enum InputEvent
 {
 	NONE = 0,

@@ -1,4 +1,3 @@
-// Static (pinned, as the menus say) and Visible (as CoinUISystem tests) are one state.
 public enum CoinBarVisibilityState
 {
 	Dynamic,

@@ -1,4 +1,4 @@
-// Sound names: AudioData keys them as "<enum type>.<name>", so these stay top-level with these exact names.
+// Sound names: AudioData keys them as "<enum type>.<name>".
 public enum BGM
 {
 	MainMenu,

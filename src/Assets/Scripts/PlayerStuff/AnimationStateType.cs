@@ -14,7 +14,7 @@ public enum StandPositionType
 	BAD_POSITION
 }
 
-// Kind of an Animator parameter (GeneralAnimation); shadows System.ValueType, which no script names.
+// Kind of an Animator parameter (GeneralAnimation).
 public enum ValueType
 {
 	NO_VALUE,

@@ -1,5 +1,3 @@
-// The animation tables (AnimationManager, animationController) are keyed by value; the names StandardRuntime
-// asks for at the end are the same values as the table entries.
 public enum AnimationsType
 {
 	NONE,

@@ -1,6 +1,5 @@
 using System;
 
-// Bit flags: CharacterActionDataCollection's AllStates = (GameState)(-2) holds every state but Serve (bit 0).
 [Flags]
 public enum GameState
 {

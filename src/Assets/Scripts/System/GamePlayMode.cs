@@ -1,4 +1,3 @@
-// A normal match is started as INGAME and rewarded as GRAND: one mode.
 public enum GamePlayMode
 {
 	SINGLE_PLAY,

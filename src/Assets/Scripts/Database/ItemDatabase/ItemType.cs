@@ -1,4 +1,4 @@
-// Also the index into GameProgress' per-type lists. Character is PuzzleAnima's name for TeamItem.
+// Also the index into GameProgress' per-type lists.
 public enum ItemType
 {
 	TeamItem = 0,

@@ -1,4 +1,4 @@
-// The inventory's team tab; team previews are drawn at 0.625, as the slot machine and the gallery selection draw them.
+// The inventory's team tab; team previews are drawn at 0.625.
 public class TeamGallery : EffectGallery {
 	protected override ItemType Type { get { return ItemType.TeamItem; } }
 
