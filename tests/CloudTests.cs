@@ -217,7 +217,7 @@ public class CloudTests
 		// Player 1 serves each ball (a tap first, for the hints), until the result board shows.
 		for (int i = 0; i < 80 && !g.Screen().Contains("ResultBoard/imgResult"); i++)
 			g.Do("mouse 10 10", "key Keypad2", "key Keypad2", "wait 0.5", "key Keypad1", "key Keypad1", "wait 3");
-		g.Do("wait 4", "click ClaimButton", "wait 1", "click FBShareButton", "wait 1");
+		g.Do("wait 4", "click ClaimButton", "click DismissButton", "wait 1", "click FBShareButton", "wait 1"); // the reward a loss or a win shows
 		Assert.Contains("FBSharePreview/PostButton: POST", g.Screen());
 		g.Do("set InputField.text What a match!");
 		Assert.Contains("[FB] POST me/photos: {\"id\":\"1\"}", g.Do("click PostButton", "wait 2"));

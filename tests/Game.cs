@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// A fresh engine with its own data folder, driven with the Player's commands.
+// A fresh engine with its own data folder and the same random numbers on every run, driven with the Player's commands.
 public sealed class Game
 {
 	public readonly string Data;
@@ -17,6 +17,7 @@ public sealed class Game
 	{
 		Console.SetOut(Log);
 		Host.Reset();
+		UnityEngine.Random.InitState(1);
 		Data = data ?? Path.Combine(Path.GetTempPath(), "rollspike-tests", Guid.NewGuid().ToString("N"));
 		Host.DataFolder = Data;
 		Host.CloudFolder = null;
@@ -38,4 +39,15 @@ public sealed class Game
 	}
 
 	public string Screen() => string.Join("\n", Host.Screen());
+
+	// Sleeps through the last minute before any of these hours of the day, so that the clock readings that follow (the test's
+	// and the game's) fall on the same side of it.
+	public static void AwayFrom(params int[] hours)
+	{
+		foreach (int hour in hours)
+		{
+			double left = (hour * 3600 - DateTime.Now.TimeOfDay.TotalSeconds + 86400) % 86400;
+			if (left < 60) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(left + 1));
+		}
+	}
 }

@@ -163,6 +163,7 @@ public class MainMenuTests
 	[Fact]
 	public void TheDailyRewardIsGivenOncePerTimeWindow()
 	{
+		Game.AwayFrom(7, 19); // the windows start at 07:00 and 19:00
 		var g = new Game();
 		g.Do("wait 1", "call MainMenuScript.OnTouchToPlay", "wait 3");
 		Assert.Contains("quantityText: 1,000 COINS", g.Screen());

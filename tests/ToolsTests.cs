@@ -187,6 +187,7 @@ public class ToolsTests
 	[Fact]
 	public void NotificationsCancelThenScheduleTheThreeReminders()
 	{
+		Game.AwayFrom(0);
 		var g = Empty();
 		string log = g.Do("add GameNotification", "call GameNotification.CheckNotification", "call GameNotification.CheckNotification");
 		Assert.Contains("[EtceteraAndroid] cancelled 3 notification(s)", log);

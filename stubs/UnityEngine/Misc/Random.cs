@@ -5,6 +5,8 @@ namespace UnityEngine
 	{
 		internal static System.Random Source = new System.Random();
 
+		public static void InitState(int seed) { Source = new System.Random(seed); }
+
 		// 0..1, both ends included.
 		public static float value { get { return Source.Next(0x1000001) / (float)0x1000000; } }
 
