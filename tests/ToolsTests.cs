@@ -110,13 +110,18 @@ public class ToolsTests
 	{
 		var g = Empty();
 		string assets = CopyOfAssets();
-		string log = g.Do("add TestUnlockSystem", "key A", "key Q", "key E");
-		var progress = GameDataManager.Instance.GameProgress.ItemProgress;
-		Assert.Equal(1, progress[(int)ItemType.TeamItem]["T1"]);
-		Assert.Equal(511, progress[(int)ItemType.TeamItem]["T2"]);
-		Assert.Equal(255, progress[(int)ItemType.EffectItem]["E3"]);
+		// The team lines of the counts that F prints: unlocked items and pieces.
+		Func<string, string[]> teams = text => text.Split('\n').Where(l => l.Contains("Team: ") && l.Contains('/')).ToArray();
+		string log = g.Do("add TestUnlockSystem", "key A", "key F");
 		Assert.Equal(500, log.Split('\n').Count(l => l.Contains("[UnlockSystem] Lucky draw:")));
-		Assert.Contains("T1, 1; Pieces: 1, 0, 0, 0, 0, 0, 0, 0, 0", File.ReadAllText(Path.Combine(assets, "StreamingAssets", "DrawReportSummary.txt")));
+		string[] drawn = teams(log);
+		// T1 and T2 are unlocked by default: Q's pieces of them change neither their progress nor the counts.
+		Assert.Equal(drawn, teams(g.Do("key Q", "key F", "key E")));
+		var progress = GameDataManager.Instance.GameProgress.ItemProgress;
+		Assert.Equal(0, progress[(int)ItemType.TeamItem]["T1"]);
+		Assert.Equal(0, progress[(int)ItemType.TeamItem]["T2"]);
+		Assert.Equal(255, progress[(int)ItemType.EffectItem]["E3"]);
+		Assert.Contains("E3, 255; Pieces: 1, 1, 1, 1, 1, 1, 1, 1, 0", File.ReadAllText(Path.Combine(assets, "StreamingAssets", "DrawReportSummary.txt")));
 		log = g.Do("key G", "key F");
 		Assert.Contains("Items: 0/0", log);
 		Assert.Equal(0, PlayerPrefs.GetInt("GameProgressVersion", -1));

@@ -81,7 +81,7 @@ public class UnlockSystem : MonoBehaviour {
 		if (type == ItemType.CoinItem || !ItemData.CheckValidPiece(pieceIndex)) {
 			return false;
 		}
-		var bits = Progress.ItemProgress[(int) type][itemID];
+		var bits = itemDatabase.GetItem(type, itemID).ItemProgress;
 		var unlocked = bits | (1 << pieceIndex);
 		if (unlocked == bits) {
 			return false;
