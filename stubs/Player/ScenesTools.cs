@@ -25,6 +25,7 @@ public static partial class Scenes
 		["DrawInputRect"] = DrawInputRect,
 		["ChangePicture"] = () => Pictures<ChangePicture>("PictureList"),
 		["LightBulbAnimation"] = () => Pictures<LightBulbAnimation>("LightBulbList"),
+		["TestScriptCameraSwitcher"] = CameraSwitcher,
 	};
 
 	// The tutorial pages, which the UI controller slides in and out (the slide sits on the content page), and the scene's audio.
@@ -114,6 +115,14 @@ public static partial class Scenes
 		camera.transform.position = new Vector3(0f, 0f, -10f);
 		var rect = Host.Root("DrawInputRect", typeof(DrawInputRect)).GetComponent<DrawInputRect>();
 		Put<Canvas>(rect, "canvas", rect.gameObject).worldCamera = camera;
+	}
+
+	// The match it switches cameras in: GameScene's roots. No menu chose a match, so GameCore takes the tutorial's (T1 against T2 in S1).
+	static void CameraSwitcher()
+	{
+		GameDataManager.Instance.GameData.GamePlayMode = GamePlayMode.TUTORIAL;
+		GameScene();
+		Host.Root("TestScriptCameraSwitcher", typeof(TestScriptCameraSwitcher));
 	}
 
 	static void Pictures<T>(string field) where T : Component
