@@ -244,6 +244,20 @@ public class MatchTests
 		Assert.Equal("SERVE", Shown(g, "imgLeadMarkerTop"));
 	}
 
+	// A serve kicked late from the back of the court flies flat into the net (at z = 0, below its top): a point for the other side.
+	[Fact]
+	public void ABadlyTimedStrikeMeetsTheNetAndLosesThePoint()
+	{
+		var g = Match(1);
+		var hits = new List<Vector3>();
+		Object.FindObjectOfType<BallController>().OnCollision += (s, e) => hits.Add(e.HitPosition);
+		Until(() => Turn == PlayerSlot.PLAYER_1 && (bool)F(F(Core, "runtime"), "isGameReady") && !(bool)F(Core, "isStageLocked"));
+		g.Do("key Keypad2", "key Keypad2", "wait 0.9", "key Keypad1", "key Keypad1", "wait 3");
+		Assert.InRange(hits[0].z, -0.2f, 0f);
+		Assert.InRange(hits[0].y, 0f, 1.52f);
+		Assert.Equal("0-0 0-1", Score(g));
+	}
+
 	// Five points win a match and its winner serves first in the next; the game goes to whoever wins most of its matches.
 	[Fact]
 	public void FivePointsWinAMatchAndTwoMatchesOfThreeTheGame()

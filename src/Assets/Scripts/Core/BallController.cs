@@ -28,7 +28,7 @@ public class BallController : MonoBehaviour
 	private Vector2 strikeFastTime = new Vector2(0.9f, 0.6f);
 	[SerializeField]
 	private Vector2 strikeSlowTime = new Vector2(1.4f, 1f);
-	// Strikes that cross the net pass at least this high over the net line.
+	// Well-timed strikes that cross the net pass at least this high over the net line.
 	[SerializeField]
 	private float netHeight = 1.55f;
 
@@ -87,7 +87,8 @@ public class BallController : MonoBehaviour
 		if (curve == CurveType.StrikeFast || curve == CurveType.StrikeSlow)
 		{
 			Vector2 times = curve == CurveType.StrikeFast ? strikeFastTime : strikeSlowTime;
-			float time = Mathf.Max(Mathf.Lerp(times.x, times.y, power / 5f), NetClearanceTime(from, to));
+			// A worse timing sends it flatter (a shorter flight to the same point), so that it can meet the net.
+			float time = Mathf.Max(Mathf.Lerp(times.x, times.y, power / 5f), NetClearanceTime(from, to)) * (1f - TimingError(rating));
 			trajectory = TrajectoryFactory.CreateParabolicExplicitTargetVariableTime(projectile, from, to, time);
 		}
 		else
@@ -107,9 +108,14 @@ public class BallController : MonoBehaviour
 	// A worse timing sends the ball further from where it was aimed.
 	private Vector3 Scatter(Vector3 target, ActionRating rating)
 	{
-		float error = rating == ActionRating.Good ? 0.2f : rating == ActionRating.Fair ? 0.4f : rating == ActionRating.Bad ? 0.7f : 0f;
 		float angle = UnityEngine.Random.Range(0f, 2f * Mathf.PI);
-		return target + new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle)) * error * UnityEngine.Random.value;
+		return target + new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle)) * TimingError(rating) * UnityEngine.Random.value;
+	}
+
+	// How far a timing misses: at most this many metres off the aim, and this share of the strike's flight time.
+	private float TimingError(ActionRating rating)
+	{
+		return rating == ActionRating.Good ? 0.2f : rating == ActionRating.Fair ? 0.4f : rating == ActionRating.Bad ? 0.7f : 0f;
 	}
 
 	// The shortest flight time for which a parabola from -> to clears the net (the grid's centre line).
