@@ -530,6 +530,11 @@ public class GameCore : MonoBehaviour
 		return BASE_COINS_PER_MATCH + ((matchCount - 1) * ADDITIONAL_COINS_PER_MATCH);
 	}
 
+	public void SwitchCamera(GameCameraManager gameCameraManager)
+	{
+		runtime.SwitchCamera (this.gameCameraManager = gameCameraManager);
+	}
+
 	public void OnTapPause()
 	{
 		PauseInternal ();

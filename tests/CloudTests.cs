@@ -133,6 +133,8 @@ public class CloudTests
 		Assert.Contains("conflictDialog/localCoin: 5000", b.Screen());
 		Assert.Contains("conflictDialog/remoteCoin: 1000", b.Screen());
 		Assert.Contains("conflictDialog/remoteItems: 0/19", b.Screen());
+		b.Do("key Escape", "wait 1"); // only an answer closes it
+		Assert.Contains("conflictDialog/remoteCoin: 1000", b.Screen());
 		b.Do("click CloudButton", "wait 1");
 		Assert.Contains("MessageField: This action will overwrite your current game progress!", b.Screen());
 		b.Do("click NoButton", "wait 1"); // asked again
@@ -230,5 +232,7 @@ public class CloudTests
 		g.Do("net off", "click FBShareButton", "wait 1", "click PostButton", "wait 1");
 		Assert.Contains("Title: Connection Error", g.Screen());
 		Assert.False(File.Exists(Path.Combine(social, "2.png")));
+		g.Do("key Escape", "wait 1");
+		Assert.DoesNotContain("Connection Error", g.Screen());
 	}
 }

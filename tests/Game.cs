@@ -13,7 +13,8 @@ public sealed class Game
 	// Everything printed since the game started: the log and the commands' output.
 	public readonly StringWriter Log = new StringWriter();
 
-	public Game(string scene = "Startup", string data = null)
+	// before: what the test sets up once the data folder is set, before the scene starts.
+	public Game(string scene = "Startup", string data = null, Action before = null)
 	{
 		Console.SetOut(Log);
 		Host.Reset();
@@ -23,6 +24,7 @@ public sealed class Game
 		Host.CloudFolder = null;
 		Host.SocialFolder = null;
 		Host.SetScenes(Scenes.Table);
+		before?.Invoke();
 		Host.LoadScene(scene);
 	}
 

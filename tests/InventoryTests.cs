@@ -13,9 +13,7 @@ public class InventoryTests
 	// InventoryScene opened on a page as the main menu's buttons open it, with these coins.
 	static Game Open(MenuPage page, int coins)
 	{
-		var g = new Game("InventoryScene");
-		GameDataManager.Instance.GameData.CurrentMenuPage = page;
-		Progress.Coins = coins;
+		var g = new Game("InventoryScene", null, () => { GameDataManager.Instance.GameData.CurrentMenuPage = page; Progress.Coins = coins; });
 		g.Do("wait 1.5");
 		return g;
 	}
@@ -68,10 +66,12 @@ public class InventoryTests
 	[Fact]
 	public void TheGalleriesListTheLockedItemsOfEachTypeWithTheirPieces()
 	{
-		var g = new Game("InventoryScene");
-		GameDataManager.Instance.GameData.CurrentMenuPage = MenuPage.INVENTORY_MENU;
-		Progress.ItemProgress[0]["T3"] = 0b101; // Malaysia: pieces 0 and 2
-		Progress.ItemProgress[0]["T8"] = 511; // Myanmar: complete
+		var g = new Game("InventoryScene", null, () =>
+		{
+			GameDataManager.Instance.GameData.CurrentMenuPage = MenuPage.INVENTORY_MENU;
+			Progress.ItemProgress[0]["T3"] = 0b101; // Malaysia: pieces 0 and 2
+			Progress.ItemProgress[0]["T8"] = 511; // Myanmar: complete
+		});
 		g.Do("wait 1.5");
 		string screen = g.Screen();
 		Assert.Contains("/Slots/3/UiTemplate(Clone)/Child1/Child0: Malaysia", screen); // the first team not unlocked by default
@@ -116,10 +116,12 @@ public class InventoryTests
 	[Fact]
 	public void PricesFollowTheLockedPiecesAndTheLastPieceCompletesTheItem()
 	{
-		var g = new Game("InventoryScene");
-		GameDataManager.Instance.GameData.CurrentMenuPage = MenuPage.INVENTORY_MENU;
-		Progress.Coins = 46000;
-		Progress.ItemProgress[0]["T8"] = 510; // Myanmar lacks piece 0
+		var g = new Game("InventoryScene", null, () =>
+		{
+			GameDataManager.Instance.GameData.CurrentMenuPage = MenuPage.INVENTORY_MENU;
+			Progress.Coins = 46000;
+			Progress.ItemProgress[0]["T8"] = 510; // Myanmar lacks piece 0
+		});
 		g.Do("wait 1.5", "click OpenPuzzle/NextButton", "wait 2");
 		string screen = g.Screen();
 		Assert.Contains("PurchaseButton3/Price: 36000", screen); // no piece yet: one piece or the full set

@@ -138,7 +138,10 @@ public class MainMenuTests
 		var g = Menu();
 		g.Do("click SettingButton", "wait 1");
 		Assert.Contains("SettingPage/CreditsButton: CREDITS", g.Screen());
-		g.Do("click MusicOff", "key Escape", "wait 1");
+		g.Do("click MusicOff");
+		const string chosen = "musicControl/MusicOff/activeState: CHOSEN\nSettingPage/sfxControl/SoundOn: SOUND ON\nSettingPage/sfxControl/SoundOn/activeState: CHOSEN";
+		Assert.Contains(chosen, g.Screen());
+		g.Do("key Escape", "wait 1");
 		Assert.False(GameDataManager.Instance.GameConfig.BGMOn);
 		Assert.DoesNotContain("SettingPage", g.Screen());
 		Assert.Contains("achievements shown", g.Do("click AchievementButton"));
@@ -148,6 +151,9 @@ public class MainMenuTests
 		Assert.Contains("SettingPage/CreditsButton", g.Screen());
 		g.Do("click LuckyDrawButton", "wait 5");
 		Assert.Equal(("InventoryScene", MenuPage.SLOT_MECHINE), (Application.loadedLevelName, Data.CurrentMenuPage));
+		g = new Game(data: g.Data); // the next run shows the same choice
+		g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click DoneButton", "wait 1", "click SettingButton", "wait 1");
+		Assert.Contains(chosen, g.Screen());
 		g = Menu();
 		g.Do("click InventoryButton", "wait 5");
 		Assert.Equal(("InventoryScene", MenuPage.INVENTORY_MENU), (Application.loadedLevelName, Data.CurrentMenuPage));

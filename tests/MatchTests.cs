@@ -123,6 +123,8 @@ public class MatchTests
 	public void PlayerOneServesReceivesAndAttacksWithTheKeyboard()
 	{
 		var g = Match(1);
+		Assert.DoesNotContain("VButton_", g.Screen()); // the phone's buttons are hidden
+		Assert.Null(GameObject.Find("InGameCanvas/VirtualJoySickController_1"));
 		string log = "";
 		while (!Over(g) && !(log.Contains("FirstRetrieveSuccessCount") && log.Contains("ShootSuccessCount") && log.Contains("NetBlockCount"))) log += Step(g, true);
 		Assert.Contains("action=ServeSuccessCount", log);
@@ -138,6 +140,7 @@ public class MatchTests
 		var g = Match(1, true);
 		Transform player = Object.FindObjectOfType<CharacterManager>().GetMainCharacter(PlayerSlot.PLAYER_1).transform;
 		Until(() => !(bool)F(Core, "isStageLocked"));
+		Assert.Contains("InGameCanvas/VButton_1/ButtonStrong: STRONG", g.Screen());
 		Assert.Contains("action=ServeSuccessCount", g.Do("click ButtonWeak down", "click ButtonWeak up", "wait 0.5", "click ButtonStrong down", "click ButtonStrong up", "wait 0.5"));
 		Until(() => Turn == PlayerSlot.PLAYER_2 && Object.FindObjectOfType<InputManager>().TurnOnInput); // the ball is over the net: player 1 may move
 		Vector3 start = player.position;

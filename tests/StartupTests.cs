@@ -30,7 +30,10 @@ public class StartupTests
 		Assert.True(AdManager.Instance.HasCachedAd(AdType.Interstitial));
 		Assert.NotNull(GameObject.Find("_AudioManager/Master/Group: BGM"));
 		Assert.Equal("Startup", Application.loadedLevelName);
-		g.Do("wait 0.2");
+		// The menu has started before the next command: its hidden pages take no click.
+		log = g.Do("wait 0.1", "click PlayButton");
+		Assert.Contains("No clickable button PlayButton", log);
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 

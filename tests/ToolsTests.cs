@@ -171,6 +171,20 @@ public class ToolsTests
 		Assert.Contains("= (484.1, 266.5, 10.0)", log);
 		Assert.Contains("successfully posted and shared screenshot!", log);
 		Assert.True(File.Exists(Path.Combine(Host.SocialFolder, "1.png")));
+		// Each of the camera switcher's buttons makes its variation the one camera shown, and the match's.
+		var runtime = typeof(GameCore).GetField("runtime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		var match = typeof(GameRuntime).GetField("gameCameraManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		Func<string> cameras = () => string.Join(", ", UnityEngine.Object.FindObjectsOfType<Camera>().Select(c => c.transform.parent?.name ?? c.name))
+			+ " / " + ((GameCameraManager)match.GetValue(runtime.GetValue(Find<GameCore>()))).name;
+		log += g.Do("add TestScriptCameraSwitcher", "wait 1");
+		Assert.Equal("Main Camera, Back (FOV: 30) / Back (FOV: 30)", cameras());
+		g.Do("mouse 1100 600");
+		Assert.Equal("Main Camera, Top (FOV: 50) / Top (FOV: 50)", cameras());
+		log += g.Do("mouse 1100 544", "wait 1");
+		Assert.Equal("Main Camera, Back (FOV: 50) / Back (FOV: 50)", cameras());
+		g.Do("mouse 1100 660");
+		Assert.Equal("Main Camera, Back (FOV: 30) / Back (FOV: 30)", cameras());
+		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]

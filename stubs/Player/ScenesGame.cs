@@ -45,6 +45,8 @@ public static partial class Scenes
 			GameObject pad = Child(canvas, "VirtualJoySickController_" + player, null);
 			foreach (string image in new[] { "VirtualJoyPad", "VirtualJoyStick" }) Child(pad, image, null).AddComponent<Image>();
 			GameObject buttons = Child(canvas, "VButton_" + player, null);
+			Host.Set(input, "joyStickControllerPlayer" + player, pad);
+			Host.Set(input, "vButtonPlayer" + player, buttons);
 			foreach (var (name, label) in new[] { ("ButtonStrong", "STRONG"), ("ButtonWeak", "WEAK") })
 			{
 				var button = Child(buttons, name, label).AddComponent<VirtualButton>();
@@ -73,6 +75,11 @@ public static partial class Scenes
 		Host.Set(board, "sharePreview", preview.AddComponent<FBSharePreview>());
 		Child(preview, "PostButton", "POST", board.OnTapFBShare);
 		Child(preview, "CancelButton", "CANCEL", preview.GetComponent<FBSharePreview>().OnTapDismissButton);
+		// The post's connecting dialog, which the back button does not dismiss (as CloudSaveUISystem's).
+		var connecting = Menu.Put<ConnectingDialogManager>(board, "connectingDialogManager", canvas);
+		GameObject loading = Menu.Put<ConnectingDialog>(connecting, "loadingDialog", connecting.gameObject).gameObject;
+		loading.AddComponent<Text>().text = "Connecting...";
+		Host.Set(loading.GetComponent<ConnectingDialog>(), "allowBackNavigationDimissal", false);
 
 		GameObject pause = Child(canvas, "PauseMenu", "PAUSED");
 		var menu = pause.AddComponent<PauseMenu>();

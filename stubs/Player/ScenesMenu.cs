@@ -85,6 +85,9 @@ public static partial class Scenes
 				GameObject b = Button(panel.gameObject, name + state, (name + " " + state).ToUpper(), null);
 				var toggle = b.AddComponent<ToggleButton>();
 				b.GetComponent<Button>().onClick.AddListener(toggle.OnTap);
+				// Which of the two is chosen.
+				Put<GameObject>(toggle, "activeState", b).AddComponent<Text>().text = "CHOSEN";
+				Put<GameObject>(toggle, "inactiveState", b).AddComponent<Text>().text = "-";
 				Host.Set(panel, side, toggle);
 			}
 		}

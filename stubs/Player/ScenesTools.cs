@@ -122,12 +122,26 @@ public static partial class Scenes
 		Put<Canvas>(rect, "canvas", rect.gameObject).worldCamera = camera;
 	}
 
-	// The match it switches cameras in: GameScene's roots. No menu chose a match, so GameCore takes the tutorial's (T1 against T2 in S1).
+	// The match it switches cameras in: GameScene's roots, with the three camera variations that its buttons name in place of the
+	// scene's camera, behind or above the court. No menu chose a match, so GameCore takes the tutorial's (T1 against T2 in S1).
 	static void CameraSwitcher()
 	{
 		GameDataManager.Instance.GameData.GamePlayMode = GamePlayMode.TUTORIAL;
 		GameScene();
-		Host.Root("TestScriptCameraSwitcher", typeof(TestScriptCameraSwitcher));
+		UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectsOfType<Camera>().Last().gameObject);
+		UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectsOfType<GameCameraManager>().Last().gameObject);
+		var switcher = Host.Root("TestScriptCameraSwitcher", typeof(TestScriptCameraSwitcher)).GetComponent<TestScriptCameraSwitcher>();
+		var variations = new List<GameCameraManager>();
+		foreach (var (view, fov, height, angle) in new[] { ("Back", 30f, 6f, 20f), ("Top", 50f, 20f, 70f), ("Back", 50f, 6f, 20f) })
+		{
+			var rig = Host.Root(view + " (FOV: " + fov + ")", typeof(GameCameraManager), typeof(CameraFading)).GetComponent<GameCameraManager>();
+			rig.GameCamera = Add(rig.gameObject, "Camera", typeof(Camera)).GetComponent<Camera>();
+			rig.GameCamera.fieldOfView = fov;
+			rig.GameCamera.transform.position = new Vector3(0f, height, -16f);
+			rig.GameCamera.transform.rotation = Quaternion.Euler(angle, 0f, 0f);
+			variations.Add(rig);
+		}
+		Host.Set(switcher, "variations", variations);
 	}
 
 	static void Pictures<T>(string field) where T : Component

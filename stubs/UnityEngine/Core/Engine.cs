@@ -165,18 +165,7 @@ namespace UnityEngine
 		{
 			Time.Advance();
 			WWW.Settle();
-			// Start, also for behaviours that a Start creates: all have started before any Update.
-			MonoBehaviour[] all = Behaviours();
-			for (bool any = true; any; all = any ? Behaviours() : all)
-			{
-				any = false;
-				foreach (MonoBehaviour mb in all)
-					if (!mb.started && Ready(mb))
-					{
-						mb.started = any = true;
-						Send(mb, "Start");
-					}
-			}
+			MonoBehaviour[] all = StartAll();
 			foreach (MonoBehaviour mb in all) if (mb.started && Ready(mb)) Send(mb, "Update");
 			RunCoroutines();
 			foreach (MonoBehaviour mb in all) if (mb.started && Ready(mb)) Send(mb, "LateUpdate");
@@ -208,6 +197,23 @@ namespace UnityEngine
 			Input.NextFrame();
 		}
 
+		// Start, also for behaviours that a Start creates: all have started before any Update or input.
+		static MonoBehaviour[] StartAll()
+		{
+			MonoBehaviour[] all = Behaviours();
+			for (bool any = true; any; all = any ? Behaviours() : all)
+			{
+				any = false;
+				foreach (MonoBehaviour mb in all)
+					if (!mb.started && Ready(mb))
+					{
+						mb.started = any = true;
+						Send(mb, "Start");
+					}
+			}
+			return all;
+		}
+
 		static void RunCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToArray()) c.Resume();
@@ -234,6 +240,7 @@ namespace UnityEngine
 			Build(build);
 			int index = scenes.Keys.ToList().IndexOf(name);
 			foreach (MonoBehaviour mb in survivors) if (mb.awake && !mb.destroyed && mb.gameObject.activeInHierarchy) Send(mb, "OnLevelWasLoaded", index);
+			StartAll();
 		}
 
 		// Runs a scene builder: the roots it makes are wired as the editor's loader would, then woken.

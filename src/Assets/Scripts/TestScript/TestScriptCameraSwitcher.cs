@@ -24,5 +24,8 @@ public class TestScriptCameraSwitcher : MonoBehaviour {
 
 	void SwitchCamera(int index)
 	{
+		for (int i = 0; i < variations.Count; i++)
+			variations[i].gameObject.SetActive(i == index);
+		gameCore.SwitchCamera(variations[index]);
     }
 }
