@@ -10,9 +10,9 @@ public class MainMenuTests
 	static GameProgress Progress => GameDataManager.Instance.GameProgress;
 
 	// Startup, then touch to play; a new player's daily reward is dismissed.
-	static Game Menu()
+	static Game Menu(string data = null)
 	{
-		var g = new Game();
+		var g = new Game(data: data);
 		g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click DoneButton", "wait 1");
 		return g;
 	}
@@ -151,8 +151,8 @@ public class MainMenuTests
 		Assert.Contains("SettingPage/CreditsButton", g.Screen());
 		g.Do("click LuckyDrawButton", "wait 5");
 		Assert.Equal(("InventoryScene", MenuPage.SLOT_MECHINE), (Application.loadedLevelName, Data.CurrentMenuPage));
-		g = new Game(data: g.Data); // the next run shows the same choice
-		g.Do("wait 1.5", "click TouchToPlay", "wait 3", "click DoneButton", "wait 1", "click SettingButton", "wait 1");
+		g = Menu(g.Data); // the next run shows the same choice
+		g.Do("click SettingButton", "wait 1");
 		Assert.Contains(chosen, g.Screen());
 		g = Menu();
 		g.Do("click InventoryButton", "wait 5");

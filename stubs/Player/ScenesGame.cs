@@ -77,9 +77,9 @@ public static partial class Scenes
 		Child(preview, "CancelButton", "CANCEL", preview.GetComponent<FBSharePreview>().OnTapDismissButton);
 		// The post's connecting dialog, which the back button does not dismiss (as CloudSaveUISystem's).
 		var connecting = Menu.Put<ConnectingDialogManager>(board, "connectingDialogManager", canvas);
-		GameObject loading = Menu.Put<ConnectingDialog>(connecting, "loadingDialog", connecting.gameObject).gameObject;
-		loading.AddComponent<Text>().text = "Connecting...";
-		Host.Set(loading.GetComponent<ConnectingDialog>(), "allowBackNavigationDimissal", false);
+		var loading = Menu.Put<ConnectingDialog>(connecting, "loadingDialog", connecting.gameObject);
+		loading.gameObject.AddComponent<Text>().text = "Connecting...";
+		Host.Set(loading, "allowBackNavigationDimissal", false);
 
 		GameObject pause = Child(canvas, "PauseMenu", "PAUSED");
 		var menu = pause.AddComponent<PauseMenu>();
