@@ -246,6 +246,6 @@ public class TrajectoryObstacleVerticalQuad : TrajectoryObstacle {
 	 * @return true if the point is upon the plane.
 	 **/
 	private bool IsPointOnPlane ( Vector3 normal, Vector3 pointOnPlane, Vector3 pointToCheck ) {
-		return Vector3.Dot( normal, pointToCheck - pointOnPlane ) == 0;
+		return Mathf.Abs( Vector3.Dot( normal, pointToCheck - pointOnPlane ) ) <= .001f;
 	}
 }

@@ -58,7 +58,7 @@ public class TrajectoryObstacleGround :  TrajectoryObstacle {
 	 **/
 	override public bool WillCollideParabolic( ProjectileVO pVO, Vector3 velocityComponent, Vector3 startPoint, Vector3 endPoint, float timeOfFlight, out TrajectoryHitVO vo ) {
 		vo = new TrajectoryHitVO( forward, endPoint, this, timeOfFlight );
-		return endPoint.y <= transform.position.y + pVO.Radius;
+		return endPoint.y <= transform.position.y + pVO.Radius && IsPointOverGround( endPoint );
 	}
 	
 	/**
@@ -74,7 +74,7 @@ public class TrajectoryObstacleGround :  TrajectoryObstacle {
 	 **/
 	override public bool WillCollideLinear( ProjectileVO pVO, Vector3 velocityComponent, Vector3 startPoint, Vector3 endPoint, float timeOfFlight, out TrajectoryHitVO vo ) {
 		vo = new TrajectoryHitVO( forward, endPoint, this, timeOfFlight );
-		return endPoint.y <= transform.position.y + pVO.Radius;
+		return endPoint.y <= transform.position.y + pVO.Radius && IsPointOverGround( endPoint );
 	}
 	
 	/*--------------------------------------------------------
@@ -146,5 +146,21 @@ public class TrajectoryObstacleGround :  TrajectoryObstacle {
 		Vector3 b = Vector3.Cross(p-b0, b1-b0);
 		
 		return Vector3.Dot(a, b) < 0;
+	}
+
+	/**
+	 * Verifies that the given point lies over the ground plane: anywhere for an infinite ground, else within its width and height around its position.
+	 *
+	 * @param p The point in question.
+	 * 
+	 * @return True if the point lies over the ground plane.
+	 **/
+	private bool IsPointOverGround(Vector3 p) {
+		if(!isFinite) return true;
+		Vector3 c = transform.position;
+		Vector3 w = right * width * .5f;
+		Vector3 h = Vector3.Cross(right, forward) * height * .5f;
+		p.y = c.y;
+		return IsPointWithinLines(c - w - h, c - w + h, c + w - h, c + w + h, p) && IsPointWithinLines(c - h - w, c - h + w, c + h - w, c + h + w, p);
 	}
 }

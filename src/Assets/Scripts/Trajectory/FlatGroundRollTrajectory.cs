@@ -49,7 +49,7 @@ public class FlatGroundRollTrajectory : Trajectory
 
     public override float GetTimeAtHeight(float height, bool returnLatest)
     {
-        return vO.groundY + vO.projectileVo.Radius;
+        return returnLatest ? vO.timeOfFlight : 0f;
     }
 
     public override Vector3 GetForwardVectorAtTime(float time)

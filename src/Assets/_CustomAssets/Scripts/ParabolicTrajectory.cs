@@ -114,7 +114,7 @@ public class ParabolicTrajectory : Trajectory
             }
             else
             {
-                float tempTime = time - atanV0kR;
+                float tempTime = time;
                 float tempPower = (g * tempTime) / k;
                 float tempEx = Mathf.Exp(-2 * tempPower);
                 float arcTan = (1 - tempEx) / (1 + tempEx);
@@ -267,6 +267,8 @@ public class ParabolicTrajectory : Trajectory
                 float tempEx = Mathf.Exp(-2 * tempPower);
                 float arcTan = (1 - tempEx) / (1 + tempEx);
                 float yVelocity = k * ((vO.verticalComponentAtPeak / k) - arcTan) / (1 - (vO.verticalComponentAtPeak / k) * arcTan);
+                if (TimeOfFlight <= vO.timeToReachApex)
+                    yVelocity = k * ((velocityComponent.y - k * Mathf.Tan((TimeOfFlight * g) / k)) / (k + velocityComponent.y * Mathf.Tan((TimeOfFlight * g) / k)));
 
                 return new Vector3(xVelocity, yVelocity, zVelocity);
             }
@@ -337,7 +339,7 @@ public class ParabolicTrajectory : Trajectory
             powE = Mathf.Exp(logTemp);
             vy = (velocityComponent.y - k * powE) / (velocityComponent.y * powE + k);
             atanVy = (k / g) * Mathf.Atan(vy);
-            atanVyPosPi = (k / g) * Mathf.Atan(vy + Mathf.PI);
+            atanVyPosPi = (k / g) * (Mathf.Atan(vy) + Mathf.PI);
 
             if (atanVy < 0 || atanVy > vO.timeToReachApex)
             {

@@ -254,7 +254,7 @@ public abstract class Trajectory : System.IDisposable
         get
         {
             float selfTime = this.TimeOfFlight;
-            return extensionTrajectory == null ? selfTime : selfTime + extensionTrajectory.TimeOfFlight;
+            return extensionTrajectory == null ? selfTime : selfTime + extensionTrajectory.TotalTimeOfFlight;
         }
     }
 

@@ -168,7 +168,7 @@ public class TrajectoryFactory {
         }
 
         TrajectoryVO trajectDataVo = new TrajectoryVO(projectileVo, startPoint, ep, velocityComponent,
-            timeOfFlight, deltaTotal, height, timeOfFlight/2, 0f, groundY, false);
+            timeOfFlight, deltaTotal, height, timeOfFlightA, 0f, groundY, false);
 
         return new ParabolicTrajectory(trajectDataVo, hitVo, triggerHitVos);
     }
@@ -377,7 +377,7 @@ public class TrajectoryFactory {
 
                 // four solutions
                 for (int i = 0; i < 4; ++i) {
-                    float zSquared = i < 1 ? c3_sq9 - c3_sq10 : c3_sq9 + c3_sq10;
+                    float zSquared = i < 2 ? c3_sq9 - c3_sq10 : c3_sq9 + c3_sq10;
                     float d = 0f;
 
                     if (zSquared < 0f) {
@@ -485,7 +485,7 @@ public class TrajectoryFactory {
                                                         timeOfFlight, 
                                                         deltaTotal, 
                                                         peakHeight, 
-                                                        timeOfFlight/2, 
+                                                        Mathf.Max(0f, yFormula)/gravity, 
                                                         timeOfFlightUp, 
                                                         groundY, 
                                                         hasAirResistance), 
@@ -835,7 +835,7 @@ public class TrajectoryFactory {
         velocityComponent.y = 0;
         float velocityXz = Mathf.Sqrt(velocityComponent.x*velocityComponent.x + velocityComponent.z*velocityComponent.z);
 
-        float friction = projectileVo.Friction + (1 - (projectileVo.Drag/projectileVo.Mass));
+        float friction = projectileVo.Friction + projectileVo.Drag/projectileVo.Mass;
         float timeUp = velocityXz/(friction*gravity);
         float deltaXz = velocityXz*timeUp - 0.5f*friction*gravity*timeUp*timeUp;
         Vector3 endPoint = new Vector3(startPoint.x + normalizedLaunchDirection.x*deltaXz,
