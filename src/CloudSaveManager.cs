@@ -86,13 +86,13 @@ public class CloudSaveManager : MonoBehaviour
 				gameData.GameProgress.FirstStartPlay = gameProgress.GetBoolean("FirstStartPlay");
 				gameData.GameProgress.LastModifiedTimestamp = gameProgress.GetString("LastModifiedTimestamp");
 				gameData.GameProgress.CreatedTimestamp = gameProgress.GetString("CreatedTimestamp");
-				gameData.GameProgress.UnlockPiecesCount = gameProgress.GetArray("UnlockPiecesCount").Select(o => (int)o.Number).ToArray();
-				gameData.GameProgress.UnlockItemsCount = gameProgress.GetArray("UnlockItemsCount").Select(o => (int)o.Number).ToArray();
-				gameData.GameProgress.TotalItemsCount = gameProgress.GetArray("TotalItemsCount").Select(o => (int)o.Number).ToArray();
+				gameData.GameProgress.UnlockPiecesCount = gameProgress.GetArray("UnlockPiecesCount")?.Select(o => (int)o.Number).ToArray() ?? gameData.GameProgress.UnlockPiecesCount;
+				gameData.GameProgress.UnlockItemsCount = gameProgress.GetArray("UnlockItemsCount")?.Select(o => (int)o.Number).ToArray() ?? gameData.GameProgress.UnlockItemsCount;
+				gameData.GameProgress.TotalItemsCount = gameProgress.GetArray("TotalItemsCount")?.Select(o => (int)o.Number).ToArray() ?? gameData.GameProgress.TotalItemsCount;
 
 				JSONArray arr = gameProgress.GetArray("ItemProgress");
 
-				for(int i = 0; i < Mathf.Min(gameData.GameProgress.ItemProgress.Count, arr.Length); i++)
+				for(int i = 0; arr != null && i < Mathf.Min(gameData.GameProgress.ItemProgress.Count, arr.Length); i++)
 				{
 					JSONObject obj = arr[i].Obj;
 
@@ -302,6 +302,12 @@ public class CloudSaveManager : MonoBehaviour
 		if(original.VersionCode < other.VersionCode)
 		{
 			conflictStatus = ConflictStatus.VERSION_MISMATCH;
+			conflict = true;
+		}
+		else if(!string.IsNullOrEmpty(original.GameProgress.OwnerID) && !string.IsNullOrEmpty(other.GameProgress.OwnerID) &&
+			original.GameProgress.OwnerID != other.GameProgress.OwnerID)
+		{
+			conflictStatus = ConflictStatus.WRONG_OWNERSHIP;
 			conflict = true;
 		}
 		else if(original.GameProgress.Coins != other.GameProgress.Coins)

@@ -51,7 +51,7 @@ public class GameSessionStatistics
 	{
 		hasSessionStarted = true;
 		hasSessionEnded = false;
-		sessionStartTime = 0f;
+		sessionStartTime = sessionCurrentTime;
 	}
 
 	public void EndSession(PlayerSlot winner)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Galretix.Framework.Data;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
@@ -91,6 +92,17 @@ public class CloudTests
 		Assert.True(GameDataManager.Instance.GameConfig.BGMOn);
 		Assert.Contains("no conflict detected", b.Do("click SettingButton", "click GPGSButton", "wait 2"));
 		Assert.False(Serializer.DeserializeFromString<GameConfig>(PlayerPrefs.GetString("GameConfigSlot")).BGMOn);
+
+		// A save of an older version, from before the unlock counters, is pulled and applied too.
+		string file = Path.Combine(cloud, "rollspike_save.bytes");
+		JsonObject older = JsonNode.Parse(Serializer.DeserializeFromByte<string>(File.ReadAllBytes(file)))["GameProgress"].AsObject();
+		older["VersionCode"] = 0;
+		foreach (string field in new[] { "UnlockPiecesCount", "UnlockItemsCount", "TotalItemsCount" }) older.Remove(field);
+		File.WriteAllBytes(file, Serializer.SerializeToByte(older.Root.ToJsonString()));
+		var c = PlayedOffline(cloud);
+		Assert.Contains("no conflict detected", c.Do("click SettingButton", "click GPGSButton", "wait 2"));
+		Assert.DoesNotContain("Connecting...", c.Screen());
+		Assert.Equal(new int[3], Progress.UnlockPiecesCount);
 	}
 
 	[Fact]

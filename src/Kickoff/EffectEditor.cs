@@ -285,6 +285,8 @@ public class EffectEditor : MonoBehaviour {
 
 				if (OverlaySprite != null) {
 					Package.OverlayEffect = OverlaySprite.name;
+				} else if (OverlayName != string.Empty) {
+					Package.OverlayEffect = OverlayName;
 				}
 
 				if (PreviewSprite != null) {
@@ -357,7 +359,7 @@ public class EffectEditor : MonoBehaviour {
         OverlayName = package.OverlayEffect;
 
         SpriteHolder _sprite = Resources.Load<SpriteHolder> (EffectPreviewPath + package.EffectPreview);
-        package.PreviewSprite = _sprite.sprite;
+        package.PreviewSprite = _sprite != null ? _sprite.sprite : null;
         PreviewSprite = package.PreviewSprite;
         PreviewName = package.EffectPreview;
         Debug.Log ("package.EffectPreview: " + package.EffectPreview);

@@ -154,6 +154,10 @@ public class MainMenuScript : MonoBehaviour
 
     public void OnTouchToPlay()
     {
+        // already touched: the blinking has sped up, then stopped
+        if (blinkSpeed != 1.3f)
+            return;
+
         blinkSpeed = 33;
         GameAudio.Instance.Play(UISoundEffect.TOUCH_PLAY, 0, GameDataManager.Instance.GameData.AudioChannelUISFX);
         StartCoroutine(Blinking(0.33f));

@@ -45,7 +45,7 @@ public class EffectDatabase : MonoBehaviour {
 			package = new EffectPackages();
 			package = LoadEffectPackages((EffectPackages)EffectPackageHash[effectPackageID]);
 			SpriteHolder spriteHolder = Resources.Load<SpriteHolder>(EffectPreviewPath + package.EffectPreview);
-			package.PreviewSprite = spriteHolder.sprite;
+			package.PreviewSprite = spriteHolder != null ? spriteHolder.sprite : null;
 			return (EffectPackages)EffectPackageHash[effectPackageID];
 		}
 		

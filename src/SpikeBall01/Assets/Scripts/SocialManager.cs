@@ -8,21 +8,22 @@ public class SocialManager : MonoBehaviour
 {
     private const string HOST = "https://graph.facebook.com";
 
-    public static float SCREENSHOT_SAMPLE_RATE { get; private set; }
-
-
     private Action pendingAction;
     private bool isVerbose;
 
-    static SocialManager()
+    // worked out when read: the screen may not be queried while the component is being created
+    public static float SCREENSHOT_SAMPLE_RATE
     {
-        if (Screen.width > 1024)
+        get
         {
-            SCREENSHOT_SAMPLE_RATE = 1f / (Screen.width / 1024f);
-        }
-        else
-        {
-            SCREENSHOT_SAMPLE_RATE = 1f;
+            if (Screen.width > 1024)
+            {
+                return 1f / (Screen.width / 1024f);
+            }
+            else
+            {
+                return 1f;
+            }
         }
     }
 

@@ -236,7 +236,8 @@ public class GallerySelection : MonoBehaviour
 
     public void PiecesPressed(int index)
     {
-        if (bitArray[index] == false)
+        // the remaining or all pieces are already chosen
+        if (bitArray[index] == false && !isUnlockRemaining && !isUnlockAll)
         {
             GameAudio.Instance.Play(UISoundEffect.SOFT_BUTTON, .1f, Singleton<GameDataManager>.Instance.GameData.AudioChannelUISFX);
 

@@ -120,6 +120,7 @@ public class TutorialDataCollection {
 			for (var i = 0; i < rootnode.ChildNodes.Count; i++) {
 				node = rootnode.ChildNodes[i];
 				id = node.Attributes["id"].Value;
+				name = string.Empty;
 
 				if (node.HasChildNodes) {
 					var nameLanguageNode = node.SelectSingleNode("Name/Language[@id='" + language + "']");

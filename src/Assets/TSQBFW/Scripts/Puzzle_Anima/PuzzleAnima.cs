@@ -97,14 +97,14 @@ public class PuzzleAnima : MonoBehaviour
 			PreviewList[i].SetNativeSize();
 			PreviewList[i].transform.localScale =NewScale;
 
-			OutlineList[i].color = new Color( OutlineList[i].color.r , OutlineList[i].color.b , OutlineList[i].color.g , 0 ) ;
+			OutlineList[i].color = new Color( OutlineList[i].color.r , OutlineList[i].color.g , OutlineList[i].color.b , 0 ) ;
 
 			if ( bitArray[i] == false  )
 			{
 				BlackList[i].gameObject.SetActive( true ) ;
 				BackgroundList[i].transform.parent.gameObject.SetActive( false ) ;
 
-				BlackList[i].color = new Color( BlackList[i].color.r , BlackList[i].color.b , BlackList[i].color.g , 0 ) ;
+				BlackList[i].color = new Color( BlackList[i].color.r , BlackList[i].color.g , BlackList[i].color.b , 0 ) ;
 				AlphaList.Add( BlackList[i] ) ;
 			}
 			else
@@ -112,14 +112,14 @@ public class PuzzleAnima : MonoBehaviour
 				BlackList[i].gameObject.SetActive( false ) ;
 				BackgroundList[i].transform.parent.gameObject.SetActive( true ) ;
 
-				PreviewList[i].color = new Color( PreviewList[i].color.r , PreviewList[i].color.b , PreviewList[i].color.g , 0 ) ;
+				PreviewList[i].color = new Color( PreviewList[i].color.r , PreviewList[i].color.g , PreviewList[i].color.b , 0 ) ;
 				AlphaList.Add( PreviewList[i] ) ;
 
-				BackgroundList[i].color = new Color( BackgroundList[i].color.r , BackgroundList[i].color.b , BackgroundList[i].color.g , 0 ) ;
+				BackgroundList[i].color = new Color( BackgroundList[i].color.r , BackgroundList[i].color.g , BackgroundList[i].color.b , 0 ) ;
 				AlphaList.Add( BackgroundList[i] ) ;
 			}
 
-			MaskingList[i].color = new Color( MaskingList[i].color.r , MaskingList[i].color.b , MaskingList[i].color.g , 0 ) ;
+			MaskingList[i].color = new Color( MaskingList[i].color.r , MaskingList[i].color.g , MaskingList[i].color.b , 0 ) ;
 		}
 	}
 
@@ -137,7 +137,7 @@ public class PuzzleAnima : MonoBehaviour
 
 		for ( int i = 0 ; i < OutlineList.Count  ; i++ )
 		{
-			MaskingList[i].color = new Color( MaskingList[i].color.r , MaskingList[i].color.b , MaskingList[i].color.g, 1 ) ;
+			MaskingList[i].color = new Color( MaskingList[i].color.r , MaskingList[i].color.g , MaskingList[i].color.b, 1 ) ;
 			LeanTween.alpha( OutlineList[i].rectTransform , 1 , transitionTime * 0.6f ) ;
 		}
 	}

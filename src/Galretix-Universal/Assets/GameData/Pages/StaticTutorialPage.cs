@@ -37,7 +37,7 @@ public class StaticTutorialPage : MonoBehaviour
 
         InvalidateView();
 
-        Hide();
+        gameObject.SetActive(false);
     }
 
     private void InvalidateView()

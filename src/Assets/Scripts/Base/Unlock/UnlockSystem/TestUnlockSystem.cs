@@ -162,7 +162,7 @@ public class TestUnlockSystem : MonoBehaviour
 
         if (Input.GetKeyUp(KeyCode.O))
         {
-            testDict.Add("TEST", 255);
+            testDict["TEST"] = 255;
 
             string test = Serializer.SerializeToString(testDict);
 
