@@ -157,18 +157,18 @@ public abstract class GameRuntime
 
 	protected void InvokePause()
 	{
+		isPaused = true;
 		if(onPause != null)
 		{
-			isPaused = true;
 			onPause (name);
 		}
 	}
 	
 	protected void InvokeResume()
 	{
+		isPaused = false;
 		if(onResume != null)
 		{
-			isPaused = false;
 			onResume (name);
 		}
 	}

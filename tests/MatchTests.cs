@@ -18,7 +18,7 @@ public class MatchTests
 	}
 
 	// Startup, GameData filled as MainMenuScript.onLoadGameScene does (T1 against T2 in S1), a player past the first-play hints; GameScene
-	// loaded, and each key tapped once while the stage is locked (the keyboard learns a key from its first tap).
+	// loaded.
 	static Game Match(int rounds, bool mobile = false)
 	{
 		var g = new Game();
@@ -37,7 +37,6 @@ public class MatchTests
 		GameDataManager.Instance.GameConfig.FirstPlayPrompt = false;
 		LoadingManager.Instance.LoadLevel("GameScene", 0.8f);
 		g.Do("wait 4");
-		foreach (string key in new[] { "Keypad1", "Keypad2", "UpArrow", "DownArrow", "LeftArrow", "RightArrow" }) g.Do("key " + key);
 		return g;
 	}
 
@@ -191,7 +190,7 @@ public class MatchTests
 		g.Do("mouse 10 10", "wait 1");
 		Assert.Null(Shown(g, "HintBox/board/serve-toss"));
 		Assert.Equal(1f, Time.timeScale);
-		g.Do("key Keypad2", "key Keypad2", "wait 1");
+		g.Do("key Keypad2", "wait 1"); // the first press of the key tosses
 		Assert.Equal("serve-strike", Shown(g, "HintBox/board/serve-strike"));
 	}
 

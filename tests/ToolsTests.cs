@@ -145,6 +145,8 @@ public class ToolsTests
 		Assert.True(end().x > strong.x + 1f);
 		g.Do("key RightArrow up", "wait 0.1");
 		Assert.Equal(strong, end());
+		// Player 1's keyboard taken away and made again takes its keys, the first press of a key among them.
+		Assert.Contains("STRONG_BUTTON_DOWN: PLAYER_1 1", g.Do("call InputManager.DestoryKeyBoard PLAYER_1", "call InputManager.CreateKeyBoard PLAYER_1", "key Keypad1", "wait 0.1"));
 	}
 
 	[Fact]
@@ -198,6 +200,10 @@ public class ToolsTests
 		Assert.Contains("-> OnCommandList(WEAK_BUTTON_UP: PLAYER_1 1)", log);
 		// A touch that starts on the right of the joypad's third of the screen moves nothing.
 		Assert.DoesNotContain("MOVEMENT", g.Do("touch 900 100 down", "touch 950 100 down", "touch 950 100 up"));
+		// With player 2's joypad too, each joypad takes the touches on its own third: player 2's is the right one.
+		log = g.Do("call InputManager.CreateVirtualJoypad PLAYER_2", "touch 100 100 down", "touch 140 130 down", "touch 140 130 up",
+			"touch 1000 100 down", "touch 1040 130 down", "touch 1040 130 up");
+		Assert.Equal(new[] { "-> OnCommandList(MOVEMENT: PLAYER_1 (0.8, 0.6))", "-> OnCommandList(MOVEMENT: PLAYER_2 (0.8, 0.6))" }, log.Split('\n').Where(l => l.Contains("MOVEMENT")));
 		log = g.Do("add TouchPad", "touch 256 144 down", "touch 276 144 down", "touch 356 144 down", "touch 356 144 up");
 		Assert.Contains("-> onTouchPad(Direction Pad, (0.5, 0.0))", log);
 		Assert.Contains("-> onTouchPad(Direction Pad, (1.0, 0.0))", log);

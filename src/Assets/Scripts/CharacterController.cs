@@ -325,7 +325,7 @@ public class CharacterController : MonoBehaviour
 
 	public float Acceration ( float direction, bool isSteadyMovement = false )
 	{	
-		if ( ( MoveDirection + 90f > direction && MoveDirection - 90f < direction ) || MoveDirection == direction ) {
+		if ( Mathf.Abs( ( direction - MoveDirection + 540f ) % 360f - 180f ) < 90f || MoveDirection == direction ) {
 			if ( !isSteadyMovement ) {
 				MoveDirection = direction;
 				AccerationValue += Time.deltaTime * AccerationValueTimes;

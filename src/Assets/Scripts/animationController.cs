@@ -205,15 +205,16 @@ public class animationController : GeneralAnimation {
 	//Delay Animation Process
 	IEnumerator delay()
 	{
+        AnimationsType requested = tempAnimation;
         yield return new WaitForSeconds(delayTiming);
 
         if (!delayKill)
         {
-            string checkBool = ableReset[tempAnimation].ToString();
+            string checkBool = ableReset[requested].ToString();
             if (checkBool == "0")
                 resetAllAnimation(true);
 
-            animateType = tempAnimation;
+            animateType = requested;
             tempAnimation = AnimationsType.IDLE_READY;
 
             PlayAnimationInner(animateType);
@@ -253,6 +254,12 @@ public class animationController : GeneralAnimation {
                 break;
             case AnimationsType.NETBLOCK_RIGHT:
                 SetIntValue(animationHash[AnimationsType.NETBLOCK_RIGHT].ToString(), 6);
+                break;
+            case AnimationsType.NETBLOCKLOW_LEFT:
+                SetIntValue(animationHash[AnimationsType.NETBLOCKLOW_LEFT].ToString(), 11);
+                break;
+            case AnimationsType.NETBLOCKLOW_RIGHT:
+                SetIntValue(animationHash[AnimationsType.NETBLOCKLOW_RIGHT].ToString(), 12);
                 break;
             case AnimationsType.ROLLSPIKE_LEFT:
                 SetIntValue(animationHash[AnimationsType.ROLLSPIKE_LEFT].ToString(), 1);

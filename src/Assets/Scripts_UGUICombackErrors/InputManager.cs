@@ -248,6 +248,7 @@ public class InputManager : MonoBehaviour
         if (keyBoardList.Contains(_keyboard))
         {
             keyBoardList.Remove(_keyboard);
+            hotkeyTable.Remove(_controllerID);
             Destroy(_keyboard);
         }
     }
@@ -328,7 +329,7 @@ public class InputManager : MonoBehaviour
         Image vImageJoyStick = joyStickControllerPlayer2.transform.Find("VirtualJoyStick").GetComponent<Image>();
         vImage.gameObject.SetActive(false);
         vImageJoyStick.gameObject.SetActive(false);
-        JoyPadStoreData(vImage, vImageJoyStick, 0f, Screen.width - (Screen.width * 0.33f), _controllerID);
+        JoyPadStoreData(vImage, vImageJoyStick, Screen.width - (Screen.width * 0.33f), Screen.width, _controllerID);
 
     }
 
@@ -766,7 +767,7 @@ public class InputManager : MonoBehaviour
         }
         if (updateKeyCommand)
         {
-            CombineOutput(velX, _playerType, buttonPower, inputEvent);
+            CombineOutput(Vector2.zero, _playerType, buttonPower, inputEvent);
         }
     }
     void FinalOutput()

@@ -79,7 +79,7 @@ public class GameCameraManager : MonoBehaviour
     {
         if (!IsTimeStop) {
             if (alwaysfolllowcharacter) followGameObject = true;
-            if (followGameObject)
+            if (followGameObject && target != null)
             {
                 if (CamBehavior == CameraBehavior.CAMERA_ON_NORMAL) CameraFollowCharacter(target);
                 else if (CamBehavior == CameraBehavior.CAMERA_ON_BEIGN) CameraOnBeign(target);
@@ -110,7 +110,7 @@ public class GameCameraManager : MonoBehaviour
         nextPos.x = CameraMoveRangeX(newTarget.position.x);
         nextPos.y = CameraMoveRangeY(_direction, newTarget.position.z);
         nextPos.z = CameraMoveRangeZ(_direction, newTarget.position.z);
-        GameCamera.transform.position = Vector3.Lerp(GameCamera.transform.position, nextPos, smoothMovement * Time.fixedDeltaTime);
+        GameCamera.transform.position = Vector3.Lerp(GameCamera.transform.position, nextPos, smoothMovement * Time.deltaTime);
     }
 
     void CameraOnBeign(Transform newTarget)
@@ -118,7 +118,7 @@ public class GameCameraManager : MonoBehaviour
         float _direction = CheckDirection(GameCamera.transform);
         nextPos.y = CameraMoveRangeY(_direction, newTarget.position.z);
         nextPos = new Vector3(0, nextPos.y, originPos.z + _direction * FrontCameraRange);
-        GameCamera.transform.position = Vector3.Lerp(GameCamera.transform.position, nextPos, smoothMovement * Time.fixedDeltaTime);
+        GameCamera.transform.position = Vector3.Lerp(GameCamera.transform.position, nextPos, smoothMovement * Time.deltaTime);
     }
 
     public void AllowRotation()
@@ -152,8 +152,8 @@ public class GameCameraManager : MonoBehaviour
         Vector3 _rotateNowZ = new Vector3(Mathf.Lerp(DownRotate, UpRotate, _intZ), _rotateNowX.y, 0);
         Quaternion _rotateQuano = Quaternion.Euler(_rotateNowX);
         Quaternion _rotateQuanoX = Quaternion.Euler(_rotateNowZ);
-        GameCamera.transform.rotation = Quaternion.Lerp(GameCamera.transform.rotation, _rotateQuanoX, smoothRotation * Time.fixedDeltaTime);
-        this.transform.rotation = Quaternion.Lerp(this.transform.rotation, _rotateQuano, smoothRotation * Time.fixedDeltaTime);
+        GameCamera.transform.rotation = Quaternion.Lerp(GameCamera.transform.rotation, _rotateQuanoX, smoothRotation * Time.deltaTime);
+        this.transform.rotation = Quaternion.Lerp(this.transform.rotation, _rotateQuano, smoothRotation * Time.deltaTime);
     }
 
     float CameraMoveRangeX(float _nextPosX)                                     //攝影機X軸計算

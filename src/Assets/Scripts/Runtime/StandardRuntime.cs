@@ -708,7 +708,7 @@ public class StandardRuntime : GameRuntime
                     break;
                 case GameCommandEvent.WEAK:
                     if(IsBallInteractionAvailable() == false)
-                        return;
+                        break;
                     
                     if((currentGameState[turnOwner] == GameState.Serve) && (currentContactCount > 0))
                         break;
@@ -837,7 +837,7 @@ public class StandardRuntime : GameRuntime
 
         if(targetPointCount == 11)
         {
-            if(currentPointCount[player] - currentPointCount[Negate(player)] >= 2)
+            if(currentPointCount[player] >= targetPointCount && currentPointCount[player] - currentPointCount[Negate(player)] >= 2)
             {
                 isWin = true;
             }
@@ -2510,7 +2510,7 @@ public class StandardRuntime : GameRuntime
 
         float closestDistance = Mathf.Max(0, (angleB.x * trajection.x + angleB.y * trajection.y) / trajection.magnitude);
 
-        Vector2 closest = start + closestDistance * trajection;
+        Vector2 closest = start + closestDistance / trajection.magnitude * trajection;
 
         return (closest - end).magnitude;
     }
@@ -2581,7 +2581,7 @@ public class StandardRuntime : GameRuntime
             float timeToRetrieve                    = totalTime;
             float stopTime                          = totalTime + animationManager.returnTotalTimeByType(action.animationType);
             
-            float movementTime                      = Mathf.Min(Mathf.Sqrt(closestSqrDist)/characterController.OriginalMovementSpeed, totalTime - animationManager.returnHitTimeByType(action.animationType));
+            float movementTime                      = Mathf.Min(closestSqrDist/characterController.OriginalMovementSpeed, totalTime - animationManager.returnHitTimeByType(action.animationType));
             float lateral                           = movementTime;
 
             ballController.SetProgressCap(action.impactTime);
@@ -2764,6 +2764,6 @@ public class StandardRuntime : GameRuntime
     {
         if(!verboseMode) return;
         
-        Log($"[StandardRuntime] {message}");
+        Debug.Log($"[StandardRuntime] {message}");
     }
 }

@@ -38,6 +38,10 @@ public class KeyBoard : MonoBehaviour {
 		    && e.keyCode != KeyCode.None
 		    && !keyPressedList.Contains(e.keyCode)) {
 			keyPressedList.Add (e.keyCode);
+			if (e.type == EventType.KeyDown) {
+				keyDownList.Add (e.keyCode);
+				inputTable[KeyEvent.KEY_DOWN] = keyDownList;
+			}
 		}
 	}
 

@@ -11,6 +11,7 @@ public class TouchPad : MonoBehaviour {
 	private float maxDistance = 50;
 
 	private bool touchingThePad = false;
+	private int padFingerId;
 
 	public Rect TouchPadGUI;
 	public Image TouchPadImage;
@@ -79,6 +80,7 @@ public class TouchPad : MonoBehaviour {
 					if (touch.position.y > padPos.y - (padSize.y * 0.5)) {
 						if (touch.phase == TouchPhase.Began && !touchingThePad) {
 							touchingThePad = true;
+							padFingerId = touch.fingerId;
 							point = touch.position; //เต้น Touch แรกให้เป็น Point เพื่อเริ่มกำหนดทิศทาง
 							touchList.Add(touch.position);
 						} 
@@ -94,7 +96,7 @@ public class TouchPad : MonoBehaviour {
 		//ถ้ากดอยู่แล้วให้ยังสามารถ Control เกมได้แม้ TOUCH จะไม่อยูใน Range ของ Direction Pad แล้ว
 
 		if ((touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)) {
-			if (touchingThePad) {
+			if (touchingThePad && touch.fingerId == padFingerId) {
 
 				distance = Vector2.Distance (point, touch.position); //TouchPad's position is "point" changes
 																	 //เก็บ ตำแหน่ง Distance เป็นค่าบอกระยะห่างระหว่าง point
@@ -136,9 +138,9 @@ public class TouchPad : MonoBehaviour {
 			}
 		}
 		
-		// Release flag if no finger touches
+		// Release flag when the pad's finger lifts
 		if ((touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended)) {
-			if (touchingThePad) {
+			if (touchingThePad && touch.fingerId == padFingerId) {
 				touchingThePad	= false;
 				touchList.Clear();
 			}

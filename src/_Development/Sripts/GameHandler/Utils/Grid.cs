@@ -180,8 +180,8 @@ public class Grid : MonoBehaviour
 		var cellSizeVertical = FullHeight / resolutionVertical;
 
 		// Calculate a tenent position of our position that is incrementing from bottom left to top right
-		var backgroundTentPositionForCellSize = inBoundsPosX + cellSizeHorizontal * resolutionHorizontal * 0.5f;
-		var backgroundTentPositionForCellSizeZ = inBoundsPosZ + cellSizeVertical * resolutionVertical * 0.5f;
+		var backgroundTentPositionForCellSize = inBoundsPosX - bounds.center.x + cellSizeHorizontal * resolutionHorizontal * 0.5f;
+		var backgroundTentPositionForCellSizeZ = inBoundsPosZ - bounds.center.z + cellSizeVertical * resolutionVertical * 0.5f;
 
 		// Calculate which row and column the position is in
 		var rowPos = Mathf.Min(resolutionHorizontal - 1, Mathf.Max(0, Mathf.FloorToInt(backgroundTentPositionForCellSize / cellSizeHorizontal)));

@@ -96,6 +96,7 @@ public class GridDebugger : MonoBehaviour
 		for (int i = 0; i < grids.Count; i++)
 		{
 			grid = grids [i];
+			Vector3 origin = new Vector3(grid.transform.position.x, 0f, grid.transform.position.z);
 
 			//--- Draw full grid cells with subdivision -----
 
@@ -116,7 +117,7 @@ public class GridDebugger : MonoBehaviour
 			{
 				vectorFrom.x = cellWidth * ( z - (resX * 0.5f) );
 				vectorTo.x = vectorFrom.x;
-				Debug.DrawLine(vectorFrom, vectorTo, Color.cyan);
+				Debug.DrawLine(origin + vectorFrom, origin + vectorTo, Color.cyan);
 			}
 
 			vectorFrom.x = cellWidth * resX * 0.5f;
@@ -127,7 +128,7 @@ public class GridDebugger : MonoBehaviour
 			{
 				vectorFrom.z = cellHeight * (x - (resZ * 0.5f) );
 				vectorTo.z = vectorFrom.z;
-				Debug.DrawLine(vectorFrom, vectorTo, Color.cyan);
+				Debug.DrawLine(origin + vectorFrom, origin + vectorTo, Color.cyan);
 			}
 
 			//--- Draw full grid cell main cells -----
@@ -146,7 +147,7 @@ public class GridDebugger : MonoBehaviour
 			{
 				vectorFrom.x = cellWidth * ( z - (resX * 0.5f) );
 				vectorTo.x = vectorFrom.x;
-				Debug.DrawLine(vectorFrom, vectorTo, Color.red);
+				Debug.DrawLine(origin + vectorFrom, origin + vectorTo, Color.red);
 			}
 
 			vectorFrom.x = cellWidth * resX * 0.5f;
@@ -157,7 +158,7 @@ public class GridDebugger : MonoBehaviour
 			{
 				vectorFrom.z = cellHeight * (x - (resZ * 0.5f) );
 				vectorTo.z = vectorFrom.z;
-				Debug.DrawLine(vectorFrom, vectorTo, Color.red);
+				Debug.DrawLine(origin + vectorFrom, origin + vectorTo, Color.red);
 			}
 
 			//--- Draw grid bounds -----
@@ -171,10 +172,10 @@ public class GridDebugger : MonoBehaviour
 			Vector3 right = Vector3.right * (grid.FullWidth + (grid.MarginSize * 2));
 			Vector3 up = Vector3.forward * (grid.FullHeight + (grid.MarginSize * 2));
 
-			Debug.DrawLine(vectorFrom, vectorFrom + right, Color.white);
-			Debug.DrawLine(vectorFrom, vectorFrom - up, Color.white);
-			Debug.DrawLine(vectorTo, vectorTo - right, Color.white);
-			Debug.DrawLine(vectorTo, vectorTo + up, Color.white);
+			Debug.DrawLine(origin + vectorFrom, origin + vectorFrom + right, Color.white);
+			Debug.DrawLine(origin + vectorFrom, origin + vectorFrom - up, Color.white);
+			Debug.DrawLine(origin + vectorTo, origin + vectorTo - right, Color.white);
+			Debug.DrawLine(origin + vectorTo, origin + vectorTo + up, Color.white);
 		}
 	}
 
