@@ -50,6 +50,9 @@ public class MainMenuTests
 		g.Do("click BackButton", "wait 2");
 		Assert.Contains("Title1: PLAYER 1", g.Screen());
 		Assert.Contains("CountryTextBox: Indonesia", g.Screen());
+		Host.Mobile = true; // a finger drags the list on, also after its middle cell was asked to the middle
+		g.Do("call UiScrolling.MoveUiSlotToMain 3 false", "call UiScrolling.MoveUiIndexToMain 1 false", "touch 400 300 down", "touch 430 300 down", "touch 430 300 up", "wait 2");
+		Assert.Contains("CountryTextBox: Myanmar", g.Screen());
 		g.Do("click StateOff");
 		new Game(data: g.Data);
 		Assert.False(GameDataManager.Instance.GameConfig.ShowCharacterInfo);

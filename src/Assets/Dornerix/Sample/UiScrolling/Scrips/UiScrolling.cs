@@ -1097,12 +1097,12 @@ public class UiScrolling : MonoBehaviour
     {
         int total = MainSlot - slotNumber;
 
-        CanBeOverride = canBeOverride;
-
-        isSwaping = true;
-
         if (total != 0)
         {
+            CanBeOverride = canBeOverride;
+
+            isSwaping = true;
+
             moveSlot = Math.Abs(total);
 
             if (total > 0)
@@ -1134,12 +1134,12 @@ public class UiScrolling : MonoBehaviour
     {
         int total = UiComponetDataList[MainSlot].Index - index;
 
-        CanBeOverride = canBeOverride;
-
-        isSwaping = true;
-
         if (total != 0)
         {
+            CanBeOverride = canBeOverride;
+
+            isSwaping = true;
+
             moveSlot = Math.Abs(total);
 
             if (total > 0)
