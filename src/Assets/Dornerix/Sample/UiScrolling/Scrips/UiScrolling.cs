@@ -714,6 +714,8 @@ public class UiScrolling : MonoBehaviour
 
     private void CreateAndAssignMain(int _startingSlotIndex, int _startingDataIndex)
     {
+        isAtLimit = false;
+
         int uiIndex = 0;
 
         List<UiScrollEvent> uiData = new List<UiScrollEvent>();
@@ -724,7 +726,7 @@ public class UiScrolling : MonoBehaviour
         {
             if (setLimitAtMain && uiIndex + _startingDataIndex >= uiDataLength)
             {
-                uiData.Add(CreateEmpty(_startingDataIndex, i, 0));
+                uiData.Add(CreateEmpty(_startingDataIndex, i, uiDataLength));
             }
             else
             {
@@ -761,7 +763,6 @@ public class UiScrolling : MonoBehaviour
         {
             UiComponetDataList.Add(uiData[i]);
         }
-        isAtLimit = false;
     }
 
     private void CreateAndAssignNonLooping(int _startingSlotIndex, int _startingDataIndex)
@@ -1203,8 +1204,6 @@ public class UiScrolling : MonoBehaviour
     //this fuction is using for move data left and right on this Ui Scrooling
     private void SwapingCaculate(bool firstSwaping)
     {
-        isSwaping = true;
-
         if (previousSlideDirection != slideDirection)
         {
             if (isAtLimit && previousSlideDirection != 0)
@@ -1222,7 +1221,7 @@ public class UiScrolling : MonoBehaviour
 
             bool isAssign = true;
 
-            if (ableLooping)
+            if (ableLooping && !setLimitAtMain)
             {
                 if (uiIndex >= UiDataLength)
                 {
@@ -1239,7 +1238,7 @@ public class UiScrolling : MonoBehaviour
                     uiIndex = UiDataLength;
                     isAssign = false;
                 }
-                if (setLimitAtMain && MainSlot + 1 >= UiComponetDataList.Count-1)
+                if (setLimitAtMain && MainSlot + 1 <= UiComponetDataList.Count - 1)
                 {
                     if (UiComponetDataList[MainSlot + 1].Empty == false)
                     {
@@ -1263,7 +1262,7 @@ public class UiScrolling : MonoBehaviour
 
             bool isAssign = true;
             
-            if (ableLooping)
+            if (ableLooping && !setLimitAtMain)
             {
                 if (uiIndex < 0)
                 {
@@ -1300,6 +1299,8 @@ public class UiScrolling : MonoBehaviour
 
     private void RemoveAndAssign(int removeIndex, int insertIndex, int uiSlotIndex, int uiDataIndex, int previousMainSlot, bool isAssign, bool isFirstSwap)
     {
+        isSwaping = true;
+
         if (isFirstSwap)
         {
             if (TransitionTimer <= 0)
