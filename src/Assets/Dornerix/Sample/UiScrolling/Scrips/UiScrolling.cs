@@ -740,7 +740,7 @@ public class UiScrolling : MonoBehaviour
                 uiIndex++;
             }
         }
-        uiIndex = (_startingDataIndex) - _startingSlotIndex;
+        uiIndex = _startingDataIndex - 1;
 
         for (int i = _startingSlotIndex - 1; i >= 0; i--)
         {
@@ -790,7 +790,7 @@ public class UiScrolling : MonoBehaviour
                 uiIndex++;
             }
         }
-        uiIndex = (_startingDataIndex) - _startingSlotIndex;
+        uiIndex = _startingDataIndex - 1;
 
         for (int i = _startingSlotIndex - 1; i >= 0; i--)
         {
