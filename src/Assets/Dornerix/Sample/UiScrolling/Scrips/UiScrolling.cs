@@ -1015,30 +1015,24 @@ public class UiScrolling : MonoBehaviour
 
         if (isHorizontal)
         {
-            if (!InverseInput)
+            if (BeignPos.x < Input.mousePosition.x)
             {
-                if (BeignPos.x < Input.mousePosition.x)
-                {
-                    slideDirection = 1;
-                }
-                else if (BeignPos.x > Input.mousePosition.x)
-                {
-                    slideDirection = -1;
-                }
+                slideDirection = 1;
+            }
+            else if (BeignPos.x > Input.mousePosition.x)
+            {
+                slideDirection = -1;
             }
         }
         else
         {
-            if (!InverseInput)
+            if (BeignPos.y < Input.mousePosition.y)
             {
-                if (BeignPos.y < Input.mousePosition.y)
-                {
-                    slideDirection = 1;
-                }
-                else if (BeignPos.y > Input.mousePosition.y)
-                {
-                    slideDirection = -1;
-                }
+                slideDirection = 1;
+            }
+            else if (BeignPos.y > Input.mousePosition.y)
+            {
+                slideDirection = -1;
             }
         }
 
