@@ -860,6 +860,12 @@ public class UiScrolling : MonoBehaviour
                         {
                             moveSlot = sensitive;
                         }
+
+                        if(moveSlot > MaxMoveSlot)
+                        {
+                            moveSlot = MaxMoveSlot;
+                        }
+
                         float toDistance = moveSlot * DragDistance;
 
                         BeignPos = Vector2.Lerp(BeignPos, touch.position, toDistance / distance);
@@ -893,6 +899,12 @@ public class UiScrolling : MonoBehaviour
                         {
                             moveSlot = sensitive;
                         }
+
+                        if(moveSlot > MaxMoveSlot)
+                        {
+                            moveSlot = MaxMoveSlot;
+                        }
+
                         float toDistance = moveSlot * DragDistance;
 
                         BeignPos = Vector2.Lerp(BeignPos, Input.mousePosition, toDistance / distance);
@@ -985,7 +997,11 @@ public class UiScrolling : MonoBehaviour
                     {
                         moveSlot = sensitive;
                     }
-                    
+
+                    if(moveSlot > MaxMoveSlot)
+                    {
+                        moveSlot = MaxMoveSlot;
+                    }
 
                     float toDistance = moveSlot * DragDistance;
 
