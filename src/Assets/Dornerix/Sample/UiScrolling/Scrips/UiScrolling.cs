@@ -1387,7 +1387,8 @@ public class UiScrolling : MonoBehaviour
 
         uiObject.OnClickAction += this.OnClick;
 
-        OnUiCreated(uiObject, uiObject.Index);
+        if (OnUiCreated != null)
+            OnUiCreated(uiObject, uiObject.Index);
 
         return uiObject;
     }
