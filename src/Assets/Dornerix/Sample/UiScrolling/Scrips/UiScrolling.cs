@@ -714,6 +714,8 @@ public class UiScrolling : MonoBehaviour
 
     private void CreateAndAssignMain(int _startingSlotIndex, int _startingDataIndex)
     {
+        isAtLimit = false;
+
         int uiIndex = 0;
 
         List<UiScrollEvent> uiData = new List<UiScrollEvent>();
@@ -724,7 +726,7 @@ public class UiScrolling : MonoBehaviour
         {
             if (setLimitAtMain && uiIndex + _startingDataIndex >= uiDataLength)
             {
-                uiData.Add(CreateEmpty(_startingDataIndex, i, 0));
+                uiData.Add(CreateEmpty(_startingDataIndex, i, uiDataLength));
             }
             else
             {
@@ -738,7 +740,7 @@ public class UiScrolling : MonoBehaviour
                 uiIndex++;
             }
         }
-        uiIndex = (_startingDataIndex) - _startingSlotIndex;
+        uiIndex = _startingDataIndex - 1;
 
         for (int i = _startingSlotIndex - 1; i >= 0; i--)
         {
@@ -761,7 +763,6 @@ public class UiScrolling : MonoBehaviour
         {
             UiComponetDataList.Add(uiData[i]);
         }
-        isAtLimit = false;
     }
 
     private void CreateAndAssignNonLooping(int _startingSlotIndex, int _startingDataIndex)
@@ -789,7 +790,7 @@ public class UiScrolling : MonoBehaviour
                 uiIndex++;
             }
         }
-        uiIndex = (_startingDataIndex) - _startingSlotIndex;
+        uiIndex = _startingDataIndex - 1;
 
         for (int i = _startingSlotIndex - 1; i >= 0; i--)
         {
@@ -859,6 +860,12 @@ public class UiScrolling : MonoBehaviour
                         {
                             moveSlot = sensitive;
                         }
+
+                        if(moveSlot > MaxMoveSlot)
+                        {
+                            moveSlot = MaxMoveSlot;
+                        }
+
                         float toDistance = moveSlot * DragDistance;
 
                         BeignPos = Vector2.Lerp(BeignPos, touch.position, toDistance / distance);
@@ -892,6 +899,12 @@ public class UiScrolling : MonoBehaviour
                         {
                             moveSlot = sensitive;
                         }
+
+                        if(moveSlot > MaxMoveSlot)
+                        {
+                            moveSlot = MaxMoveSlot;
+                        }
+
                         float toDistance = moveSlot * DragDistance;
 
                         BeignPos = Vector2.Lerp(BeignPos, Input.mousePosition, toDistance / distance);
@@ -984,7 +997,11 @@ public class UiScrolling : MonoBehaviour
                     {
                         moveSlot = sensitive;
                     }
-                    
+
+                    if(moveSlot > MaxMoveSlot)
+                    {
+                        moveSlot = MaxMoveSlot;
+                    }
 
                     float toDistance = moveSlot * DragDistance;
 
@@ -1014,30 +1031,24 @@ public class UiScrolling : MonoBehaviour
 
         if (isHorizontal)
         {
-            if (!InverseInput)
+            if (BeignPos.x < Input.mousePosition.x)
             {
-                if (BeignPos.x < Input.mousePosition.x)
-                {
-                    slideDirection = 1;
-                }
-                else if (BeignPos.x > Input.mousePosition.x)
-                {
-                    slideDirection = -1;
-                }
+                slideDirection = 1;
+            }
+            else if (BeignPos.x > Input.mousePosition.x)
+            {
+                slideDirection = -1;
             }
         }
         else
         {
-            if (!InverseInput)
+            if (BeignPos.y < Input.mousePosition.y)
             {
-                if (BeignPos.y < Input.mousePosition.y)
-                {
-                    slideDirection = 1;
-                }
-                else if (BeignPos.y > Input.mousePosition.y)
-                {
-                    slideDirection = -1;
-                }
+                slideDirection = 1;
+            }
+            else if (BeignPos.y > Input.mousePosition.y)
+            {
+                slideDirection = -1;
             }
         }
 
@@ -1097,12 +1108,12 @@ public class UiScrolling : MonoBehaviour
     {
         int total = MainSlot - slotNumber;
 
-        CanBeOverride = canBeOverride;
-
-        isSwaping = true;
-
         if (total != 0)
         {
+            CanBeOverride = canBeOverride;
+
+            isSwaping = true;
+
             moveSlot = Math.Abs(total);
 
             if (total > 0)
@@ -1134,12 +1145,12 @@ public class UiScrolling : MonoBehaviour
     {
         int total = UiComponetDataList[MainSlot].Index - index;
 
-        CanBeOverride = canBeOverride;
-
-        isSwaping = true;
-
         if (total != 0)
         {
+            CanBeOverride = canBeOverride;
+
+            isSwaping = true;
+
             moveSlot = Math.Abs(total);
 
             if (total > 0)
@@ -1203,8 +1214,6 @@ public class UiScrolling : MonoBehaviour
     //this fuction is using for move data left and right on this Ui Scrooling
     private void SwapingCaculate(bool firstSwaping)
     {
-        isSwaping = true;
-
         if (previousSlideDirection != slideDirection)
         {
             if (isAtLimit && previousSlideDirection != 0)
@@ -1222,7 +1231,7 @@ public class UiScrolling : MonoBehaviour
 
             bool isAssign = true;
 
-            if (ableLooping)
+            if (ableLooping && !setLimitAtMain)
             {
                 if (uiIndex >= UiDataLength)
                 {
@@ -1239,7 +1248,7 @@ public class UiScrolling : MonoBehaviour
                     uiIndex = UiDataLength;
                     isAssign = false;
                 }
-                if (setLimitAtMain && MainSlot + 1 >= UiComponetDataList.Count-1)
+                if (setLimitAtMain && MainSlot + 1 <= UiComponetDataList.Count - 1)
                 {
                     if (UiComponetDataList[MainSlot + 1].Empty == false)
                     {
@@ -1263,7 +1272,7 @@ public class UiScrolling : MonoBehaviour
 
             bool isAssign = true;
             
-            if (ableLooping)
+            if (ableLooping && !setLimitAtMain)
             {
                 if (uiIndex < 0)
                 {
@@ -1300,6 +1309,8 @@ public class UiScrolling : MonoBehaviour
 
     private void RemoveAndAssign(int removeIndex, int insertIndex, int uiSlotIndex, int uiDataIndex, int previousMainSlot, bool isAssign, bool isFirstSwap)
     {
+        isSwaping = true;
+
         if (isFirstSwap)
         {
             if (TransitionTimer <= 0)
@@ -1376,7 +1387,8 @@ public class UiScrolling : MonoBehaviour
 
         uiObject.OnClickAction += this.OnClick;
 
-        OnUiCreated(uiObject, uiObject.Index);
+        if (OnUiCreated != null)
+            OnUiCreated(uiObject, uiObject.Index);
 
         return uiObject;
     }
