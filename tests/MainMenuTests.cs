@@ -126,10 +126,11 @@ public class MainMenuTests
 	public void TheTutorialButtonStartsTheTutorialMatch()
 	{
 		var g = Menu();
-		g.Do("click TutorialButton", "wait 5");
+		g.Do("call AudioManager.SetVolume 0.5 BGM InGame", "click TutorialButton", "wait 5");
 		Assert.Equal(GamePlayMode.TUTORIAL, Data.GamePlayMode);
 		Assert.Equal(MenuPage.TUTORIAL, Data.CurrentMenuPage);
 		Assert.Equal("GameScene", Application.loadedLevelName);
+		Assert.Equal(0.5f, GameObject.Find("_AudioManager/Master/Group: BGM/Channel: InGame").GetComponent<AudioSource>().volume); // the match's music too
 	}
 
 	[Fact]
@@ -184,6 +185,8 @@ public class MainMenuTests
 		Progress.LastDailyRewardTime = DateTime.Now.AddDays(-1).ToString(GameProgress.TIME_FORMAT);
 		g.Do("click PlayButton", "wait 2", "click BackButton", "wait 3");
 		Assert.Contains("quantityText: 300 COINS", g.Screen());
+		string log = g.Do("call CoinUISystem.SetCoinValue 1400", "wait 2", "call CoinUISystem.SetCoinValue 1500", "wait 2");
+		Assert.Equal(3, log.Split("-> onCompleteCallback()").Length); // each count's own callback, once
 		new Game(data: g.Data);
 		Assert.Equal(1300, Progress.Coins);
 		Assert.True(DateTime.Now - DateTime.Parse(Progress.LastDailyRewardTime) < TimeSpan.FromMinutes(1));

@@ -193,6 +193,8 @@ public class MatchTests
 		Assert.Equal(1f, Time.timeScale);
 		g.Do("key Keypad2", "key Keypad2", "wait 1");
 		Assert.Equal("serve-strike", Shown(g, "HintBox/board/serve-strike"));
+		g.Do("mouse 10 10", "call HintBox.Show serve-toss", "wait 1"); // shown while the last one is still closing
+		Assert.Equal("serve-toss", Shown(g, "HintBox/board/serve-toss"));
 	}
 
 	[Fact]

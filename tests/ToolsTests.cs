@@ -103,6 +103,8 @@ public class ToolsTests
 		// A box replaces the open one of its id.
 		g.Do("key Alpha1", "key Alpha2");
 		Assert.DoesNotContain("MessageBoxYesNoCancel", g.Screen());
+		g.Do("key Alpha5", "click NoButton", "key Alpha6"); // also after a box that No closed
+		Assert.Single(g.Screen().Split('\n'), l => l.Contains("MessageBoxOk(Clone)/TitleBox/Title"));
 	}
 
 	[Fact]
@@ -290,6 +292,8 @@ public class ToolsTests
 		log += g.Do("wait 11", "call PageIndicator.Initialize 1 0");
 		Assert.True(Find<AutoScrollRect>().IsDraggable && Find<AutoScrollRect>().verticalNormalizedPosition < 0.00001f);
 		Assert.DoesNotContain("pageLabel", g.Screen());
+		g.Do("call PageIndicator.Initialize 3 2");
+		Assert.Contains("PageIndicator/pageLabel: 03/03", g.Screen());
 		Assert.DoesNotContain("Exception", log);
 	}
 }

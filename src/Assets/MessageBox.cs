@@ -97,6 +97,9 @@ public class MessageBox : MonoBehaviour {
 	}
 	
 	public static MessageEvent ShowMessageBox(Canvas canvas, string title, string message, List<System.Action<MessageEvent>> callBackList){
+		if (OkPrefab == null){
+			OkPrefab = (GameObject)Resources.Load(DefualtPath + "MessageBoxOk", typeof(GameObject));
+		}
 		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, OkPrefab, "DEFAULT", title, message, Vector2.zero, callBackList);
 		return return_MEssageEvent;
 	}
@@ -146,6 +149,7 @@ public class MessageBox : MonoBehaviour {
 				}
 				_messageEvent.MessageField.text = "Number of Unassign Action Delegate: " + (CallBackList.Count - _messageEvent.getButtonList.Count).ToString(); 
 			}
+			MessageEventList.Add (_messageEvent);
 		}
 		else
 		{
@@ -192,7 +196,8 @@ public class MessageBox : MonoBehaviour {
 				{
 					_messageEvent = MessageEventList[ i ];
 					MessageEventList.Remove( _messageEvent );
-					break;
+					if (_messageEvent != null)
+						break;
 				}
 			}
 			if (_messageEvent != null)
@@ -208,7 +213,7 @@ public class MessageBox : MonoBehaviour {
 		{
 			for ( int i = MessageEventList.Count - 1; i >= 0; i-- )
 			{
-				if (MessageEventList[ i ].Id == "DEFAULT" )
+				if (MessageEventList[ i ] != null && MessageEventList[ i ].Id == "DEFAULT" )
 				{
 					MessageEvent _messageEvent = MessageEventList[ i ];
 					MessageEventList.Remove( _messageEvent );
@@ -226,7 +231,8 @@ public class MessageBox : MonoBehaviour {
 			for ( int i = 0; i < MessageEventList.Count; i++ )
 			{
 				MessageEvent _messageEvent = MessageEventList[ i ];
-				Destroy( _messageEvent.gameObject );
+				if (_messageEvent != null)
+					Destroy( _messageEvent.gameObject );
 			}
             MessageEventList = new List<MessageEvent> ();
 		}

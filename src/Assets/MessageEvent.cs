@@ -128,6 +128,7 @@ public class MessageEvent : MonoBehaviour {
 	}
 	
 	private void AutoClose(){
+		global::MessageBox.Close( this );
 		Destroy( this.gameObject );
 	}
 	

@@ -42,6 +42,7 @@ public class UiShake : MonoBehaviour {
 				{
 					Timer		= Random.Range(MinTimeInterver, MaxTimeInterver);
 					shakeTimer  = ShakeDuration;
+					ui.anchoredPosition = orignalPos;
 				}
 				else
 				{

@@ -13,10 +13,11 @@ public class ScreenFadeManager : Singleton<ScreenFadeManager> {
 
 	private GameObject canvas;
 
-	private float oldTime = Time.realtimeSinceStartup;
+	private float oldTime;
 	
 	protected override void Awake() {
 		base.Awake();
+		oldTime = Time.realtimeSinceStartup;
 
 		if (texture == null) {
             canvas = (GameObject)Instantiate(Resources.Load("Prefabs/UI/FadingCanvas"));

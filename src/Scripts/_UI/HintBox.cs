@@ -45,6 +45,8 @@ public class HintBox : MonoBehaviour
 
         this.board.localScale = Vector3.zero;
 
+        LeanTween.cancel(this.overlay.gameObject);
+        LeanTween.cancel(this.board.gameObject);
         LeanTween.alpha(this.overlay.rectTransform, 1f, this.transitionDuration).setIgnoreTimeScale(true);
         LeanTween.scale(this.board, Vector3.one, this.transitionDuration).setIgnoreTimeScale(true);
     }

@@ -100,7 +100,9 @@ public class AnimatedNumberCounter : MonoBehaviour
 
             if (this.OnCountCompleteCallback != null)
             {
-                this.OnCountCompleteCallback();
+                System.Action callback = this.OnCountCompleteCallback;
+                this.OnCountCompleteCallback = null;
+                callback();
             }
         }
 

@@ -52,7 +52,10 @@ public class CoinUISystem : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (CoinUISystem.instance == this)
+        {
+            instance = null;
+        }
     }
 
     public void ShowShop()

@@ -30,7 +30,7 @@ public class AudioChannel : AudioComponent {
 		} else {
 			source.clip = clip;
 			source.loop = isLoop;
-			source.volume = volume;
+			source.volume = volume * this.volume * parent.OutputVolume;
 		
 			if (delay <= 0) {
 				source.Play ();

@@ -308,6 +308,7 @@ public class AudioManager : MonoBehaviour {
 	/// </summary>
 	public void Stop (string groupKey = "", string channelKey = "") {
 		master.Stop (groupKey, channelKey);
+		oneShotQueue.RemoveAll (item => (string.IsNullOrEmpty (groupKey) || item.groupKey == groupKey) && (string.IsNullOrEmpty (channelKey) || item.channelKey == channelKey));
 	}
 
 	/// <summary>

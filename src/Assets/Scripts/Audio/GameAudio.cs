@@ -49,7 +49,7 @@ public class GameAudio : MonoBehaviour {
             return;
         }
 
-        AudioManager.Instance.Play(bgm, "BGM", channel, true, data.GetAudioVolume(sceneKey, bgm));
+        AudioManager.Instance.Play(bgm, "BGM", channel, true, data.GetAudioVolume(sceneKey, bgm), delay);
     }
 
     public virtual void Play(SFX sfx, float delay = 0.0f, string channel = "InGame", bool isLoop = false) {

@@ -25,10 +25,11 @@ public class MagicCurtain : MonoBehaviour {
 	private static GameObject container;
 	private static int instances;
 	
-	private float oldTime = Time.realtimeSinceStartup;
+	private float oldTime;
 	
 	void Awake ()
 	{
+		oldTime = Time.realtimeSinceStartup;
 		instances++;
 		
 		if (instances > 1)

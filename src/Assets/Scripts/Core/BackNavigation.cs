@@ -65,6 +65,8 @@ public class BackNavigation : Galretix.Framework.Util.Singleton<BackNavigation>
 	public void Clear()
 	{
 		EventStacking.Clear ();
+		if (onUpdate != null)
+			onUpdate (EventStacking.Count);
 	}
 
 	public void ClearDelegate() {

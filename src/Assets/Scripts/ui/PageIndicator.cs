@@ -48,6 +48,10 @@ public class PageIndicator : MonoBehaviour
                 this.HideCounter();
             }
         }
+        else
+        {
+            this.ShowCounter();
+        }
 
         this.pageLabel.text = (this.currentIndex + 1).ToString("D2") + "/" + this.pageCount.ToString("D2");
     }
