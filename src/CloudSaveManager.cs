@@ -304,12 +304,6 @@ public class CloudSaveManager : MonoBehaviour
 			conflictStatus = ConflictStatus.VERSION_MISMATCH;
 			conflict = true;
 		}
-		else if(!string.IsNullOrEmpty(original.GameProgress.OwnerID) && !string.IsNullOrEmpty(other.GameProgress.OwnerID) &&
-			original.GameProgress.OwnerID != other.GameProgress.OwnerID)
-		{
-			conflictStatus = ConflictStatus.WRONG_OWNERSHIP;
-			conflict = true;
-		}
 		else if(original.GameProgress.Coins != other.GameProgress.Coins)
 		{
 			conflictStatus = ConflictStatus.GAME_PROGRESS;
