@@ -251,13 +251,11 @@ public class UiScrolling : MonoBehaviour
     {
         get
         {
-            Vector3 MinVector = canvas.transform.TransformPoint(Center);
+            Vector3 worldCenter = canvas.transform.TransformPoint(Center);
 
-            Min = new Vector3(MinVector.x - (Width * 0.5f), MinVector.y - (Height * 0.5f), MinVector.z);
+            Min = new Vector3(worldCenter.x - (Width * 0.5f), worldCenter.y - (Height * 0.5f), worldCenter.z);
 
-            Vector3 vec = canvas.worldCamera.WorldToScreenPoint(Min);
-
-            return vec;
+            return canvas.worldCamera.WorldToScreenPoint(Min);
         }
     }
 
@@ -265,13 +263,11 @@ public class UiScrolling : MonoBehaviour
     {
         get
         {
-            Vector3 MaxVector = canvas.transform.TransformPoint(Center);
+            Vector3 worldCenter = canvas.transform.TransformPoint(Center);
 
-            Max = new Vector3(MaxVector.x + (Width * 0.5f), MaxVector.y + (Height * 0.5f), MaxVector.z);
+            Max = new Vector3(worldCenter.x + (Width * 0.5f), worldCenter.y + (Height * 0.5f), worldCenter.z);
 
-            Vector3 vec = canvas.worldCamera.WorldToScreenPoint(Max);
-
-            return vec;
+            return canvas.worldCamera.WorldToScreenPoint(Max);
         }
     }
 
@@ -379,7 +375,7 @@ public class UiScrolling : MonoBehaviour
 
     protected bool CheckInputZone(Vector2 inputPos)
     {
-        bool flag = false;
+        bool isInputAllowed = false;
 
         if (isInteractable) // is this enable for input by user?
         {
@@ -387,16 +383,16 @@ public class UiScrolling : MonoBehaviour
             {
                 if (isTrigger)
                 {
-                    flag = true;
+                    isInputAllowed = true;
                 }
                 else if (InputFullScreen)
                 {
-                    flag = true;
+                    isInputAllowed = true;
                 }
             }
         }
 
-        return flag;
+        return isInputAllowed;
     }
     #endregion
     private List<UiScrollEvent> RemoveableUiScrollEventList = new List<UiScrollEvent>();
@@ -624,23 +620,18 @@ public class UiScrolling : MonoBehaviour
 
         UiSlotPositionList = (from go in UiSlotPositionList
 
-                              orderby Convert.ToInt32(GetNumber(go, @"\d+"))
+                              orderby GetNumber(go, @"\d+")
 
                               select go).ToList();
     }
 
-    private int GetNumber(RectTransform _go, string _getNumber)
+    private int GetNumber(RectTransform _go, string pattern)
     {
-        var ID = _getNumber;
-
-        var text = _go.name;
-
-        var match = Regex.Match(text, ID);
+        var match = Regex.Match(_go.name, pattern);
 
         _go.name = match.Value;
 
-        var docTitle = Convert.ToInt32(match.Value);
-        return docTitle;
+        return Convert.ToInt32(match.Value);
     }
 
     ///this fuction can handle the mode that you want the ui scrolling to be(Looping, FixedWithMain)
@@ -663,7 +654,7 @@ public class UiScrolling : MonoBehaviour
 
         List<UiScrollEvent> uiData = new List<UiScrollEvent>();
 
-        List<UiScrollEvent> mainTest = new List<UiScrollEvent>();
+        List<UiScrollEvent> topUiData = new List<UiScrollEvent>();
 
         for (int i = _startingSlotIndex; i < UiSlotPositionList.Count; i++)
         {
@@ -696,14 +687,14 @@ public class UiScrolling : MonoBehaviour
                 uiIndex = 0;
             }
 
-            mainTest.Add(CreatePrefab(0, i, uiIndex));
+            topUiData.Add(CreatePrefab(0, i, uiIndex));
 
             uiIndex--;
         }
 
-        for (int i = mainTest.Count - 1; i >= 0; i--)
+        for (int i = topUiData.Count - 1; i >= 0; i--)
         {
-            UiComponetDataList.Add(mainTest[i]);
+            UiComponetDataList.Add(topUiData[i]);
         }
 
         for (int i = 0; i < uiData.Count; i++)
@@ -720,7 +711,7 @@ public class UiScrolling : MonoBehaviour
 
         List<UiScrollEvent> uiData = new List<UiScrollEvent>();
 
-        List<UiScrollEvent> mainTest = new List<UiScrollEvent>();
+        List<UiScrollEvent> topUiData = new List<UiScrollEvent>();
         //add 6 ui from slot to that slot | bottom
         for (int i = _startingSlotIndex; i < UiSlotPositionList.Count; i++)
         {
@@ -746,17 +737,17 @@ public class UiScrolling : MonoBehaviour
         {
             if (uiIndex < 0)
             {
-                mainTest.Add(CreateEmpty(_startingDataIndex, i, 0));
+                topUiData.Add(CreateEmpty(_startingDataIndex, i, 0));
             }
             else
             {
-                mainTest.Add(CreatePrefab(0, i, uiIndex));
+                topUiData.Add(CreatePrefab(0, i, uiIndex));
                 uiIndex--;
             }
         }
-        for (int i = mainTest.Count - 1; i >= 0; i--)
+        for (int i = topUiData.Count - 1; i >= 0; i--)
         {
-            UiComponetDataList.Add(mainTest[i]);
+            UiComponetDataList.Add(topUiData[i]);
         }
 
         for (int i = 0; i < uiData.Count; i++)
@@ -771,7 +762,7 @@ public class UiScrolling : MonoBehaviour
 
         List<UiScrollEvent> uiData = new List<UiScrollEvent>();
 
-        List<UiScrollEvent> mainTest = new List<UiScrollEvent>();
+        List<UiScrollEvent> topUiData = new List<UiScrollEvent>();
         //add 6 ui from slot to that slot | bottom
 
         for (int i = _startingSlotIndex; i < UiSlotPositionList.Count; i++)
@@ -796,17 +787,17 @@ public class UiScrolling : MonoBehaviour
         {
             if (uiIndex < 0)
             {
-                mainTest.Add(CreateEmpty(_startingDataIndex, i, 0));
+                topUiData.Add(CreateEmpty(_startingDataIndex, i, 0));
             }
             else
             {
-                mainTest.Add(CreatePrefab(0, i, uiIndex));
+                topUiData.Add(CreatePrefab(0, i, uiIndex));
                 uiIndex--;
             }
         }
-        for (int i = mainTest.Count - 1; i >= 0; i--)
+        for (int i = topUiData.Count - 1; i >= 0; i--)
         {
-            UiComponetDataList.Add(mainTest[i]);
+            UiComponetDataList.Add(topUiData[i]);
         }
 
         for (int i = 0; i < uiData.Count; i++)
@@ -1093,9 +1084,7 @@ public class UiScrolling : MonoBehaviour
 
     public int InputSensitive(float _distance)
     {
-        int values = (int)(_distance / DragDistance);
-
-        return values;
+        return (int)(_distance / DragDistance);
     }
     #endregion
     #region Ui Transition
