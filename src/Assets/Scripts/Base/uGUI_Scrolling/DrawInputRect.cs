@@ -23,10 +23,9 @@ public class DrawInputRect : MonoBehaviour
     {
         get
         {
-            Vector3 p1 = canvas.transform.TransformPoint(Center);
-            Min = new Vector3(p1.x - (Width * 0.5f), p1.y - (Height * 0.5f), p1.z);
-            Vector3 p2 = canvas.worldCamera.WorldToScreenPoint(Min);
-            return p2;
+            Vector3 worldCenter = canvas.transform.TransformPoint(Center);
+            Min = new Vector3(worldCenter.x - (Width * 0.5f), worldCenter.y - (Height * 0.5f), worldCenter.z);
+            return canvas.worldCamera.WorldToScreenPoint(Min);
         }
     }
 
@@ -34,10 +33,9 @@ public class DrawInputRect : MonoBehaviour
     {
         get
         {
-            Vector3 p1 = canvas.transform.TransformPoint(Center);
-            Max = new Vector3(p1.x + (Width * 0.5f), p1.y + (Height * 0.5f), p1.z);
-            Vector3 p2 = canvas.worldCamera.WorldToScreenPoint(Max);
-            return p2;
+            Vector3 worldCenter = canvas.transform.TransformPoint(Center);
+            Max = new Vector3(worldCenter.x + (Width * 0.5f), worldCenter.y + (Height * 0.5f), worldCenter.z);
+            return canvas.worldCamera.WorldToScreenPoint(Max);
         }
     }
 
@@ -45,11 +43,11 @@ public class DrawInputRect : MonoBehaviour
     {
         if (canvas != null)
         {
-            Vector3 p1 = canvas.transform.TransformPoint(Center);
+            Vector3 worldCenter = canvas.transform.TransformPoint(Center);
             Gizmos.color = RectColor;
-            Gizmos.DrawWireCube(p1, new Vector3(Width, Height, 0.0f));
-            Min = new Vector3(p1.x - (Width * 0.5f), p1.y - (Height * 0.5f), p1.z);
-            Max = new Vector3(p1.x + (Width * 0.5f), p1.y + (Height * 0.5f), p1.z);
+            Gizmos.DrawWireCube(worldCenter, new Vector3(Width, Height, 0.0f));
+            Min = new Vector3(worldCenter.x - (Width * 0.5f), worldCenter.y - (Height * 0.5f), worldCenter.z);
+            Max = new Vector3(worldCenter.x + (Width * 0.5f), worldCenter.y + (Height * 0.5f), worldCenter.z);
         }
     }
 }

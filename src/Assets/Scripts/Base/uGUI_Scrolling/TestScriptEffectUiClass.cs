@@ -67,8 +67,7 @@ public class TestScriptEffectUiClass : MonoBehaviour
     //Single Click
     void OnSingleClick(UiScrollEvent ui, int index)
     {
-        EffectPackages pack = new EffectPackages();
-        pack = EffectDataBaseScript.GetPackage(EffectPackageIDList[index]);
+        EffectPackages pack = EffectDataBaseScript.GetPackage(EffectPackageIDList[index]);
         EffectEditor.LoadPackageData(pack);
     }
 

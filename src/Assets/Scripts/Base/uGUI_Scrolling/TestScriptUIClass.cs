@@ -65,14 +65,14 @@ public class TestScriptUIClass : MonoBehaviour
     void OnSelectedPervious(UiScrollEvent ui, int index)
     {
         Debug.Log("##SelectedPervious: " + textArray[index]);
-        Text str = ui.GetComponentInChildren<Text>();
-        str.text = "" + textArray[index];
+        Text label = ui.GetComponentInChildren<Text>();
+        label.text = "" + textArray[index];
     }
 
     void OnCreated(UiScrollEvent ui, int index)
     {
         Debug.Log("Index: " + index);
-        Text str = ui.GetComponentInChildren<Text>();
-        str.text = "" + textArray[index];
+        Text label = ui.GetComponentInChildren<Text>();
+        label.text = "" + textArray[index];
     }
 }
