@@ -21,8 +21,7 @@ public class MessageBox : MonoBehaviour {
 		List<System.Action<MessageEvent>> CallBackList = new List<System.Action<MessageEvent>> ();	
 		CallBackList.Add (YesCallBack);
         CallBackList.Add (NoCallBack);
-		MessageEvent return_MEssageEvent =  CreateMessageEvent(canvas ,YesNoPrefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas ,YesNoPrefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
 	}
 	public static MessageEvent ShowMessageYesNo(Canvas canvas, string prefabPath, string title, string message, System.Action<MessageEvent> YesCallBack, System.Action<MessageEvent> NoCallBack){
 		GameObject prefab = (GameObject)Resources.Load(prefabPath, typeof(GameObject));
@@ -33,15 +32,13 @@ public class MessageBox : MonoBehaviour {
 		List<System.Action<MessageEvent>> CallBackList = new List<System.Action<MessageEvent>> ();	
 		CallBackList.Add (YesCallBack);
         CallBackList.Add (NoCallBack);
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, prefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, prefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
 	}
 	public static MessageEvent ShowMessageYesNo(Canvas canvas, GameObject prefab, string id, string title, string message, Vector2 pos, System.Action<MessageEvent> YesCallBack, System.Action<MessageEvent> NoCallBack){
 		List<System.Action<MessageEvent>> CallBackList = new List<System.Action<MessageEvent>> ();	
 		CallBackList.Add (YesCallBack);
         CallBackList.Add (NoCallBack);
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, prefab, id, title, message, pos, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, prefab, id, title, message, pos, CallBackList);
 	}
 
 	public static MessageEvent ShowMessageYesNoCancel(Canvas canvas, string title, string message, System.Action<MessageEvent> YesCallBack, System.Action<MessageEvent> NoCallBack, System.Action<MessageEvent> CancelCallBack){
@@ -52,8 +49,7 @@ public class MessageBox : MonoBehaviour {
 		CallBackList.Add (YesCallBack);
         CallBackList.Add (NoCallBack);
         CallBackList.Add(CancelCallBack);
-		MessageEvent return_MEssageEvent =  CreateMessageEvent(canvas ,YesNoCancelPrefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas ,YesNoCancelPrefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
 	}
 	public static MessageEvent ShowMessageYesNoCancel(Canvas canvas, string prefabPath, string title, string message, System.Action<MessageEvent> YesCallBack, System.Action<MessageEvent> NoCallBack, System.Action<MessageEvent> CancelCallBack){
 		GameObject prefab = (GameObject)Resources.Load(prefabPath, typeof(GameObject));
@@ -61,16 +57,14 @@ public class MessageBox : MonoBehaviour {
 		CallBackList.Add (YesCallBack);
         CallBackList.Add (NoCallBack);
         CallBackList.Add(CancelCallBack);
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, prefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, prefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
 	}
 	public static MessageEvent ShowMessageYesNoCancel(Canvas canvas, GameObject prefab, string id, string title, string message, Vector2 pos, System.Action<MessageEvent> YesCallBack, System.Action<MessageEvent> NoCallBack, System.Action<MessageEvent> CancelCallBack){
 		List<System.Action<MessageEvent>> CallBackList = new List<System.Action<MessageEvent>> ();	
 		CallBackList.Add (YesCallBack);
         CallBackList.Add (NoCallBack);
         CallBackList.Add(CancelCallBack);
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, prefab, id, title, message, pos, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, prefab, id, title, message, pos, CallBackList);
 	}
 	
 	public static MessageEvent ShowMessageOk(Canvas canvas, string title, string message, System.Action<MessageEvent> OkCallBack){
@@ -79,38 +73,32 @@ public class MessageBox : MonoBehaviour {
 		}
 		List<System.Action<MessageEvent>> CallBackList = new List<System.Action<MessageEvent>> ();	
 		CallBackList.Add (OkCallBack);
-		MessageEvent return_MEssageEvent =  CreateMessageEvent(canvas ,OkPrefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas ,OkPrefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
 	}
 	public static MessageEvent ShowMessageOk(Canvas canvas, string prefabPath, string title, string message, System.Action<MessageEvent> OkCallBack){
 		GameObject prefab = (GameObject)Resources.Load(prefabPath, typeof(GameObject));
 		List<System.Action<MessageEvent>> CallBackList = new List<System.Action<MessageEvent>> ();	
 		CallBackList.Add (OkCallBack);
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, prefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, prefab, "DEFAULT", title, message, Vector2.zero, CallBackList);
 	}
 	public static MessageEvent ShowMessageOk(Canvas canvas, GameObject prefab, string id, string title, string message, Vector2 pos, System.Action<MessageEvent> OkCallBack){
 		List<System.Action<MessageEvent>> CallBackList = new List<System.Action<MessageEvent>> ();	
 		CallBackList.Add (OkCallBack);
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, prefab, id, title, message, pos, CallBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, prefab, id, title, message, pos, CallBackList);
 	}
 	
 	public static MessageEvent ShowMessageBox(Canvas canvas, string title, string message, List<System.Action<MessageEvent>> callBackList){
 		if (OkPrefab == null){
 			OkPrefab = (GameObject)Resources.Load(DefualtPath + "MessageBoxOk", typeof(GameObject));
 		}
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, OkPrefab, "DEFAULT", title, message, Vector2.zero, callBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, OkPrefab, "DEFAULT", title, message, Vector2.zero, callBackList);
 	}
 	public static MessageEvent ShowMessageBox(Canvas canvas, string prefabPath, string title, string message, List<System.Action<MessageEvent>> callBackList){
 		GameObject prefab = (GameObject)Resources.Load(prefabPath, typeof(GameObject));
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, prefab, "DEFAULT", title, message, Vector2.zero, callBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, prefab, "DEFAULT", title, message, Vector2.zero, callBackList);
 	}
 	public static MessageEvent ShowMessageBox(Canvas canvas, GameObject prefab, string id, string title, string message, Vector2 pos, List<System.Action<MessageEvent>> callBackList){
-		MessageEvent return_MEssageEvent = CreateMessageEvent(canvas, prefab, id, title, message, pos, callBackList);
-		return return_MEssageEvent;
+		return CreateMessageEvent(canvas, prefab, id, title, message, pos, callBackList);
 	}
 	
 	public static GameObject CreateMessageBox(Canvas canvas, GameObject messageBoxPrefab){
