@@ -207,8 +207,7 @@ public class ResultBoard : MonoBehaviour
             return;
         }
 
-        GameDataManager Instance = Galretix.Framework.Util.Singleton<GameDataManager>.Instance;
-        Instance.GameData.CurrentMenuPage = MenuPage.TOUCH_TO_PLAY;
+        Galretix.Framework.Util.Singleton<GameDataManager>.Instance.GameData.CurrentMenuPage = MenuPage.TOUCH_TO_PLAY;
         Galretix.Framework.Util.Singleton<LoadingManager>.Instance.LoadLevel("MainMenu");
     }
     public void OnTapReplay()
@@ -303,15 +302,13 @@ public class ResultBoard : MonoBehaviour
         {
             var messageBox = MessageBox.ShowMessageOk(board.GetComponentInParent<Canvas>(), "Connection Error", "Could not establish a connection with Facebook. Please try again later.", delegate (MessageEvent e)
             {
-                BackNavigation BN = Galretix.Framework.Util.Singleton<BackNavigation>.Instance;
-                BN.RemoveEvent();
+                Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RemoveEvent();
                 MessageBox.Close(e);
             });
             Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RegisterEvent(delegate()
             {
-                BackNavigation BN = Galretix.Framework.Util.Singleton<BackNavigation>.Instance;
                 MessageBox.Close(messageBox);
-                BN.RemoveEvent();
+                Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RemoveEvent();
             });
         }
     }

@@ -26,8 +26,7 @@ public class SettingsMenu : OptionsMenu
 
     public void OnTapDismiss()
     {
-        BackNavigation BN = Galretix.Framework.Util.Singleton<BackNavigation>.Instance;
-        BN.RemoveEvent();
+        Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RemoveEvent();
         gameObject.SetActive(false);
     }
 
