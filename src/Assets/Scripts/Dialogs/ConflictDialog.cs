@@ -32,7 +32,7 @@ public class ConflictDialog : DialogBehaviour {
     }
 
     private void PopulateData(GameProgress local, GameProgress remote) {
-        var property = local;
+        var progress = local;
         var coin = localCoin;
         var item = localItems;
         var piece = localPieces;
@@ -41,15 +41,15 @@ public class ConflictDialog : DialogBehaviour {
 
         for (var i = 0; i < maxUi; i++) {
             if (i == 1) {
-                property = remote;
+                progress = remote;
                 coin = remoteCoin;
                 item = remoteItems;
                 piece = remotePieces;
             }
 
-            coin.text = property.Coins.ToString();
-            item.text = string.Format("{0}/{1}", property.TotalUnlockItems, property.TotalItems);
-            piece.text = string.Format("{0}/{1}", property.TotalUnlockPieces, property.TotalPieces);
+            coin.text = progress.Coins.ToString();
+            item.text = string.Format("{0}/{1}", progress.TotalUnlockItems, progress.TotalItems);
+            piece.text = string.Format("{0}/{1}", progress.TotalUnlockPieces, progress.TotalPieces);
         }
     }
 }
