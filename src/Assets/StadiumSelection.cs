@@ -49,8 +49,8 @@ public class StadiumSelection : MonoBehaviour {
 
 		stadiumIDList = stadiumDatabase.GetStadiumIDList();
 
-		GameObject _obj = uiScrolling.Load(stadiumIDList.Count, SlotTemplate, UiTemplate, StartingSlotIndex, StartingDataIndex, "Ui Scrolling: StadiumSelection");
-		_obj.transform.SetParent(StadiumSelectionScrolling.transform);
+		GameObject scrollingObject = uiScrolling.Load(stadiumIDList.Count, SlotTemplate, UiTemplate, StartingSlotIndex, StartingDataIndex, "Ui Scrolling: StadiumSelection");
+		scrollingObject.transform.SetParent(StadiumSelectionScrolling.transform);
 	}
 
 	public void OnPage(int _pageNumber)

@@ -69,8 +69,8 @@ public class TeamSelection : MonoBehaviour {
 
 		this.teamIDList = this.teamDatabase.GetTeamIDList();
 
-		GameObject _obj = this.uiScrolling.Load(this.teamIDList.Count, this.SlotTemplate, this.UiTemplate, this.StartingSlotIndex, this.StartingDataIndex, "Ui Scrolling: TeamSelection");
-		_obj.transform.SetParent(this.TeamSelectionScrolling.gameObject.transform);
+		GameObject scrollingObject = this.uiScrolling.Load(this.teamIDList.Count, this.SlotTemplate, this.UiTemplate, this.StartingSlotIndex, this.StartingDataIndex, "Ui Scrolling: TeamSelection");
+		scrollingObject.transform.SetParent(this.TeamSelectionScrolling.gameObject.transform);
 		State();
 	}
 
