@@ -52,7 +52,7 @@ public class BackNavigation : Galretix.Framework.Util.Singleton<BackNavigation>
     {
         if (EventStacking.Count > 0)
         {
-            Action action = EventStacking.Pop();
+            EventStacking.Pop();
 			if (onUpdate != null) 
 				onUpdate (EventStacking.Count);
 		}
