@@ -192,8 +192,7 @@ public class MainMenuScript : MonoBehaviour
                    {
                         if (!result)
                         {
-                            MessageEvent e = null;
-                            e = MessageBox.ShowMessageOk(canvas, "Connection Error", "Failed to establish cloud saving connection!\n\nPlease try again later", ok_event =>
+                            MessageEvent e = MessageBox.ShowMessageOk(canvas, "Connection Error", "Failed to establish cloud saving connection!\n\nPlease try again later", ok_event =>
                             {
                                 isDone = true;
                                 MessageBox.Close(ok_event);
