@@ -46,9 +46,9 @@ public class UiShake : MonoBehaviour {
 				}
 				else
 				{
-					float 	tempX = Random.Range(-shakeAmount, shakeAmount);
-					float 	tempY = Random.Range(-shakeAmount, shakeAmount);
-					ui.anchoredPosition =  new Vector3(orignalPos.x + tempX, orignalPos.y + tempY);
+					float 	offsetX = Random.Range(-shakeAmount, shakeAmount);
+					float 	offsetY = Random.Range(-shakeAmount, shakeAmount);
+					ui.anchoredPosition =  new Vector3(orignalPos.x + offsetX, orignalPos.y + offsetY);
 
 				}
 			}

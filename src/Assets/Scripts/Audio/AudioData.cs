@@ -78,8 +78,8 @@ public class AudioData : ScriptableObject
                 Dictionary<string, SceneData> map = new Dictionary<string, SceneData>();
                 for(int j = 0; j < scene_values[i].list.Count; ++j)
                 {
-                    SceneData temp = new SceneData(scene_values[i].list[j]);
-                    map[temp.clip] = temp;
+                    SceneData entry = new SceneData(scene_values[i].list[j]);
+                    map[entry.clip] = entry;
                 }
                 sceneData[scene_keys[i]] = map;
             }
