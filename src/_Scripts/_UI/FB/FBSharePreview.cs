@@ -42,9 +42,9 @@ public class FBSharePreview : DialogBehaviour
 
     List<ScoreSlot> slotPool;
 
-    public void UpdatePhoto(Texture2D rt)
+    public void UpdatePhoto(Texture2D texture)
     {
-        this.photo.texture = rt;
+        this.photo.texture = texture;
     }
 
     public string Caption

@@ -86,8 +86,8 @@ public class TestScriptEffectUiClass : MonoBehaviour
     }
     void OnCreated(UiScrollEvent ui, int index)
     {
-        Text name = ui.transform.GetChild(0).GetComponent<Text>();
-        name.text = EffectPackageNameList[index] + " (" + EffectPackageIDList[index] + ")";
+        Text label = ui.transform.GetChild(0).GetComponent<Text>();
+        label.text = EffectPackageNameList[index] + " (" + EffectPackageIDList[index] + ")";
     }
 
     public void ReloadPackageData()
