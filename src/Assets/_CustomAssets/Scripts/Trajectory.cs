@@ -60,7 +60,7 @@ public abstract class Trajectory : System.IDisposable
             {
                 ProjectileVO pVO = vO.projectileVo;
                 float gravity = Mathf.Abs(Physics.gravity.y);
-                float terminalVelocity = pVO.Mass * gravity / pVO.Drag;
+                float terminalVelocitySquared = pVO.Mass * gravity / pVO.Drag;
 
                 // Calculate new velocities and do physics
                 Vector3 instVelocity = ParabolicTrajectory.GetInstantaneousVelocity(pVO, vO.velocityComponent, vO.timeOfFlight);
@@ -74,8 +74,8 @@ public abstract class Trajectory : System.IDisposable
 
                 if (pVO.Drag > 0.0f)
                 {
-                    float powE = Mathf.Exp(2 * gravity * lowest / terminalVelocity);
-                    y2 = terminalVelocity * (powE - 1f);
+                    float powE = Mathf.Exp(2 * gravity * lowest / terminalVelocitySquared);
+                    y2 = terminalVelocitySquared * (powE - 1f);
                 }
 
                 if (Mathf.Abs(remainingVelocity.y * remainingVelocity.y) <= Mathf.Abs(y2))
