@@ -79,9 +79,9 @@ public class TrajectoryFactory {
 
         float terminalVelocity = Mathf.Sqrt(projectileVo.Mass*gravity/projectileVo.Drag);
         float terminalVelocitySquared = terminalVelocity*terminalVelocity;
-        float t1 = Mathf.Sqrt(terminalVelocitySquared*(Mathf.Exp(2*gravity*yPrimeUp/terminalVelocitySquared)-1));
+        float verticalVelocity = Mathf.Sqrt(terminalVelocitySquared*(Mathf.Exp(2*gravity*yPrimeUp/terminalVelocitySquared)-1));
 
-        float timeOfFlightUp = terminalVelocity/gravity*Mathf.Atan(t1/terminalVelocity);
+        float timeOfFlightUp = terminalVelocity/gravity*Mathf.Atan(verticalVelocity/terminalVelocity);
 
         float expUp = Mathf.Exp(gravity*-yPrimeDown/terminalVelocitySquared);
         float a = 1;
@@ -97,9 +97,9 @@ public class TrajectoryFactory {
 
         Vector3 deltaDirection = new Vector3(deltaX, 0f, deltaZ);
         deltaDirection.Normalize();
-        float velocityZ = deltaDirection.x*horizontalVelocity;
-        float velocityX = deltaDirection.z*horizontalVelocity;
-        Vector3 velocityComponent = new Vector3(velocityZ, t1, velocityX);
+        float velocityX = deltaDirection.x*horizontalVelocity;
+        float velocityZ = deltaDirection.z*horizontalVelocity;
+        Vector3 velocityComponent = new Vector3(velocityX, verticalVelocity, velocityZ);
 
         TrajectoryHitVO hitVo;
         List<TrajectoryHitVO> triggerHitVos = new List<TrajectoryHitVO>();
