@@ -109,8 +109,7 @@ public class TrajectoryFactory {
 
         TrajectoryVO trajectVO = new TrajectoryVO(projectileVo, startPoint, ep, velocityComponent, timeOfFlight, deltaTotal, height, timeOfFlightUp, 0f, groundY, true);
 
-        ParabolicTrajectory parabolicTrajectory = new ParabolicTrajectory(trajectVO, hitVo, triggerHitVos);
-        return parabolicTrajectory;
+        return new ParabolicTrajectory(trajectVO, hitVo, triggerHitVos);
     }
 
     /// <summary>
