@@ -220,7 +220,7 @@ public class TrajectoryFactory {
 
         float timeOfFlightUp = timeOfFlight;
         float verticalVelocity = 0f;
-        float maxDistance = 0f;
+        float verticalComponentAtPeak = 0f;
         float peakHeight = 0f;
         float hitClimbTime = 0f;
         float timeOfFlightDown = 0f;
@@ -243,7 +243,7 @@ public class TrajectoryFactory {
 
                 peakHeight = upHeight;
                 verticalVelocity = p;
-                maxDistance = 0;
+                verticalComponentAtPeak = 0;
             } else {
                 hitClimbTime = 0;
                 timeOfFlightDown = timeOfFlight;
@@ -311,7 +311,7 @@ public class TrajectoryFactory {
                     }
 
                     verticalVelocity = maxT;
-                    maxDistance = maxT;
+                    verticalComponentAtPeak = maxT;
                 }
             }
         } else {
@@ -333,7 +333,7 @@ public class TrajectoryFactory {
                 hitClimbTime = terminalVelocity/gravity*Mathf.Atan(pathFormula/terminalVelocity);
                 peakHeight = upHeight;
                 verticalVelocity = pathFormula;
-                maxDistance = 0;
+                verticalComponentAtPeak = 0;
             } else {
                 hitClimbTime = timeOfFlightUp;
                 peakHeight = yDelta;
@@ -399,19 +399,19 @@ public class TrajectoryFactory {
                         verticalVelocity = d;
                     }
                 }
-                maxDistance = terminalVelocity*((verticalVelocity - terminalVelocity*tanT)/(terminalVelocity + verticalVelocity*tanT));
+                verticalComponentAtPeak = terminalVelocity*((verticalVelocity - terminalVelocity*tanT)/(terminalVelocity + verticalVelocity*tanT));
             }
         }
 
-        float minY = startPoint.y + peakHeight;
+        float maxHeight = startPoint.y + peakHeight;
         timeOfFlightUp = hitClimbTime + timeOfFlightDown;
 
         float eTominusFivercTWDividedByM = Mathf.Exp(gravity*deltaTotal/terminalVelocitySquared);
-        float wFormula = terminalVelocitySquared*(eTominusFivercTWDividedByM - 1)/(gravity*timeOfFlightUp);
-        float xByW = deltaDirection.x*Mathf.Abs(wFormula);
-        float zByW = deltaDirection.z*Mathf.Abs(wFormula);
+        float horizontalVelocity = terminalVelocitySquared*(eTominusFivercTWDividedByM - 1)/(gravity*timeOfFlightUp);
+        float velocityX = deltaDirection.x*Mathf.Abs(horizontalVelocity);
+        float velocityZ = deltaDirection.z*Mathf.Abs(horizontalVelocity);
 
-        Vector3 velocityComponent = new Vector3(xByW, verticalVelocity, zByW);
+        Vector3 velocityComponent = new Vector3(velocityX, verticalVelocity, velocityZ);
 
         TrajectoryHitVO hitVo;
 
@@ -426,9 +426,9 @@ public class TrajectoryFactory {
                                                         velocityComponent, 
                                                         timeOfFlightUp, 
                                                         deltaTotal, 
-                                                        minY, 
+                                                        maxHeight, 
                                                         hitClimbTime, 
-                                                        maxDistance, 
+                                                        verticalComponentAtPeak, 
                                                         groundY, 
                                                         projectileVo.Drag > 0), 
             hitVo, 
