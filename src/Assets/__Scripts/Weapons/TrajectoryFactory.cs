@@ -463,15 +463,15 @@ public class TrajectoryFactory {
         float yDelta = ep.y - startPoint.y;
         float deltaTotal = Mathf.Sqrt(deltaX*deltaX + deltaZ*deltaZ);
         float horizontalVelocity = deltaTotal/timeOfFlight;
-        float x = deltaDirection.x*horizontalVelocity;
-        float z = deltaDirection.z*horizontalVelocity;
+        float velocityX = deltaDirection.x*horizontalVelocity;
+        float velocityZ = deltaDirection.z*horizontalVelocity;
         float yFormula = (yDelta + 0.5f*gravity*timeOfFlight*timeOfFlight)/timeOfFlight;
         float peakHeight = startPoint.y + yFormula*yFormula/(2*gravity);
         if (yFormula < 0) {
             peakHeight = startPoint.y;
         }
-        float timeOfFlightUp = Mathf.Sqrt(yFormula*yFormula - 2*gravity*(peakHeight - startPoint.y));
-        Vector3 velocityComponent = new Vector3(x, yFormula, z);
+        float verticalComponentAtPeak = Mathf.Sqrt(yFormula*yFormula - 2*gravity*(peakHeight - startPoint.y));
+        Vector3 velocityComponent = new Vector3(velocityX, yFormula, velocityZ);
 
         TrajectoryHitVO hitVo;
         List<TrajectoryHitVO> triggerHitVos = new List<TrajectoryHitVO>();
@@ -485,7 +485,7 @@ public class TrajectoryFactory {
                                                         deltaTotal, 
                                                         peakHeight, 
                                                         Mathf.Max(0f, yFormula)/gravity, 
-                                                        timeOfFlightUp, 
+                                                        verticalComponentAtPeak, 
                                                         groundY, 
                                                         hasAirResistance), 
                                        hitVo, 
