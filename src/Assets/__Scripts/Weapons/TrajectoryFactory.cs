@@ -465,13 +465,13 @@ public class TrajectoryFactory {
         float horizontalVelocity = deltaTotal/timeOfFlight;
         float velocityX = deltaDirection.x*horizontalVelocity;
         float velocityZ = deltaDirection.z*horizontalVelocity;
-        float yFormula = (yDelta + 0.5f*gravity*timeOfFlight*timeOfFlight)/timeOfFlight;
-        float peakHeight = startPoint.y + yFormula*yFormula/(2*gravity);
-        if (yFormula < 0) {
+        float verticalVelocity = (yDelta + 0.5f*gravity*timeOfFlight*timeOfFlight)/timeOfFlight;
+        float peakHeight = startPoint.y + verticalVelocity*verticalVelocity/(2*gravity);
+        if (verticalVelocity < 0) {
             peakHeight = startPoint.y;
         }
-        float verticalComponentAtPeak = Mathf.Sqrt(yFormula*yFormula - 2*gravity*(peakHeight - startPoint.y));
-        Vector3 velocityComponent = new Vector3(velocityX, yFormula, velocityZ);
+        float verticalComponentAtPeak = Mathf.Sqrt(verticalVelocity*verticalVelocity - 2*gravity*(peakHeight - startPoint.y));
+        Vector3 velocityComponent = new Vector3(velocityX, verticalVelocity, velocityZ);
 
         TrajectoryHitVO hitVo;
         List<TrajectoryHitVO> triggerHitVos = new List<TrajectoryHitVO>();
@@ -484,7 +484,7 @@ public class TrajectoryFactory {
                                                         timeOfFlight, 
                                                         deltaTotal, 
                                                         peakHeight, 
-                                                        Mathf.Max(0f, yFormula)/gravity, 
+                                                        Mathf.Max(0f, verticalVelocity)/gravity, 
                                                         verticalComponentAtPeak, 
                                                         groundY, 
                                                         hasAirResistance), 
