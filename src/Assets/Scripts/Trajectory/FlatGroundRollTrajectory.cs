@@ -22,8 +22,8 @@ public class FlatGroundRollTrajectory : Trajectory
 		float   t       = Mathf.Min(time, vO.timeOfFlight);
 		float   g       = Mathf.Abs(Physics.gravity.y);
 		Vector3 normVel = velocity.normalized;
-        float   a       = (vO.projectileVo.Friction + vO.projectileVo.Drag / vO.projectileVo.Mass);
-		float   dis     = -0.5f * a * g * t * t;
+        float   friction= (vO.projectileVo.Friction + vO.projectileVo.Drag / vO.projectileVo.Mass);
+		float   dis     = -0.5f * friction * g * t * t;
 		float   disX    = dis * normVel.x;
 		float   disZ    = dis * normVel.z;
 
