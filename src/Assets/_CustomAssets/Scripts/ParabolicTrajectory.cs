@@ -61,8 +61,8 @@ public class ParabolicTrajectory : Trajectory
                 float tempTime = time - maxTime;
                 float tempPower = (g * tempTime) / k;
                 float tempEx = Mathf.Exp(-2 * tempPower);
-                float arcTan = (1 - tempEx) / (1 + tempEx);
-                vy = k * ((velocityComponent.y / k) - arcTan) / (1 - (velocityComponent.y / k) * arcTan);
+                float tanh = (1 - tempEx) / (1 + tempEx);
+                vy = k * ((velocityComponent.y / k) - tanh) / (1 - (velocityComponent.y / k) * tanh);
 
                 float tempVy2 = vy * vy;
                 float initVy2 = velocityComponent.y * velocityComponent.y;
@@ -104,8 +104,8 @@ public class ParabolicTrajectory : Trajectory
                 {
                     float power = (g * (time - atanV0kR)) / k;
                     float temp = Mathf.Exp(-2 * power);
-                    float arcTan = (1 - temp) / (1 + temp);
-                    instVy = -k * arcTan;
+                    float tanh = (1 - temp) / (1 + temp);
+                    instVy = -k * tanh;
                 }
                 else
                 {
@@ -117,8 +117,8 @@ public class ParabolicTrajectory : Trajectory
                 float tempTime = time;
                 float tempPower = (g * tempTime) / k;
                 float tempEx = Mathf.Exp(-2 * tempPower);
-                float arcTan = (1 - tempEx) / (1 + tempEx);
-                instVy = k * ((velocityComponent.y / k) - arcTan) / (1 - (velocityComponent.y / k) * arcTan);
+                float tanh = (1 - tempEx) / (1 + tempEx);
+                instVy = k * ((velocityComponent.y / k) - tanh) / (1 - (velocityComponent.y / k) * tanh);
             }
 
             return new Vector3(horizontalComponentNormal.x, instVy, horizontalComponentNormal.z);
@@ -214,8 +214,8 @@ public class ParabolicTrajectory : Trajectory
                 float tempTime = time - this.vO.timeToReachApex;
                 float tempPower = (g * tempTime) / k;
                 float tempEx = Mathf.Exp(-2 * tempPower);
-                float arcTan = (1 - tempEx) / (1 + tempEx);
-                vy = k * ((vO.verticalComponentAtPeak / k) - arcTan) / (1 - (vO.verticalComponentAtPeak / k) * arcTan);
+                float tanh = (1 - tempEx) / (1 + tempEx);
+                vy = k * ((vO.verticalComponentAtPeak / k) - tanh) / (1 - (vO.verticalComponentAtPeak / k) * tanh);
 
                 float tempVy2 = vy * vy;
                 float initVy2 = vO.verticalComponentAtPeak * vO.verticalComponentAtPeak;
@@ -265,8 +265,8 @@ public class ParabolicTrajectory : Trajectory
                 float tempTime = TimeOfFlight - vO.timeToReachApex;
                 float tempPower = (g * tempTime) / k;
                 float tempEx = Mathf.Exp(-2 * tempPower);
-                float arcTan = (1 - tempEx) / (1 + tempEx);
-                float yVelocity = k * ((vO.verticalComponentAtPeak / k) - arcTan) / (1 - (vO.verticalComponentAtPeak / k) * arcTan);
+                float tanh = (1 - tempEx) / (1 + tempEx);
+                float yVelocity = k * ((vO.verticalComponentAtPeak / k) - tanh) / (1 - (vO.verticalComponentAtPeak / k) * tanh);
                 if (TimeOfFlight <= vO.timeToReachApex)
                     yVelocity = k * ((velocityComponent.y - k * Mathf.Tan((TimeOfFlight * g) / k)) / (k + velocityComponent.y * Mathf.Tan((TimeOfFlight * g) / k)));
 
@@ -445,8 +445,8 @@ public class ParabolicTrajectory : Trajectory
                 float tempTime = time - vO.timeToReachApex;
                 float tempPower = (g * tempTime) / k;
                 float tempEx = Mathf.Exp(-2 * tempPower);
-                float arcTan = (1 - tempEx) / (1 + tempEx);
-                vy = k * ((vO.verticalComponentAtPeak / k) - arcTan) / (1 - (vO.verticalComponentAtPeak / k) * arcTan);
+                float tanh = (1 - tempEx) / (1 + tempEx);
+                vy = k * ((vO.verticalComponentAtPeak / k) - tanh) / (1 - (vO.verticalComponentAtPeak / k) * tanh);
             }
             else
             {
