@@ -46,9 +46,9 @@ public class ParabolicTrajectory : Trajectory
                 if (time > maxTime)
                 {
                     float power = (g * (time - maxTime)) / k;
-                    float temp = (1 + Mathf.Exp(-2 * power)) / (2 * Mathf.Exp(-power));
+                    float cosh = (1 + Mathf.Exp(-2 * power)) / (2 * Mathf.Exp(-power));
                     ye = startPoint.y + (k2 / (2 * g)) * Mathf.Log((velocityComponent.y * velocityComponent.y + k2) / k2);
-                    verticalTravel = (ye - startPoint.y) - (k2 / g) * Mathf.Log(temp);
+                    verticalTravel = (ye - startPoint.y) - (k2 / g) * Mathf.Log(cosh);
                 }
                 else
                 {
