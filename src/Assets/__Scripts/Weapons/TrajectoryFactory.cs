@@ -79,9 +79,9 @@ public class TrajectoryFactory {
 
         float terminalVelocity = Mathf.Sqrt(projectileVo.Mass*gravity/projectileVo.Drag);
         float terminalVelocitySquared = terminalVelocity*terminalVelocity;
-        float t1 = Mathf.Sqrt(terminalVelocitySquared*(Mathf.Exp(2*gravity*yPrimeUp/terminalVelocitySquared)-1));
+        float verticalVelocity = Mathf.Sqrt(terminalVelocitySquared*(Mathf.Exp(2*gravity*yPrimeUp/terminalVelocitySquared)-1));
 
-        float timeOfFlightUp = terminalVelocity/gravity*Mathf.Atan(t1/terminalVelocity);
+        float timeOfFlightUp = terminalVelocity/gravity*Mathf.Atan(verticalVelocity/terminalVelocity);
 
         float expUp = Mathf.Exp(gravity*-yPrimeDown/terminalVelocitySquared);
         float a = 1;
@@ -97,9 +97,9 @@ public class TrajectoryFactory {
 
         Vector3 deltaDirection = new Vector3(deltaX, 0f, deltaZ);
         deltaDirection.Normalize();
-        float velocityZ = deltaDirection.x*horizontalVelocity;
-        float velocityX = deltaDirection.z*horizontalVelocity;
-        Vector3 velocityComponent = new Vector3(velocityZ, t1, velocityX);
+        float velocityX = deltaDirection.x*horizontalVelocity;
+        float velocityZ = deltaDirection.z*horizontalVelocity;
+        Vector3 velocityComponent = new Vector3(velocityX, verticalVelocity, velocityZ);
 
         TrajectoryHitVO hitVo;
         List<TrajectoryHitVO> triggerHitVos = new List<TrajectoryHitVO>();
@@ -109,8 +109,7 @@ public class TrajectoryFactory {
 
         TrajectoryVO trajectVO = new TrajectoryVO(projectileVo, startPoint, ep, velocityComponent, timeOfFlight, deltaTotal, height, timeOfFlightUp, 0f, groundY, true);
 
-        ParabolicTrajectory parabolicTrajectory = new ParabolicTrajectory(trajectVO, hitVo, triggerHitVos);
-        return parabolicTrajectory;
+        return new ParabolicTrajectory(trajectVO, hitVo, triggerHitVos);
     }
 
     /// <summary>
@@ -221,7 +220,7 @@ public class TrajectoryFactory {
 
         float timeOfFlightUp = timeOfFlight;
         float verticalVelocity = 0f;
-        float maxDistance = 0f;
+        float verticalComponentAtPeak = 0f;
         float peakHeight = 0f;
         float hitClimbTime = 0f;
         float timeOfFlightDown = 0f;
@@ -244,7 +243,7 @@ public class TrajectoryFactory {
 
                 peakHeight = upHeight;
                 verticalVelocity = p;
-                maxDistance = 0;
+                verticalComponentAtPeak = 0;
             } else {
                 hitClimbTime = 0;
                 timeOfFlightDown = timeOfFlight;
@@ -312,7 +311,7 @@ public class TrajectoryFactory {
                     }
 
                     verticalVelocity = maxT;
-                    maxDistance = maxT;
+                    verticalComponentAtPeak = maxT;
                 }
             }
         } else {
@@ -334,7 +333,7 @@ public class TrajectoryFactory {
                 hitClimbTime = terminalVelocity/gravity*Mathf.Atan(pathFormula/terminalVelocity);
                 peakHeight = upHeight;
                 verticalVelocity = pathFormula;
-                maxDistance = 0;
+                verticalComponentAtPeak = 0;
             } else {
                 hitClimbTime = timeOfFlightUp;
                 peakHeight = yDelta;
@@ -400,19 +399,19 @@ public class TrajectoryFactory {
                         verticalVelocity = d;
                     }
                 }
-                maxDistance = terminalVelocity*((verticalVelocity - terminalVelocity*tanT)/(terminalVelocity + verticalVelocity*tanT));
+                verticalComponentAtPeak = terminalVelocity*((verticalVelocity - terminalVelocity*tanT)/(terminalVelocity + verticalVelocity*tanT));
             }
         }
 
-        float minY = startPoint.y + peakHeight;
+        float maxHeight = startPoint.y + peakHeight;
         timeOfFlightUp = hitClimbTime + timeOfFlightDown;
 
         float eTominusFivercTWDividedByM = Mathf.Exp(gravity*deltaTotal/terminalVelocitySquared);
-        float wFormula = terminalVelocitySquared*(eTominusFivercTWDividedByM - 1)/(gravity*timeOfFlightUp);
-        float xByW = deltaDirection.x*Mathf.Abs(wFormula);
-        float zByW = deltaDirection.z*Mathf.Abs(wFormula);
+        float horizontalVelocity = terminalVelocitySquared*(eTominusFivercTWDividedByM - 1)/(gravity*timeOfFlightUp);
+        float velocityX = deltaDirection.x*Mathf.Abs(horizontalVelocity);
+        float velocityZ = deltaDirection.z*Mathf.Abs(horizontalVelocity);
 
-        Vector3 velocityComponent = new Vector3(xByW, verticalVelocity, zByW);
+        Vector3 velocityComponent = new Vector3(velocityX, verticalVelocity, velocityZ);
 
         TrajectoryHitVO hitVo;
 
@@ -427,9 +426,9 @@ public class TrajectoryFactory {
                                                         velocityComponent, 
                                                         timeOfFlightUp, 
                                                         deltaTotal, 
-                                                        minY, 
+                                                        maxHeight, 
                                                         hitClimbTime, 
-                                                        maxDistance, 
+                                                        verticalComponentAtPeak, 
                                                         groundY, 
                                                         projectileVo.Drag > 0), 
             hitVo, 
@@ -464,15 +463,15 @@ public class TrajectoryFactory {
         float yDelta = ep.y - startPoint.y;
         float deltaTotal = Mathf.Sqrt(deltaX*deltaX + deltaZ*deltaZ);
         float horizontalVelocity = deltaTotal/timeOfFlight;
-        float x = deltaDirection.x*horizontalVelocity;
-        float z = deltaDirection.z*horizontalVelocity;
-        float yFormula = (yDelta + 0.5f*gravity*timeOfFlight*timeOfFlight)/timeOfFlight;
-        float peakHeight = startPoint.y + yFormula*yFormula/(2*gravity);
-        if (yFormula < 0) {
+        float velocityX = deltaDirection.x*horizontalVelocity;
+        float velocityZ = deltaDirection.z*horizontalVelocity;
+        float verticalVelocity = (yDelta + 0.5f*gravity*timeOfFlight*timeOfFlight)/timeOfFlight;
+        float peakHeight = startPoint.y + verticalVelocity*verticalVelocity/(2*gravity);
+        if (verticalVelocity < 0) {
             peakHeight = startPoint.y;
         }
-        float timeOfFlightUp = Mathf.Sqrt(yFormula*yFormula - 2*gravity*(peakHeight - startPoint.y));
-        Vector3 velocityComponent = new Vector3(x, yFormula, z);
+        float verticalComponentAtPeak = Mathf.Sqrt(verticalVelocity*verticalVelocity - 2*gravity*(peakHeight - startPoint.y));
+        Vector3 velocityComponent = new Vector3(velocityX, verticalVelocity, velocityZ);
 
         TrajectoryHitVO hitVo;
         List<TrajectoryHitVO> triggerHitVos = new List<TrajectoryHitVO>();
@@ -485,8 +484,8 @@ public class TrajectoryFactory {
                                                         timeOfFlight, 
                                                         deltaTotal, 
                                                         peakHeight, 
-                                                        Mathf.Max(0f, yFormula)/gravity, 
-                                                        timeOfFlightUp, 
+                                                        Mathf.Max(0f, verticalVelocity)/gravity, 
+                                                        verticalComponentAtPeak, 
                                                         groundY, 
                                                         hasAirResistance), 
                                        hitVo, 
