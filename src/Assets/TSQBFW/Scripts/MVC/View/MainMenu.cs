@@ -60,8 +60,7 @@ public class MainMenu : MonoBehaviour
 
 			for(int i = 0;i<previewStadium.Length;i++)
 			{
-				Transform thumbnailA = thumbnailContainer.transform.GetChild(i);
-				Transform thumbnail = thumbnailA; 
+				Transform thumbnail = thumbnailContainer.transform.GetChild(i);
 
 				thumbnail.Find("ThumbnailMask/ThumbnailImage").GetComponent<Image>().sprite = previewStadium[i];
 				thumbnail.Find("ThumbnailBoxGlow").gameObject.SetActive(false);
