@@ -208,21 +208,21 @@ public class SlotMechine : MonoBehaviour
 			if (timer < 0) 
 			{
 				timer = CoolDownTimer;
-				int tempMit = 5;
+				int slotsToMove = 5;
 				foreach(SlotMechineScrolling scrolling in slotScrollingList)
 				{
-					tempMit += 10;
-					scrolling.uiScrolling.KeyTriggerInput(1,tempMit);
+					slotsToMove += 10;
+					scrolling.uiScrolling.KeyTriggerInput(1,slotsToMove);
 				}
 			}
 		}
 		else 
 		{
-			int tempSlidingTime = 20;
+			int slotsToMove = 20;
 			stick.IsAbleToPull = false;
 			foreach(SlotMechineScrolling scrolling in slotScrollingList)
 			{
-				scrolling.uiScrolling.KeyTriggerInput(1, tempSlidingTime);
+				scrolling.uiScrolling.KeyTriggerInput(1, slotsToMove);
 			}
 			LuckyDrawPiece = unlockSystem.LuckyDraw ();
 			isPull = true;
