@@ -47,18 +47,18 @@ public class EffectGallery : MonoBehaviour {
 		uiScrolling.OnUiCreated			+=  OnCreated;
 		uiScrolling.DisableAutoScrollingSound = true;
 
-        List<string> temp = itemDataBase.GetItemIDList(Type);
+        List<string> itemIDList = itemDataBase.GetItemIDList(Type);
 
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < itemIDList.Count; i++)
         {
-            if (itemDataBase.GetItem(Type, temp[i]).UnlockDefault == false)
-                DataIDList.Add(temp[i]);
+            if (itemDataBase.GetItem(Type, itemIDList[i]).UnlockDefault == false)
+                DataIDList.Add(itemIDList[i]);
         }
 
-		GameObject temp1 = uiScrolling.Load(DataIDList.Count, SlotTemplate ,UiTemplate , StartingSlotIndex , StartingDataIndex , "Ui Scrolling: StadiumSelection");
-        temp1.transform.SetParent(EmptyScrolling.gameObject.transform);
-        temp1.transform.localPosition = Vector3.zero;
-        temp1.transform.localScale = Vector3.one;
+		GameObject scrolling = uiScrolling.Load(DataIDList.Count, SlotTemplate ,UiTemplate , StartingSlotIndex , StartingDataIndex , "Ui Scrolling: StadiumSelection");
+        scrolling.transform.SetParent(EmptyScrolling.gameObject.transform);
+        scrolling.transform.localPosition = Vector3.zero;
+        scrolling.transform.localScale = Vector3.one;
 
 	}
 
@@ -85,7 +85,7 @@ public class EffectGallery : MonoBehaviour {
 	{
         ItemData item = itemDataBase.GetItem(Type, DataIDList[index]);
 		
-		Image image = (Image)ui.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(1).GetComponent<Image>();
+		Image image = ui.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(1).GetComponent<Image>();
 
         image.sprite = item.ItemPreview;
         image.SetNativeSize();
@@ -99,11 +99,11 @@ public class EffectGallery : MonoBehaviour {
         }
         else
         {
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < ItemData.MaxPieces; i++)
             {
                 if (item.PiecesProgress[i])
                 {
-                    image = (Image)ui.transform.GetChild(0).GetChild(1).GetChild(i).GetChild(0).GetComponent<Image>();
+                    image = ui.transform.GetChild(0).GetChild(1).GetChild(i).GetChild(0).GetComponent<Image>();
                     image.gameObject.SetActive(false);
                 }
             }

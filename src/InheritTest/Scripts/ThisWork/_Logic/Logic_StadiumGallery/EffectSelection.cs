@@ -71,8 +71,8 @@ public class EffectSelection : MonoBehaviour {
 		EffectPackageNameList = EffectPackageDatabase.GetPackageNameList;
 
 		BackNavigation.Instance.onUpdate += OnPage;
-		GameObject temp = uiScrolling.Load(EffectPackageIDList.Count , SlotTemplate ,UiTemplate , StartingSlotIndex , StartingDataIndex , "Ui Scrolling: StadiumSelection");
-        temp.transform.SetParent(EffectSelectionScrolling.gameObject.transform);
+		GameObject scrolling = uiScrolling.Load(EffectPackageIDList.Count , SlotTemplate ,UiTemplate , StartingSlotIndex , StartingDataIndex , "Ui Scrolling: StadiumSelection");
+        scrolling.transform.SetParent(EffectSelectionScrolling.gameObject.transform);
      
     }
  
@@ -130,7 +130,7 @@ public class EffectSelection : MonoBehaviour {
 	
 	private void OnCreated(UiScrollEvent ui,int index)
 	{
-        Image image = (Image)ui.transform.GetChild(0).GetComponentInChildren<Image>();
+        Image image = ui.transform.GetChild(0).GetComponentInChildren<Image>();
         image.sprite = EffectPackageDatabase.GetPackage(EffectPackageDatabase.GetPackageIDList[index]).PreviewSprite;
 
         if (itemDataBase.GetItem(ItemType.EffectItem, itemDataBase.GetItemIDList(ItemType.EffectItem)[index]).Unlock == true)
