@@ -45,20 +45,20 @@ public class TutorialDataCollection {
 
 		/// <Summary> Retrieve the title in string format </Summary>
 		public string GetTitle(int index) {
-			var i = string.Empty;
+			var title = string.Empty;
 			if (index < items.Count) {
-				i = items[index].Title;
+				title = items[index].Title;
 			}
-			return i;
+			return title;
 		}
 
 		/// <Summary> Retrieve the image in string format </Summary>
 		public string GetImage(int index) {
-			var i = string.Empty;
+			var image = string.Empty;
 			if (index < items.Count) {
-				i = items[index].Image;
+				image = items[index].Image;
 			}
-			return i;
+			return image;
 		}
 
 		/// <Summary> Retrieve the description in string format </Summary>
