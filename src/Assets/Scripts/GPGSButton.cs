@@ -32,7 +32,7 @@ public class GPGSButton : MonoBehaviour
 
                 if (!result)
                 {
-                    MessageEvent fbe = MessageBox.ShowMessageOk(canvas, "Connection Error", "Failed to establish cloud saving connection!\n\nPlease try again later", (e) =>
+                    MessageEvent errorMessage = MessageBox.ShowMessageOk(canvas, "Connection Error", "Failed to establish cloud saving connection!\n\nPlease try again later", (e) =>
                     {
                         MessageBox.Close(e);
                         Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RemoveEvent();
@@ -40,7 +40,7 @@ public class GPGSButton : MonoBehaviour
 
                     Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RegisterEvent(() =>
                     {
-                        MessageBox.Close(fbe);
+                        MessageBox.Close(errorMessage);
                         Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RemoveEvent();
                     });
                 }
@@ -58,7 +58,7 @@ public class GPGSButton : MonoBehaviour
         }
         else // is logged in, confirm sign out
         {
-            MessageEvent lge = MessageBox.ShowMessageYesNo(canvas, "Sign Out", "Are you sure you want to disconnect Google Play Games?\n Cloud saving will be disabled!", ok_event =>
+            MessageEvent signOutMessage = MessageBox.ShowMessageYesNo(canvas, "Sign Out", "Are you sure you want to disconnect Google Play Games?\n Cloud saving will be disabled!", ok_event =>
             {
                 Galretix.Framework.Util.Singleton<GoogleLoginManager>.Instance.SignOut(true);
                 Invalidate();
@@ -73,7 +73,7 @@ public class GPGSButton : MonoBehaviour
 
             Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RegisterEvent(() =>
             {
-                MessageBox.Close(lge);
+                MessageBox.Close(signOutMessage);
                 Galretix.Framework.Util.Singleton<BackNavigation>.Instance.RemoveEvent();
             });
         }
