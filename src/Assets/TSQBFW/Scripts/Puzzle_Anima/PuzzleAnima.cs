@@ -64,10 +64,10 @@ public class PuzzleAnima : MonoBehaviour
 		SetUnlockPuzzle( bitArray , _PreviewSprite , itemType );
 
 		//Create Prefab From Resource to Run Animation
-		GameObject gm1 = Instantiate( orignalPieces );
-		gm1.transform.SetParent ( Piece.transform ) ;
-		gm1.transform.localPosition = Vector3.zero ;
-		gm1.transform.localScale = Vector3.one ;
+		GameObject pieceCopy = Instantiate( orignalPieces );
+		pieceCopy.transform.SetParent ( Piece.transform ) ;
+		pieceCopy.transform.localPosition = Vector3.zero ;
+		pieceCopy.transform.localScale = Vector3.one ;
 
 		LeanTween.scale ( Piece , new Vector3(2,2,2) , transitionTime ) ;
 		LeanTween.scale ( Flash , new Vector3(1,1,1) , transitionTime ) ;
@@ -211,15 +211,15 @@ public class PuzzleAnima : MonoBehaviour
 
 	public void GetCoinAnimation( GameObject coin , float transitionTime = 0.5f , string Message = "You get Coin" )
 	{
-		Reset2();
+		ResetWithoutBoard();
 
 		//Create Prefab From Resource to Run Animation
-		GameObject gm1 = Instantiate( coin );
-		gm1.transform.SetParent ( Piece.transform ) ;
-		gm1.transform.localPosition = Vector3.zero ;
-		gm1.transform.localScale = coin.transform.localScale ;
+		GameObject coinCopy = Instantiate( coin );
+		coinCopy.transform.SetParent ( Piece.transform ) ;
+		coinCopy.transform.localPosition = Vector3.zero ;
+		coinCopy.transform.localScale = coin.transform.localScale ;
 
-		LeanTween.scale ( gm1.transform.GetChild(0).GetComponent<RectTransform>() , new Vector3(1,1,1) , transitionTime ) ;
+		LeanTween.scale ( coinCopy.transform.GetChild(0).GetComponent<RectTransform>() , new Vector3(1,1,1) , transitionTime ) ;
 		LeanTween.scale ( Flash , new Vector3(1,1,1) , transitionTime ) ;
 		LeanTween.rotateAround ( Piece , Vector3.forward , 360.0f , transitionTime).onComplete += ()=> { 
 			TouchToContinue.gameObject.SetActive( true ) ;
@@ -233,15 +233,15 @@ public class PuzzleAnima : MonoBehaviour
 
 	public void GetFailAnimation( GameObject coin , float transitionTime = 0.5f , string Message = "You get Coin" )
 	{
-		Reset2();
+		ResetWithoutBoard();
 
 		//Create Prefab From Resource to Run Animation
-		GameObject gm1 = Instantiate( coin );
-		gm1.transform.SetParent ( Piece.transform ) ;
-		gm1.transform.localPosition = Vector3.zero ;
-		gm1.transform.localScale = coin.transform.localScale ;
+		GameObject coinCopy = Instantiate( coin );
+		coinCopy.transform.SetParent ( Piece.transform ) ;
+		coinCopy.transform.localPosition = Vector3.zero ;
+		coinCopy.transform.localScale = coin.transform.localScale ;
 
-		LeanTween.scale ( gm1.transform.GetChild(0).GetComponent<RectTransform>() , new Vector3(1,1,1) , transitionTime ) ;
+		LeanTween.scale ( coinCopy.transform.GetChild(0).GetComponent<RectTransform>() , new Vector3(1,1,1) , transitionTime ) ;
 		LeanTween.scale ( Flash , new Vector3(1,1,1) , transitionTime ) ;
 		LeanTween.rotateAround ( Piece , Vector3.forward , 360.0f , transitionTime).onComplete += ()=> { 
 			TouchToContinue.gameObject.SetActive( true ) ;
@@ -290,7 +290,7 @@ public class PuzzleAnima : MonoBehaviour
 	}
 
 
-	void Reset2()
+	void ResetWithoutBoard()
 	{
 		LeanTween.cancel( Piece.gameObject ) ;
 		LeanTween.cancel( Flash.gameObject ) ;
