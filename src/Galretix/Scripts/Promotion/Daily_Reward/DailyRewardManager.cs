@@ -40,8 +40,8 @@ public class DailyRewardManager : MonoBehaviour
 
 	private List<RewardData> rewardDataTable = new List<RewardData>()
 	{
-		new RewardData(new TimeSpan(7, 0, 0), new TimeSpan(18, 59, 59), "coins", 300),
-		new RewardData(new TimeSpan(19, 0, 0), new TimeSpan(6, 59, 59), "coins", 300),
+		new RewardData(new TimeSpan(7, 0, 0), new TimeSpan(18, 59, 59), "coins", RewardSystem.DAILY_REWARD),
+		new RewardData(new TimeSpan(19, 0, 0), new TimeSpan(6, 59, 59), "coins", RewardSystem.DAILY_REWARD),
 	};
 
 	public void ShowDialog(string rewardId, int quantity, TimeSpan timeLeftToNextReward, Action onDoneCallback)
@@ -80,7 +80,7 @@ public class DailyRewardManager : MonoBehaviour
 						Log("Elligible for daily reward!");
 						result = true;
 						rewardId = rewardDataTable[currentTimeZone].RewardId;
-						quantity = isNewPlayer ? 1000 : rewardDataTable[currentTimeZone].RewardQuantity;
+						quantity = isNewPlayer ? RewardSystem.NEW_PLAYER_REWARD : rewardDataTable[currentTimeZone].RewardQuantity;
 					}
 					else
 					{
