@@ -8,7 +8,7 @@ public class GameConfig{
 	public bool SFXOn = true;
 	public bool ShowCharacterInfo = true;
 	public bool FirstPlayPrompt = true;
-	public int RatingPrompt = 2;
+	public int RatingPrompt = (int)RatingResponse.Later;
 	
 	public static int Version = 0;
 

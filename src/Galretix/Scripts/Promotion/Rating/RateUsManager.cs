@@ -73,7 +73,7 @@ public class RateUsManager : MonoBehaviour
 	private void ShowPositiveRatingDialog(Action<RatingResponse> onResponseCallback, Action onDismissCallback)
 	{
 		bool showNeverButton = false;
-		if (Singleton<GameDataManager>.Instance.GameConfig.RatingPrompt >= 2 && (ratingShowCount % SHOW_FREQUENCY == 0))
+		if (Singleton<GameDataManager>.Instance.GameConfig.RatingPrompt >= (int)RatingResponse.Later && (ratingShowCount % SHOW_FREQUENCY == 0))
 		{
 			showNeverButton = true;
 		}
@@ -126,7 +126,7 @@ public class RateUsManager : MonoBehaviour
 	{
 		get
 		{
-			if(Singleton<GameDataManager>.Instance.GameConfig.RatingPrompt < 2)
+			if(Singleton<GameDataManager>.Instance.GameConfig.RatingPrompt < (int)RatingResponse.Later)
 			{
 				this.Log("Already rated or dismissed forever!");
 				return false;
