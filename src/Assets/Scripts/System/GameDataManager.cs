@@ -194,7 +194,7 @@ public class GameDataManager : Singleton<GameDataManager> {
 			
 			if(gameProgress != null)
 			{
-				gameProgress.LastModifiedTimestamp = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"); 
+				gameProgress.LastModifiedTimestamp = System.DateTime.UtcNow.ToString(GameProgress.TIME_FORMAT); 
 				string content = Serializer.SerializeToString(gameProgress);
 	
 				PlayerPrefs.SetString(gameProgressPrefKey, content);				
