@@ -330,7 +330,7 @@ public class StatisticsManager : MonoBehaviour {
 
 		analytics = this.GetComponent<GoogleAnalyticsV4>() ?? this.GetComponentInChildren<GoogleAnalyticsV4>();
 		if(analytics == null) {
-			GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Analytics/GAv4")) as GameObject;
+			GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Analytics/GAv4"));
 			obj.transform.parent = this.transform;
 			analytics = obj.GetComponent<GoogleAnalyticsV4>();
 		}
