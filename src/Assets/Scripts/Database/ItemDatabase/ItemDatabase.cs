@@ -114,16 +114,16 @@ public class ItemDatabase : MonoBehaviour, IDatabase {
 	private void CheckSavedTotal() {
 		var gameProgress = GameDataManager.Instance.GameProgress;
 
-		if (gameProgress.TotalItemsCount[0] != teamDatabase.GetTeamIDList().Count) {
-			gameProgress.TotalItemsCount[0] = CheckUnlockTotal(ItemType.TeamItem, teamDatabase.GetTeamIDList());
+		if (gameProgress.TotalItemsCount[(int) ItemType.TeamItem] != teamDatabase.GetTeamIDList().Count) {
+			gameProgress.TotalItemsCount[(int) ItemType.TeamItem] = CheckUnlockTotal(ItemType.TeamItem, teamDatabase.GetTeamIDList());
 		}
 
-		if (gameProgress.TotalItemsCount[1] != stadiumDatabase.GetStadiumIDList().Count) {
-			gameProgress.TotalItemsCount[1] = CheckUnlockTotal(ItemType.StadiumItem, stadiumDatabase.GetStadiumIDList());
+		if (gameProgress.TotalItemsCount[(int) ItemType.StadiumItem] != stadiumDatabase.GetStadiumIDList().Count) {
+			gameProgress.TotalItemsCount[(int) ItemType.StadiumItem] = CheckUnlockTotal(ItemType.StadiumItem, stadiumDatabase.GetStadiumIDList());
 		}
 
-		if (gameProgress.TotalItemsCount[2] != effectDatabase.GetPackageIDList.Count) {
-			gameProgress.TotalItemsCount[2] = CheckUnlockTotal(ItemType.EffectItem, effectDatabase.GetPackageIDList);
+		if (gameProgress.TotalItemsCount[(int) ItemType.EffectItem] != effectDatabase.GetPackageIDList.Count) {
+			gameProgress.TotalItemsCount[(int) ItemType.EffectItem] = CheckUnlockTotal(ItemType.EffectItem, effectDatabase.GetPackageIDList);
 		}
 	}
 

@@ -118,7 +118,7 @@ public class TestUnlockSystem : MonoBehaviour
                 foreach (string key in item.Keys)
                 {
                     BitArray bitArray = new BitArray(BitConverter.GetBytes(item[key]));
-                    bitArray.Length = 9;
+                    bitArray.Length = ItemData.MaxPieces;
 
                     sb.AppendLine(key + ", " + item[key] + "; Pieces: " +
                                   ShowBitNumber(bitArray[0]) + ", " +
@@ -196,9 +196,9 @@ public class TestUnlockSystem : MonoBehaviour
 
             Debug.Log("======Pieces======");
 
-            Debug.Log("Team: " + gameProgress.UnlockPiecesCount[0] + "/" + gameProgress.TotalItemsCount[0] * 9);
-            Debug.Log("Stadium: " + gameProgress.UnlockPiecesCount[1] + "/" + gameProgress.TotalItemsCount[1] * 9);
-            Debug.Log("Effect: " + gameProgress.UnlockPiecesCount[2] + "/" + gameProgress.TotalItemsCount[2] * 9);
+            Debug.Log("Team: " + gameProgress.UnlockPiecesCount[(int)ItemType.TeamItem] + "/" + gameProgress.TotalItemsCount[(int)ItemType.TeamItem] * ItemData.MaxPieces);
+            Debug.Log("Stadium: " + gameProgress.UnlockPiecesCount[(int)ItemType.StadiumItem] + "/" + gameProgress.TotalItemsCount[(int)ItemType.StadiumItem] * ItemData.MaxPieces);
+            Debug.Log("Effect: " + gameProgress.UnlockPiecesCount[(int)ItemType.EffectItem] + "/" + gameProgress.TotalItemsCount[(int)ItemType.EffectItem] * ItemData.MaxPieces);
 
             Debug.Log("======Total======");
             
