@@ -79,65 +79,65 @@ public class SlotMechine : MonoBehaviour
 	}
 	public void OnCreate(UiScrollEvent ui, string ID, SlotMechineScrolling ss)
 	{
-		ItemData tempPiece = null;
-		Image tempPieces = null;
+		ItemData pieceItem = null;
+		Image pieceImage = null;
 		int slotIndex = 0;
 		GameObject obj = null;
 
 		if (ss.uiScrolling.MoveSlot == 3 && isPull) 
 		{
 			ss.uiScrolling.MaxTransitionTime = 1f;
-			tempPiece = LuckyDrawPiece;
-			if (tempPiece.Type == ItemType.CoinItem) {
+			pieceItem = LuckyDrawPiece;
+			if (pieceItem.Type == ItemType.CoinItem) {
 				obj = Instantiate (PiecesPrefabList [9]);
-				tempPieces = obj.GetComponentInChildren<Image> ();
+				pieceImage = obj.GetComponentInChildren<Image> ();
 			} else {			
 				slotIndex = LuckyDrawPiece.PieceIndex;
 				obj = GameObject.Instantiate (PiecesPrefabList [slotIndex]);
-				tempPieces = obj.transform.GetChild(0).GetChild(1).GetComponentInChildren<Image>();
+				pieceImage = obj.transform.GetChild(0).GetChild(1).GetComponentInChildren<Image>();
 			}
 			obj.transform.SetParent(ui.transform);
 			obj.transform.localPosition = Vector3.zero;
 			obj.transform.localScale = Vector3.one;
-			tempPieces.sprite = tempPiece.ItemPreview;
+			pieceImage.sprite = pieceItem.ItemPreview;
 			isPull = false;
 			PieceIndex = slotIndex;
-			PiecePreview = tempPieces.sprite;
+			PiecePreview = pieceImage.sprite;
 		}
 		else 
 		{
-			tempPiece = RandomAssignPieces ();
-			if (tempPiece.Type == ItemType.CoinItem) {
+			pieceItem = RandomAssignPieces ();
+			if (pieceItem.Type == ItemType.CoinItem) {
 				obj = Instantiate (PiecesPrefabList [9]);
-				tempPieces = obj.GetComponentInChildren<Image> ();
+				pieceImage = obj.GetComponentInChildren<Image> ();
 			} else {
 				slotIndex = Random.Range (0, PiecesPrefabList.Count - 1);
 				obj = GameObject.Instantiate (PiecesPrefabList [slotIndex]);
-				tempPieces = obj.transform.GetChild(0).GetChild(1).GetComponentInChildren<Image>();
+				pieceImage = obj.transform.GetChild(0).GetChild(1).GetComponentInChildren<Image>();
 			}
 			obj.transform.SetParent(ui.transform);
 			obj.transform.localPosition = Vector3.zero;
 			obj.transform.localScale = Vector3.one;
-			tempPieces.sprite = tempPiece.ItemPreview;
+			pieceImage.sprite = pieceItem.ItemPreview;
 		}
-		if (tempPiece.Type == ItemType.EffectItem) 
+		if (pieceItem.Type == ItemType.EffectItem) 
 		{
-			tempPieces.SetNativeSize ();
-			tempPieces.gameObject.transform.localScale = Vector3.one;
+			pieceImage.SetNativeSize ();
+			pieceImage.gameObject.transform.localScale = Vector3.one;
 		}
-		else if (tempPiece.Type == ItemType.StadiumItem) {
-			tempPieces.SetNativeSize ();
-			tempPieces.gameObject.transform.localScale = Vector3.one;
+		else if (pieceItem.Type == ItemType.StadiumItem) {
+			pieceImage.SetNativeSize ();
+			pieceImage.gameObject.transform.localScale = Vector3.one;
 		}
-		else if (tempPiece.Type == ItemType.TeamItem) 
+		else if (pieceItem.Type == ItemType.TeamItem) 
 		{
-			tempPieces.SetNativeSize ();
-			tempPieces.gameObject.transform.localScale = new Vector3 (.625f, .625f, .625f);
+			pieceImage.SetNativeSize ();
+			pieceImage.gameObject.transform.localScale = new Vector3 (.625f, .625f, .625f);
 		}
-		else if (tempPiece.Type == ItemType.CoinItem) 
+		else if (pieceItem.Type == ItemType.CoinItem) 
 		{
-			tempPieces.SetNativeSize ();
-			tempPieces.gameObject.transform.localScale = new Vector3 (.45f, .45f, .45f);
+			pieceImage.SetNativeSize ();
+			pieceImage.gameObject.transform.localScale = new Vector3 (.45f, .45f, .45f);
 		}
 
 	}
