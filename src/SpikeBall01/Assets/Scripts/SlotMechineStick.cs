@@ -70,7 +70,7 @@ public class SlotMechineStick : MonoBehaviour
 			float tempInputPosY;
 			float tempBallPosY = preMouseHeight - SlotMechineRectTransform.anchoredPosition.y + TouchPositionOffset.y;
 			float stickScale = 0;
-			float ballPosition2 = 0;
+			float stickPositionY = 0;
 
 			if (Application.isMobilePlatform) 
 			{
@@ -88,28 +88,28 @@ public class SlotMechineStick : MonoBehaviour
 				{
 					tempBallPosY = 0;
 					stickScale = 0;
-					ballPosition2 = 0;
+					stickPositionY = 0;
 				}
 				else if (tempBallPosY > MaxBallHeight)
 				{
 					tempBallPosY = MaxBallHeight;
 					stickScale = MaxScaleY;
-					ballPosition2 = MinStickHeight;
+					stickPositionY = MinStickHeight;
 				}
 				else if (tempBallPosY < MinBallHeight)
 				{
 					tempBallPosY = MinBallHeight;
 					stickScale = MinScaleY;	
-					ballPosition2 = MaxStickHeight;
+					stickPositionY = MaxStickHeight;
 				}
 				else
 				{
 					float posLerpRate = Mathf.InverseLerp(MinBallHeight,MaxBallHeight,tempBallPosY);
 					stickScale = Mathf.Lerp(MinScaleY,MaxScaleY,posLerpRate);
-					ballPosition2 = Mathf.Lerp(MaxStickHeight,MinStickHeight,posLerpRate);
+					stickPositionY = Mathf.Lerp(MaxStickHeight,MinStickHeight,posLerpRate);
 				}
 				Stick.localScale = new Vector3( 1 , stickScale , 1 );
-				Stick.anchoredPosition = new Vector2(Stick.anchoredPosition.x , ballPosition2);
+				Stick.anchoredPosition = new Vector2(Stick.anchoredPosition.x , stickPositionY);
 				Ball.anchoredPosition = new Vector2(Ball.anchoredPosition.x, tempBallPosY);
 			}
 			else 
@@ -119,21 +119,21 @@ public class SlotMechineStick : MonoBehaviour
 					tempBallPosY = tempInputPosY - SlotMechineRectTransform.anchoredPosition.y + TouchPositionOffset.y;
 					float posLerpRate = Mathf.InverseLerp(MinBallHeight,MaxBallHeight,tempBallPosY);
 					stickScale = Mathf.Lerp(MinScaleY,MaxScaleY,posLerpRate);
-					ballPosition2 = Mathf.Lerp(MaxStickHeight,MinStickHeight,posLerpRate);
+					stickPositionY = Mathf.Lerp(MaxStickHeight,MinStickHeight,posLerpRate);
 					if (tempBallPosY > MaxBallHeight)
 					{
 						tempBallPosY = MaxBallHeight;
 						stickScale = MaxScaleY;
-						ballPosition2 = MinStickHeight;
+						stickPositionY = MinStickHeight;
 					}
 					else if (tempBallPosY < 0 && isAbleToPull == false)
 					{
 						tempBallPosY = 0;
 						stickScale = 0;
-						ballPosition2 = 0;
+						stickPositionY = 0;
 					}
 					Stick.localScale = new Vector3( 1 , stickScale , 1 );
-					Stick.anchoredPosition = new Vector2(Stick.anchoredPosition.x , ballPosition2);
+					Stick.anchoredPosition = new Vector2(Stick.anchoredPosition.x , stickPositionY);
 					Ball.anchoredPosition = new Vector2(Ball.anchoredPosition.x, tempBallPosY);
 				}
 			}
@@ -163,19 +163,19 @@ public class SlotMechineStick : MonoBehaviour
 		{
 			if (isPulled) 
 			{
-				float BalllanchPosY = Time.deltaTime*10;
-				float ballPosition = Mathf.Lerp (Ball.anchoredPosition.y,MaxBallHeight,BalllanchPosY);
-				float stickScaleY = Mathf.Lerp (Stick.localScale.y,MaxScaleY,BalllanchPosY);
-				float ballPosition2 = Mathf.Lerp (Stick.anchoredPosition.y,MinStickHeight,BalllanchPosY);
+				float returnRate = Time.deltaTime*10;
+				float ballPosition = Mathf.Lerp (Ball.anchoredPosition.y,MaxBallHeight,returnRate);
+				float stickScaleY = Mathf.Lerp (Stick.localScale.y,MaxScaleY,returnRate);
+				float stickPositionY = Mathf.Lerp (Stick.anchoredPosition.y,MinStickHeight,returnRate);
 				if (ballPosition >= MaxBallHeight - 1) 
 				{
 					ballPosition = MaxBallHeight;
 					stickScaleY = MaxScaleY;
-					ballPosition2 = MinStickHeight;
+					stickPositionY = MinStickHeight;
 					isPulled = false;
 				}
 				Stick.localScale = new Vector3( 1 , stickScaleY , 1 );
-				Stick.anchoredPosition = new Vector2(Stick.anchoredPosition.x , ballPosition2);
+				Stick.anchoredPosition = new Vector2(Stick.anchoredPosition.x , stickPositionY);
 				Ball.anchoredPosition = new Vector2(Ball.anchoredPosition.x, ballPosition);
 			}
 		}
@@ -201,10 +201,10 @@ public class SlotMechineStick : MonoBehaviour
 	#region Private Method
 	private void CarvesAdjust()
 	{
-		CanvasScaler tempCarvesScaler = canvas.GetComponent<CanvasScaler> ();
-		float tempHigeht = Screen.height / 768f;
-		tempCarvesScaler.referenceResolution = new Vector2 (Screen.width/tempHigeht , 768f);
-		referenceResolution = new Vector2 (tempCarvesScaler.referenceResolution.x / Screen.width, tempCarvesScaler.referenceResolution.y / Screen.height);
+		CanvasScaler canvasScaler = canvas.GetComponent<CanvasScaler> ();
+		float heightScale = Screen.height / 768f;
+		canvasScaler.referenceResolution = new Vector2 (Screen.width/heightScale , 768f);
+		referenceResolution = new Vector2 (canvasScaler.referenceResolution.x / Screen.width, canvasScaler.referenceResolution.y / Screen.height);
 	}
 	private Vector3 AdjustInputPos(Vector2 pos)
 	{
