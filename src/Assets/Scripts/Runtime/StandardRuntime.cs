@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Galretix.Framework.Util;
 using UnityEngine;
 
 public class StandardRuntime : GameRuntime
@@ -174,7 +173,7 @@ public class StandardRuntime : GameRuntime
                 yield return new WaitForSeconds(0.75f);
         }
         
-        GameAudio.Instance.Play(SFX.CrowdCheerAmbient, delay: 0.0f, channel: Singleton<GameDataManager>.Instance.GameData.AudioChannelAmbient, isLoop: true);
+        GameAudio.Instance.Play(SFX.CrowdCheerAmbient, delay: 0.0f, channel: GameDataManager.Instance.GameData.AudioChannelAmbient, isLoop: true);
         
         isFirstRound = false;
     }
@@ -440,7 +439,7 @@ public class StandardRuntime : GameRuntime
         Log("ROUND ENDED (INTERNAL)! " + Time.time);
 
 
-        GameAudio.Instance.Stop(Singleton<GameDataManager>.Instance.GameData.AudioGroupSFX, Singleton<GameDataManager>.Instance.GameData.AudioChannelAmbient);
+        GameAudio.Instance.Stop(GameDataManager.Instance.GameData.AudioGroupSFX, GameDataManager.Instance.GameData.AudioChannelAmbient);
 
         IsGameReady = false;
 
@@ -761,19 +760,19 @@ public class StandardRuntime : GameRuntime
     
     protected override void InitInternal()
     {
-        teamOpponentAI.Init(grid, Singleton<GameDataManager>.Instance.GameData.Team1, Singleton<GameDataManager>.Instance.GameData.Team2, maxContactCount);
+        teamOpponentAI.Init(grid, GameDataManager.Instance.GameData.Team1, GameDataManager.Instance.GameData.Team2, maxContactCount);
         
         AssignInitialServer();
         currentServer = initialServerAtGameStart;
         turnOwner = currentServer;
         
-        targetMatchCount = Singleton<GameDataManager>.Instance.GameData.GameRoundMode;
+        targetMatchCount = GameDataManager.Instance.GameData.GameRoundMode;
 
-        isInteractiveTutorial = Singleton<GameDataManager>.Instance.GameConfig.FirstPlayPrompt || Singleton<GameDataManager>.Instance.GameData.GamePlayMode == GamePlayMode.TUTORIAL;
+        isInteractiveTutorial = GameDataManager.Instance.GameConfig.FirstPlayPrompt || GameDataManager.Instance.GameData.GamePlayMode == GamePlayMode.TUTORIAL;
 
-        Singleton<GameDataManager>.Instance.GameConfig.FirstPlayPrompt = false;
+        GameDataManager.Instance.GameConfig.FirstPlayPrompt = false;
         
-        Singleton<GameDataManager>.Instance.Save(GameDataType.GAME_CONFIG);
+        GameDataManager.Instance.Save(GameDataType.GAME_CONFIG);
     }
     
     protected override void InitGUI()
@@ -782,11 +781,11 @@ public class StandardRuntime : GameRuntime
         resultBoard = inGameUIManager.GetResultBoard();
         hintBox = inGameUIManager.GetHintBox();
         
-        resultBoard.UpdateInfo(PlayerSlot.PLAYER_1, Singleton<GameDataManager>.Instance.GameData.Team1.TeamFlag.FlagImage, Singleton<GameDataManager>.Instance.GameData.Team1.TeamShortName);
-        resultBoard.UpdateInfo(PlayerSlot.PLAYER_2, Singleton<GameDataManager>.Instance.GameData.Team2.TeamFlag.FlagImage, Singleton<GameDataManager>.Instance.GameData.Team2.TeamShortName);
+        resultBoard.UpdateInfo(PlayerSlot.PLAYER_1, GameDataManager.Instance.GameData.Team1.TeamFlag.FlagImage, GameDataManager.Instance.GameData.Team1.TeamShortName);
+        resultBoard.UpdateInfo(PlayerSlot.PLAYER_2, GameDataManager.Instance.GameData.Team2.TeamFlag.FlagImage, GameDataManager.Instance.GameData.Team2.TeamShortName);
         
-        scoreBoard.UpdateInfo(PlayerSlot.PLAYER_1, Singleton<GameDataManager>.Instance.GameData.Team1.TeamFlag.FlagImage, Singleton<GameDataManager>.Instance.GameData.Team1.TeamShortName);
-        scoreBoard.UpdateInfo(PlayerSlot.PLAYER_2, Singleton<GameDataManager>.Instance.GameData.Team2.TeamFlag.FlagImage, Singleton<GameDataManager>.Instance.GameData.Team2.TeamShortName);
+        scoreBoard.UpdateInfo(PlayerSlot.PLAYER_1, GameDataManager.Instance.GameData.Team1.TeamFlag.FlagImage, GameDataManager.Instance.GameData.Team1.TeamShortName);
+        scoreBoard.UpdateInfo(PlayerSlot.PLAYER_2, GameDataManager.Instance.GameData.Team2.TeamFlag.FlagImage, GameDataManager.Instance.GameData.Team2.TeamShortName);
     }
     
     protected void ResetPoint()
