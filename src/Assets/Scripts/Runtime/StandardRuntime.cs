@@ -904,7 +904,7 @@ public class StandardRuntime : GameRuntime
         int cell = grid.GetCell(position);
         int half = (grid.FullResolutionVertical * grid.FullResolutionHorizontal) / 2;
 
-        return (PlayerSlot) ((cell / half == 0) ? 2 : 1);
+        return (cell / half == 0) ? PlayerSlot.PLAYER_2 : PlayerSlot.PLAYER_1;
     }
 
     protected Vector3 GetRandomPositionInCourt()
@@ -924,7 +924,7 @@ public class StandardRuntime : GameRuntime
 
         if(currentTotalMatchCount > 0)
         {
-            priorityServe = (PlayerSlot) (resultTable[PlayerSlot.PLAYER_1][currentTotalMatchCount - 1] > resultTable[PlayerSlot.PLAYER_2][currentTotalMatchCount - 1] ? 1 : 2);
+            priorityServe = resultTable[PlayerSlot.PLAYER_1][currentTotalMatchCount - 1] > resultTable[PlayerSlot.PLAYER_2][currentTotalMatchCount - 1] ? PlayerSlot.PLAYER_1 : PlayerSlot.PLAYER_2;
         }
 
         int totalPoint = currentPointCount[PlayerSlot.PLAYER_1] + currentPointCount[PlayerSlot.PLAYER_2];
@@ -2030,7 +2030,7 @@ public class StandardRuntime : GameRuntime
 
             if(distance <= AUTO_RUN_DISTANCE_SQR || ballController.IsWithinRange(characterController.transform.position, AUTO_RUN_DISTANCE_SQR))
             {
-                if(ratio >= (1f/1.35f))
+                if(ratio >= (1f/MAXIMUM_ANIMATION_SPEED))
                 {
                     float lagTime                   = totalTime - (animationHitTime + movementTime);
                     float stopTime                  = 0f;
@@ -2167,7 +2167,7 @@ public class StandardRuntime : GameRuntime
             }
             else
             {
-                if(ratio >= (1f/1.35f))
+                if(ratio >= (1f/MAXIMUM_ANIMATION_SPEED))
                 {
                     rejected++;
                 }
