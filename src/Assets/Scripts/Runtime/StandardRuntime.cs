@@ -1469,7 +1469,7 @@ public class StandardRuntime : GameRuntime
         {
             var characters = characterManager.getCharacterControllerList;
             animationForward = Vector3.zero;
-            var elevenCount = 0;
+            var teammateCount = 0;
 
             for(int i = 0; i < characters.Count; ++i)
             {
@@ -1479,7 +1479,7 @@ public class StandardRuntime : GameRuntime
                 var direction = (characters[i].transform.position - impactPoint).normalized;
                 animationForward += direction;
 
-                elevenCount++;
+                teammateCount++;
             }
 
             // No object found
@@ -1490,7 +1490,7 @@ public class StandardRuntime : GameRuntime
             }
             else
             {
-                animationForward /= elevenCount;
+                animationForward /= teammateCount;
             }
         }
         else
@@ -2351,9 +2351,9 @@ public class StandardRuntime : GameRuntime
     {
         collisionData = null;
         
-        CharacterController lucky = characterManager.getCharacterController(CharacterRole.STRIKER, Negate(shooter.SetPlayerSlot));
+        CharacterController blocker = characterManager.getCharacterController(CharacterRole.STRIKER, Negate(shooter.SetPlayerSlot));
         
-        var dist = (shooter.transform.position - lucky.transform.position).magnitude;
+        var dist = (shooter.transform.position - blocker.transform.position).magnitude;
         if(dist >= grid.CellHeight * AUTO_RUN_DISTANCE)
         {
             return false;
@@ -2380,17 +2380,17 @@ public class StandardRuntime : GameRuntime
             lagTime                         = totalTime - m;
         }
         
-        float defDist                       = Mathf.Abs(shooter.transform.position.x - lucky.transform.position.x);
+        float defDist                       = Mathf.Abs(shooter.transform.position.x - blocker.transform.position.x);
         if(defDist >= 1f)
         {
-            bool isLeft                     = IsLeft(GetForwardVectorToOppositeCourt(lucky.SetPlayerSlot), shooter.transform.position - lucky.transform.position);
+            bool isLeft                     = IsLeft(GetForwardVectorToOppositeCourt(blocker.SetPlayerSlot), shooter.transform.position - blocker.transform.position);
             animationType                   = isLeft ? AnimationsType.NETBLOCK_LEFT : AnimationsType.NETBLOCK_RIGHT;
         }
 
-        collisionData                       = ComputeCollisionData(lucky, animationType);
-        characterManager.SetPlayerActionPosition(lucky, lucky.transform.position, GetForwardVectorToOppositeCourt(lucky.SetPlayerSlot) * collisionData.animationForward.z, true, 0f, Mathf.Min(AUTO_RUN_DISTANCE/lucky.OriginalMovementSpeed, animationDelay));
-        characterManager.SetPlayerActionAnimation(animationType, lucky, animationDelay + lagTime + m / ratio, ratio, lucky.SetPlayerSlot);
-        LockCharacter(lucky, animationManager.returnTotalTimeByType(animationType) + animationDelay);
+        collisionData                       = ComputeCollisionData(blocker, animationType);
+        characterManager.SetPlayerActionPosition(blocker, blocker.transform.position, GetForwardVectorToOppositeCourt(blocker.SetPlayerSlot) * collisionData.animationForward.z, true, 0f, Mathf.Min(AUTO_RUN_DISTANCE/blocker.OriginalMovementSpeed, animationDelay));
+        characterManager.SetPlayerActionAnimation(animationType, blocker, animationDelay + lagTime + m / ratio, ratio, blocker.SetPlayerSlot);
+        LockCharacter(blocker, animationManager.returnTotalTimeByType(animationType) + animationDelay);
 
         return true;
     }
@@ -2460,18 +2460,18 @@ public class StandardRuntime : GameRuntime
         float angleA                                    = Vector3.Angle(courtSide, blockSide) / 180f * Mathf.PI;
         float angleS                                    = Vector3.Angle(oppositeSide, angleDir)/ 180f * Mathf.PI;    
         
-        float gotam                                     = Mathf.Sin(angleS) * (lengthAB / Mathf.Sin(Mathf.PI - angleA - angleS));
-        float time2                                     = ballController.GetTimeAtDisplacement(trajectoryID, gotam);
+        float blockDisplacement                         = Mathf.Sin(angleS) * (lengthAB / Mathf.Sin(Mathf.PI - angleA - angleS));
+        float blockTime                                 = ballController.GetTimeAtDisplacement(trajectoryID, blockDisplacement);
 
-        if (time2 < 0 || time2 > ballController.GetTimeOfFlight(trajectoryID))
+        if (blockTime < 0 || blockTime > ballController.GetTimeOfFlight(trajectoryID))
         {
             return willCollide;
         }
 
-        time                                            = time2;
+        time                                            = blockTime;
 
         // Check if this path will lead to a blockage
-        Vector3 ultimateTargetPoint                     = ballController.GetPositionAtTime(trajectoryID, time2, true);
+        Vector3 ultimateTargetPoint                     = ballController.GetPositionAtTime(trajectoryID, blockTime, true);
         
         willCollide                                     = IsPointWithinLines(collisionData.corners[0], collisionData.corners[3], collisionData.corners[1], collisionData.corners[2], ultimateTargetPoint);
         willCollide                                     &= IsPointWithinLines(collisionData.corners[0], collisionData.corners[1], collisionData.corners[3], collisionData.corners[2], ultimateTargetPoint);
