@@ -1625,8 +1625,7 @@ public class StandardRuntime : GameRuntime
                 // Filter
                 if(characterControllers[i].SetPlayerSlot != shooter.SetPlayerSlot || characterControllers[i] == shooter) continue;
                 
-                var actualDist = (characterControllers[i].transform.position - shooter.transform.position).sqrMagnitude;
-                float dist = actualDist;
+                float dist = (characterControllers[i].transform.position - shooter.transform.position).sqrMagnitude;
                 
                 if(tuneMovement != Vector2.zero)
                 {
@@ -2505,9 +2504,9 @@ public class StandardRuntime : GameRuntime
         Vector2 end = new Vector2(point.x, point.z);
         Vector2 trajection = new Vector2(dir.x, dir.z);
 
-        Vector2 angleB = end - start;
+        Vector2 toPoint = end - start;
 
-        float closestDistance = Mathf.Max(0, (angleB.x * trajection.x + angleB.y * trajection.y) / trajection.magnitude);
+        float closestDistance = Mathf.Max(0, (toPoint.x * trajection.x + toPoint.y * trajection.y) / trajection.magnitude);
 
         Vector2 closest = start + closestDistance / trajection.magnitude * trajection;
 
@@ -2516,7 +2515,7 @@ public class StandardRuntime : GameRuntime
     
     protected void ComputeTeamAssistAI(PlayerSlot player)
     {
-        CharacterController mainCharacterX                 = characterManager.GetMainCharacter(player);
+        CharacterController mainCharacter                  = characterManager.GetMainCharacter(player);
 
         if(IsGameInService() || currentContactCount > 0)
         {
@@ -2527,24 +2526,24 @@ public class StandardRuntime : GameRuntime
         
         var controllers = characterManager.getCharacterControllerList;
         
-        float closestSqrDist = float.MaxValue;
+        float closestDist = float.MaxValue;
         CharacterController characterController = null;
         for(int i = 0; i < controllers.Count; ++i)
         {
             CharacterController character = controllers[i];
 
-            if(character == mainCharacterX || character.SetPlayerSlot != player || IsCharacterBusy(character))
+            if(character == mainCharacter || character.SetPlayerSlot != player || IsCharacterBusy(character))
             {
                 continue;
             }
 
             float dist = (ballController.EndPoint - character.transform.position).magnitude;
-            if(characterController == null || dist < closestSqrDist)
+            if(characterController == null || dist < closestDist)
             {
                 characterController = character;
             }
 
-            closestSqrDist = Mathf.Min(closestSqrDist, dist);
+            closestDist = Mathf.Min(closestDist, dist);
         }
 
         if(characterController == null)
@@ -2552,21 +2551,21 @@ public class StandardRuntime : GameRuntime
             return;
         }
 
-        float dist2 = (ballController.EndPoint - mainCharacterX.transform.position).magnitude;
-        float comp = closestSqrDist/dist2;
+        float mainDist = (ballController.EndPoint - mainCharacter.transform.position).magnitude;
+        float distanceRatio = closestDist/mainDist;
 
-        if(comp > 0.7f)
+        if(distanceRatio > 0.7f)
         {
-            var dir1 = (ballController.EndPoint - mainCharacterX.transform.position).normalized;
+            var dir1 = (ballController.EndPoint - mainCharacter.transform.position).normalized;
             var dir2 = (ballController.EndPoint - characterController.transform.position).normalized;
-            var dt = Vector3.Dot(dir1, dir2);
+            var dot = Vector3.Dot(dir1, dir2);
 
-            if(dist2 <= 0.3f * grid.InnerWidth)
+            if(mainDist <= 0.3f * grid.InnerWidth)
             {
                 return;    
             }
             
-            if(dt > 0f && dt >= 0.5f)
+            if(dot > 0f && dot >= 0.5f)
             {
                 return;
             }
@@ -2580,7 +2579,7 @@ public class StandardRuntime : GameRuntime
             float timeToRetrieve                    = totalTime;
             float stopTime                          = totalTime + animationManager.returnTotalTimeByType(action.animationType);
             
-            float movementTime                      = Mathf.Min(closestSqrDist/characterController.OriginalMovementSpeed, totalTime - animationManager.returnHitTimeByType(action.animationType));
+            float movementTime                      = Mathf.Min(closestDist/characterController.OriginalMovementSpeed, totalTime - animationManager.returnHitTimeByType(action.animationType));
             float lateral                           = movementTime;
 
             ballController.SetProgressCap(action.impactTime);
