@@ -2265,11 +2265,11 @@ public class StandardRuntime : GameRuntime
             else
             {
                 Vector3 pos                         = characterController.transform.position + forwardMovement;
-                float fwds                          = forwardMovement.magnitude/(characterController.OriginalMovementSpeed * 0.7f);
+                float runTime                       = forwardMovement.magnitude/(characterController.OriginalMovementSpeed * 0.7f);
 
-                characterManager.SetPlayerActionPosition(characterController, pos, forwardMovement.normalized, true, fwds, fwds);
+                characterManager.SetPlayerActionPosition(characterController, pos, forwardMovement.normalized, true, runTime, runTime);
 
-                LockCharacter(characterController, fwds);
+                LockCharacter(characterController, runTime);
             }
             
             if(Debug.isDebugBuild)
@@ -2492,10 +2492,10 @@ public class StandardRuntime : GameRuntime
 
     protected float GetDistanceToNet(Vector3 position)
     {
-        Vector3 pos2 = grid.Position;
-        pos2.x = position.x;
+        Vector3 netPoint = grid.Position;
+        netPoint.x = position.x;
 
-        return (Vector3.ProjectOnPlane(pos2 - position, Vector3.up).magnitude);
+        return (Vector3.ProjectOnPlane(netPoint - position, Vector3.up).magnitude);
     }
     
     protected float ClosestDistance(Vector3 source, Vector3 dir, Vector3 point)
