@@ -316,8 +316,8 @@ public class CharacterController : MonoBehaviour
 		originEulerAngles = this.transform.eulerAngles;
 		GameObjectSize = this.GetComponent<Collider>().bounds.size.x;	//x = Forward & back		
 		
-		animationControllerLocal = base.gameObject.GetComponentInChildren<animationController>();
-		RightHandPos= base.gameObject.transform.FindChild("skeleton_G/root/back_01/back_02/back_03/back_04/back_05/back_06/R_arm_01/R_arm_02/R_arm_03/R_arm_05/R_ball_G");
+		animationControllerLocal = gameObject.GetComponentInChildren<animationController>();
+		RightHandPos= gameObject.transform.FindChild("skeleton_G/root/back_01/back_02/back_03/back_04/back_05/back_06/R_arm_01/R_arm_02/R_arm_03/R_arm_05/R_ball_G");
 		SetAnimationDelegate();
 	}
 	
@@ -581,16 +581,16 @@ public class CharacterController : MonoBehaviour
 	public void SmoothMovementSpeed ( float _timeToDelay, Vector3 _SetPath ) {
 		Vector3 distance = this.transform.position - _SetPath;
 		float getDistance = distance.magnitude;
-		float _speedddddd = getDistance / _timeToDelay;
-		MovementSpeed = _speedddddd;
-		if ( _speedddddd < this.OriginalMovementSpeed * 0.5f) {
+		float _speed = getDistance / _timeToDelay;
+		MovementSpeed = _speed;
+		if ( _speed < this.OriginalMovementSpeed * 0.5f) {
 			MovementSpeed = originalMovementSpeed * 0.5f;
 			MoveAnimationSpeed = 0.5f;
 		}
 		else {
-			MovementSpeed = _speedddddd;
+			MovementSpeed = _speed;
 			//Walk animation speed sync to movement speed but 5f is standard speed
-			MoveAnimationSpeed = _speedddddd / this.originalMovementSpeed;
+			MoveAnimationSpeed = _speed / this.originalMovementSpeed;
 		}
 	}
 	
