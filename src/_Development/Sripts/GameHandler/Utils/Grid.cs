@@ -109,15 +109,13 @@ public class Grid : MonoBehaviour
 
 	public Vector3 GetPosition(int cellIndex, bool worldSpace = true)
 	{
-		int y = FullResolutionHorizontal;
-		int x = FullResolutionVertical;
-		return GetPosition(cellIndex, y, x, worldSpace);
+		return GetPosition(cellIndex, FullResolutionHorizontal, FullResolutionVertical, worldSpace);
 	}
 
 	public Vector3 GetPosition(int cellIndex, int subCellIndex, bool worldSpace = true)
 	{
-		int y = (FullResolutionHorizontal * subDivisionResolutionHorizontal);
-		int x = (FullResolutionVertical * subDivisionResolutionVertical) ;
+		int resolutionHorizontal = (FullResolutionHorizontal * subDivisionResolutionHorizontal);
+		int resolutionVertical = (FullResolutionVertical * subDivisionResolutionVertical) ;
 
 		int adjustedCellIndex = AdjustIndexToWithinLimits(cellIndex, FullResolutionHorizontal, FullResolutionVertical);
 		int adjustedSubCellIndex = AdjustIndexToWithinLimits(subCellIndex, subDivisionResolutionHorizontal, subDivisionResolutionVertical);
@@ -128,9 +126,9 @@ public class Grid : MonoBehaviour
 		int subCellRow = adjustedSubCellIndex / subDivisionResolutionHorizontal;
 
 		int subCellCount = subDivisionResolutionHorizontal * subDivisionResolutionVertical;
-		int index = cellRow * subCellCount * FullResolutionHorizontal + subCellRow * y + cellColumn * subDivisionResolutionHorizontal + subCellColumn;
+		int index = cellRow * subCellCount * FullResolutionHorizontal + subCellRow * resolutionHorizontal + cellColumn * subDivisionResolutionHorizontal + subCellColumn;
 	
-		return GetPosition(index, y, x, worldSpace);
+		return GetPosition(index, resolutionHorizontal, resolutionVertical, worldSpace);
 	}
 
 	public int GetCell(Vector3 position)
@@ -184,10 +182,10 @@ public class Grid : MonoBehaviour
 		var backgroundTentPositionForCellSizeZ = inBoundsPosZ - bounds.center.z + cellSizeVertical * resolutionVertical * 0.5f;
 
 		// Calculate which row and column the position is in
-		var rowPos = Mathf.Min(resolutionHorizontal - 1, Mathf.Max(0, Mathf.FloorToInt(backgroundTentPositionForCellSize / cellSizeHorizontal)));
-		var columnPos = resolutionVertical - 1 - Mathf.Min(resolutionVertical - 1, Mathf.Max(0, Mathf.FloorToInt(backgroundTentPositionForCellSizeZ / cellSizeVertical)));
+		var column = Mathf.Min(resolutionHorizontal - 1, Mathf.Max(0, Mathf.FloorToInt(backgroundTentPositionForCellSize / cellSizeHorizontal)));
+		var row = resolutionVertical - 1 - Mathf.Min(resolutionVertical - 1, Mathf.Max(0, Mathf.FloorToInt(backgroundTentPositionForCellSizeZ / cellSizeVertical)));
 		
-		return columnPos * resolutionHorizontal + rowPos;
+		return row * resolutionHorizontal + column;
 	}
 
 	Vector3 GetPosition(int index, int resolutionHorizontal, int resolutionVertical, bool worldSpace = true)
