@@ -113,9 +113,9 @@ public class GridDebugger : MonoBehaviour
 			vectorTo.z = -cellHeight * resZ * 0.5f;
 
 			// render columns
-			for (int z = 0; z <= resX; z++)
+			for (int column = 0; column <= resX; column++)
 			{
-				vectorFrom.x = cellWidth * ( z - (resX * 0.5f) );
+				vectorFrom.x = cellWidth * ( column - (resX * 0.5f) );
 				vectorTo.x = vectorFrom.x;
 				Debug.DrawLine(origin + vectorFrom, origin + vectorTo, Color.cyan);
 			}
@@ -124,9 +124,9 @@ public class GridDebugger : MonoBehaviour
 			vectorTo.x = -cellWidth * resX * 0.5f;
 
 			// render rows
-			for (int x = 0; x <= resZ; x++)
+			for (int row = 0; row <= resZ; row++)
 			{
-				vectorFrom.z = cellHeight * (x - (resZ * 0.5f) );
+				vectorFrom.z = cellHeight * (row - (resZ * 0.5f) );
 				vectorTo.z = vectorFrom.z;
 				Debug.DrawLine(origin + vectorFrom, origin + vectorTo, Color.cyan);
 			}
@@ -143,9 +143,9 @@ public class GridDebugger : MonoBehaviour
 			vectorTo.z = -cellHeight * resZ * 0.5f;
 
 			// render columns
-			for (int z = 0; z <= resX; z++)
+			for (int column = 0; column <= resX; column++)
 			{
-				vectorFrom.x = cellWidth * ( z - (resX * 0.5f) );
+				vectorFrom.x = cellWidth * ( column - (resX * 0.5f) );
 				vectorTo.x = vectorFrom.x;
 				Debug.DrawLine(origin + vectorFrom, origin + vectorTo, Color.red);
 			}
@@ -154,9 +154,9 @@ public class GridDebugger : MonoBehaviour
 			vectorTo.x = -cellWidth * resX * 0.5f;
 
 			// render rows
-			for (int x = 0; x <= resZ; x++)
+			for (int row = 0; row <= resZ; row++)
 			{
-				vectorFrom.z = cellHeight * (x - (resZ * 0.5f) );
+				vectorFrom.z = cellHeight * (row - (resZ * 0.5f) );
 				vectorTo.z = vectorFrom.z;
 				Debug.DrawLine(origin + vectorFrom, origin + vectorTo, Color.red);
 			}
