@@ -156,8 +156,7 @@ public class GameCore : MonoBehaviour
 		}
 		// == Create The Arena ==========
 
-		UnityEngine.Object obj = Instantiate (GameDataManager.Instance.GameData.Stadium.StadiumPrefab);
-		StaticBatchingUtility.Combine ((GameObject)obj);
+		StaticBatchingUtility.Combine (Instantiate (GameDataManager.Instance.GameData.Stadium.StadiumPrefab));
 
 		// == Create Characters =========
 

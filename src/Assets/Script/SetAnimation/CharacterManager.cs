@@ -80,7 +80,7 @@ public class CharacterManager : MonoBehaviour
 
 	private CharacterController CreateCharacter(CharacterData data, CharacterRole role, PlayerSlot slot)
 	{
-		GameObject body = (GameObject)Instantiate(data.CharacterBodyPrefab);
+		GameObject body = Instantiate(data.CharacterBodyPrefab);
 		body.name = slot + "_" + role + "_" + data.CharacterName;
 		body.transform.SetParent(transform, false);
 
