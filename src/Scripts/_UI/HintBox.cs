@@ -104,8 +104,7 @@ public class HintBox : MonoBehaviour
 
         if (this.hintQueue.Count > 0)
         {
-            string d = this.hintQueue.Peek();
-            this.InvalidateHint(d);
+            this.InvalidateHint(this.hintQueue.Peek());
         }
         else
         {

@@ -94,9 +94,8 @@ public class TimingLabel : MonoBehaviour {
 	private Vector2 GetScreenPos(Vector3 worldPosition){
 
 		// Use worldPosition to use proper position screen data
-		var x = positionData.Count;
 		var boardWidth = grid.FullMovementWidth;
-		var tileWidth = boardWidth / x;
+		var tileWidth = boardWidth / positionData.Count;
 		int index = Mathf.Max(0, Mathf.Min(positionData.Count - 1, Mathf.FloorToInt((worldPosition.x + boardWidth / 2f) / tileWidth)));
 		var canvasRectTransform = (RectTransform)canvas.transform;
 		var data = positionData[index];
