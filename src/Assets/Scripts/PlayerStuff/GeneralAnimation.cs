@@ -189,21 +189,18 @@ public class GeneralAnimation : MonoBehaviour {
 
 		#endregion
 		
-		foreach(string s in floatName)
+		foreach(string key in floatName)
 		{
-			string key = s;
 			getAnimator.SetFloat(key, 0.0f);
 		}
 		
-		foreach(string s in intName)
+		foreach(string key in intName)
 		{
-			string key = s;
 			getAnimator.SetInteger(key, 0);
 		}
 		
-		foreach(string s in boolName)
+		foreach(string key in boolName)
 		{
-			string key = s;
 			getAnimator.SetBool(key, false);
 		}
 	}
@@ -212,9 +209,8 @@ public class GeneralAnimation : MonoBehaviour {
 	{
 		ValueType ret = ValueType.NO_VALUE;
 		
-		foreach(string s in floatName)
+		foreach(string key in floatName)
 		{
-			string key = s;
 			if(key == name)
 			{
 				ret = ValueType.FLOAT;
@@ -222,9 +218,8 @@ public class GeneralAnimation : MonoBehaviour {
 			}
 		}
 		
-		foreach(string s in intName)
+		foreach(string key in intName)
 		{
-			string key = s;
 			if(key == name)
 			{
 				ret = ValueType.INTEGER;
@@ -232,9 +227,8 @@ public class GeneralAnimation : MonoBehaviour {
 			}
 		}
 		
-		foreach(string s in boolName)
+		foreach(string key in boolName)
 		{
-			string key = s;
 			if(key == name)
 			{
 				ret = ValueType.BOOLEAN;
