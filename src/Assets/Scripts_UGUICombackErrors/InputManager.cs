@@ -187,8 +187,8 @@ public class InputManager : MonoBehaviour
     {
         //CanvasScaler를 수정에필요하다.
         CanvasScaler canvasScaler = canvas.GetComponent<CanvasScaler>();
-        float f = (float)Screen.height / 768f;
-        canvasScaler.referenceResolution = new Vector2((float)Screen.width / f, 768f);
+        float scale = Screen.height / 768f;
+        canvasScaler.referenceResolution = new Vector2(Screen.width / scale, 768f);
 
         //디바이스 해상도와 캔버스의 참조해상도 차이를 보정하기위한 계수이다.
         referenceResolution = new Vector2(canvasScaler.referenceResolution.x / Screen.width,
