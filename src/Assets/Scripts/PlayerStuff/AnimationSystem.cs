@@ -25,9 +25,9 @@ public class AnimationSystem{
 			int countSubAnim = animate.animationTypeList[i].animationList.Count;
 			for(int p=0; p<countSubAnim; p++)
 			{
-				AnimationTypeGroup temp  = animate.animationTypeList[i];
-				AnimationDetails temp2 = temp.animationList[p];
-				animationDetailsList.Add(temp2.clipName, temp2);
+				AnimationTypeGroup group = animate.animationTypeList[i];
+				AnimationDetails details = group.animationList[p];
+				animationDetailsList.Add(details.clipName, details);
 
 			}
 		}
