@@ -531,7 +531,7 @@ public class TeamManager : MonoBehaviour
 
     void FormationManage()
     {
-        float temp = 0;
+        float range = 0;
         bool prepareAction = false;
 
         distanceOfNonMain = Vector3.Distance(character[0].transform.position, character[1].transform.position);
@@ -553,11 +553,11 @@ public class TeamManager : MonoBehaviour
 
         if (State != FormationState.DEFENCE_COUNTER && State != FormationState.COUNTER)
         {
-            temp = CaculateTheDifferencesAngle();
+            range = CaculateTheDifferencesAngle();
         }
         else
         {
-            temp = midRange;
+            range = midRange;
         }
 
         if (!prepareAction)
@@ -566,7 +566,7 @@ public class TeamManager : MonoBehaviour
             {
                 if (i != 2 && !character[i].ActionAnimationPreparing && !character[i].ActionAnimationPlaying && character[i].NormalMovement)
                 {
-                    NormalMovement(i, temp);
+                    NormalMovement(i, range);
                 }
             }
         }
@@ -701,20 +701,20 @@ public class TeamManager : MonoBehaviour
 
     void CaculateAllCharacterPath()
     {
-        float legMovement1 = 0;
+        float speed = 0;
         for (int i = 0; i < character.Count; i++)
         {
             if (character[i].CharacterManualMove == false && character[i].ActionAnimationPlaying == false && character[i].SetPath.Count > 0)
             {
                 if (character[i].ActionAnimationPreparing == false)
                 {
-                    legMovement1 = character[i].MovementSpeed * character[i].Acceration(0, false) * 0.75f;
+                    speed = character[i].MovementSpeed * character[i].Acceration(0, false) * 0.75f;
                 }
                 else
                 {
-                    legMovement1 = character[i].MovementSpeed;
+                    speed = character[i].MovementSpeed;
                 }
-                character[i].Velocity = Path(character[i].transform.position, character[i].SetPath[0], legMovement1 * Time.deltaTime);
+                character[i].Velocity = Path(character[i].transform.position, character[i].SetPath[0], speed * Time.deltaTime);
             }
         }
     }
