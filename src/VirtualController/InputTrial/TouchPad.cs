@@ -110,9 +110,7 @@ public class TouchPad : MonoBehaviour {
 
 				}
 					
-				Vector2 value = new Vector2 (touchList.Count - 1, 0);
-			
-				float dis = Vector2.Distance (touchList[(int)value.x], touch.position);
+				float dis = Vector2.Distance (touchList[touchList.Count - 1], touch.position);
 
 				if ( debugMode && touch.phase != TouchPhase.Stationary)
 				{ 
