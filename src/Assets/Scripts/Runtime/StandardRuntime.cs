@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Galretix.Framework.Util;
 using UnityEngine;
 
 public class StandardRuntime : GameRuntime
@@ -174,7 +173,7 @@ public class StandardRuntime : GameRuntime
                 yield return new WaitForSeconds(0.75f);
         }
         
-        GameAudio.Instance.Play(SFX.CrowdCheerAmbient, delay: 0.0f, channel: Singleton<GameDataManager>.Instance.GameData.AudioChannelAmbient, isLoop: true);
+        GameAudio.Instance.Play(SFX.CrowdCheerAmbient, delay: 0.0f, channel: GameDataManager.Instance.GameData.AudioChannelAmbient, isLoop: true);
         
         isFirstRound = false;
     }
@@ -440,7 +439,7 @@ public class StandardRuntime : GameRuntime
         Log("ROUND ENDED (INTERNAL)! " + Time.time);
 
 
-        GameAudio.Instance.Stop(Singleton<GameDataManager>.Instance.GameData.AudioGroupSFX, Singleton<GameDataManager>.Instance.GameData.AudioChannelAmbient);
+        GameAudio.Instance.Stop(GameDataManager.Instance.GameData.AudioGroupSFX, GameDataManager.Instance.GameData.AudioChannelAmbient);
 
         IsGameReady = false;
 
@@ -761,19 +760,19 @@ public class StandardRuntime : GameRuntime
     
     protected override void InitInternal()
     {
-        teamOpponentAI.Init(grid, Singleton<GameDataManager>.Instance.GameData.Team1, Singleton<GameDataManager>.Instance.GameData.Team2, maxContactCount);
+        teamOpponentAI.Init(grid, GameDataManager.Instance.GameData.Team1, GameDataManager.Instance.GameData.Team2, maxContactCount);
         
         AssignInitialServer();
         currentServer = initialServerAtGameStart;
         turnOwner = currentServer;
         
-        targetMatchCount = Singleton<GameDataManager>.Instance.GameData.GameRoundMode;
+        targetMatchCount = GameDataManager.Instance.GameData.GameRoundMode;
 
-        isInteractiveTutorial = Singleton<GameDataManager>.Instance.GameConfig.FirstPlayPrompt || Singleton<GameDataManager>.Instance.GameData.GamePlayMode == GamePlayMode.TUTORIAL;
+        isInteractiveTutorial = GameDataManager.Instance.GameConfig.FirstPlayPrompt || GameDataManager.Instance.GameData.GamePlayMode == GamePlayMode.TUTORIAL;
 
-        Singleton<GameDataManager>.Instance.GameConfig.FirstPlayPrompt = false;
+        GameDataManager.Instance.GameConfig.FirstPlayPrompt = false;
         
-        Singleton<GameDataManager>.Instance.Save(GameDataType.GAME_CONFIG);
+        GameDataManager.Instance.Save(GameDataType.GAME_CONFIG);
     }
     
     protected override void InitGUI()
@@ -782,11 +781,11 @@ public class StandardRuntime : GameRuntime
         resultBoard = inGameUIManager.GetResultBoard();
         hintBox = inGameUIManager.GetHintBox();
         
-        resultBoard.UpdateInfo(PlayerSlot.PLAYER_1, Singleton<GameDataManager>.Instance.GameData.Team1.TeamFlag.FlagImage, Singleton<GameDataManager>.Instance.GameData.Team1.TeamShortName);
-        resultBoard.UpdateInfo(PlayerSlot.PLAYER_2, Singleton<GameDataManager>.Instance.GameData.Team2.TeamFlag.FlagImage, Singleton<GameDataManager>.Instance.GameData.Team2.TeamShortName);
+        resultBoard.UpdateInfo(PlayerSlot.PLAYER_1, GameDataManager.Instance.GameData.Team1.TeamFlag.FlagImage, GameDataManager.Instance.GameData.Team1.TeamShortName);
+        resultBoard.UpdateInfo(PlayerSlot.PLAYER_2, GameDataManager.Instance.GameData.Team2.TeamFlag.FlagImage, GameDataManager.Instance.GameData.Team2.TeamShortName);
         
-        scoreBoard.UpdateInfo(PlayerSlot.PLAYER_1, Singleton<GameDataManager>.Instance.GameData.Team1.TeamFlag.FlagImage, Singleton<GameDataManager>.Instance.GameData.Team1.TeamShortName);
-        scoreBoard.UpdateInfo(PlayerSlot.PLAYER_2, Singleton<GameDataManager>.Instance.GameData.Team2.TeamFlag.FlagImage, Singleton<GameDataManager>.Instance.GameData.Team2.TeamShortName);
+        scoreBoard.UpdateInfo(PlayerSlot.PLAYER_1, GameDataManager.Instance.GameData.Team1.TeamFlag.FlagImage, GameDataManager.Instance.GameData.Team1.TeamShortName);
+        scoreBoard.UpdateInfo(PlayerSlot.PLAYER_2, GameDataManager.Instance.GameData.Team2.TeamFlag.FlagImage, GameDataManager.Instance.GameData.Team2.TeamShortName);
     }
     
     protected void ResetPoint()
@@ -905,7 +904,7 @@ public class StandardRuntime : GameRuntime
         int cell = grid.GetCell(position);
         int half = (grid.FullResolutionVertical * grid.FullResolutionHorizontal) / 2;
 
-        return (PlayerSlot) ((cell / half == 0) ? 2 : 1);
+        return (cell / half == 0) ? PlayerSlot.PLAYER_2 : PlayerSlot.PLAYER_1;
     }
 
     protected Vector3 GetRandomPositionInCourt()
@@ -925,7 +924,7 @@ public class StandardRuntime : GameRuntime
 
         if(currentTotalMatchCount > 0)
         {
-            priorityServe = (PlayerSlot) (resultTable[PlayerSlot.PLAYER_1][currentTotalMatchCount - 1] > resultTable[PlayerSlot.PLAYER_2][currentTotalMatchCount - 1] ? 1 : 2);
+            priorityServe = resultTable[PlayerSlot.PLAYER_1][currentTotalMatchCount - 1] > resultTable[PlayerSlot.PLAYER_2][currentTotalMatchCount - 1] ? PlayerSlot.PLAYER_1 : PlayerSlot.PLAYER_2;
         }
 
         int totalPoint = currentPointCount[PlayerSlot.PLAYER_1] + currentPointCount[PlayerSlot.PLAYER_2];
@@ -1470,7 +1469,7 @@ public class StandardRuntime : GameRuntime
         {
             var characters = characterManager.getCharacterControllerList;
             animationForward = Vector3.zero;
-            var elevenCount = 0;
+            var teammateCount = 0;
 
             for(int i = 0; i < characters.Count; ++i)
             {
@@ -1480,7 +1479,7 @@ public class StandardRuntime : GameRuntime
                 var direction = (characters[i].transform.position - impactPoint).normalized;
                 animationForward += direction;
 
-                elevenCount++;
+                teammateCount++;
             }
 
             // No object found
@@ -1491,7 +1490,7 @@ public class StandardRuntime : GameRuntime
             }
             else
             {
-                animationForward /= elevenCount;
+                animationForward /= teammateCount;
             }
         }
         else
@@ -1626,8 +1625,7 @@ public class StandardRuntime : GameRuntime
                 // Filter
                 if(characterControllers[i].SetPlayerSlot != shooter.SetPlayerSlot || characterControllers[i] == shooter) continue;
                 
-                var actualDist = (characterControllers[i].transform.position - shooter.transform.position).sqrMagnitude;
-                float dist = actualDist;
+                float dist = (characterControllers[i].transform.position - shooter.transform.position).sqrMagnitude;
                 
                 if(tuneMovement != Vector2.zero)
                 {
@@ -2031,7 +2029,7 @@ public class StandardRuntime : GameRuntime
 
             if(distance <= AUTO_RUN_DISTANCE_SQR || ballController.IsWithinRange(characterController.transform.position, AUTO_RUN_DISTANCE_SQR))
             {
-                if(ratio >= (1f/1.35f))
+                if(ratio >= (1f/MAXIMUM_ANIMATION_SPEED))
                 {
                     float lagTime                   = totalTime - (animationHitTime + movementTime);
                     float stopTime                  = 0f;
@@ -2168,7 +2166,7 @@ public class StandardRuntime : GameRuntime
             }
             else
             {
-                if(ratio >= (1f/1.35f))
+                if(ratio >= (1f/MAXIMUM_ANIMATION_SPEED))
                 {
                     rejected++;
                 }
@@ -2267,11 +2265,11 @@ public class StandardRuntime : GameRuntime
             else
             {
                 Vector3 pos                         = characterController.transform.position + forwardMovement;
-                float fwds                          = forwardMovement.magnitude/(characterController.OriginalMovementSpeed * 0.7f);
+                float runTime                       = forwardMovement.magnitude/(characterController.OriginalMovementSpeed * 0.7f);
 
-                characterManager.SetPlayerActionPosition(characterController, pos, forwardMovement.normalized, true, fwds, fwds);
+                characterManager.SetPlayerActionPosition(characterController, pos, forwardMovement.normalized, true, runTime, runTime);
 
-                LockCharacter(characterController, fwds);
+                LockCharacter(characterController, runTime);
             }
             
             if(Debug.isDebugBuild)
@@ -2352,9 +2350,9 @@ public class StandardRuntime : GameRuntime
     {
         collisionData = null;
         
-        CharacterController lucky = characterManager.getCharacterController(CharacterRole.STRIKER, Negate(shooter.SetPlayerSlot));
+        CharacterController blocker = characterManager.getCharacterController(CharacterRole.STRIKER, Negate(shooter.SetPlayerSlot));
         
-        var dist = (shooter.transform.position - lucky.transform.position).magnitude;
+        var dist = (shooter.transform.position - blocker.transform.position).magnitude;
         if(dist >= grid.CellHeight * AUTO_RUN_DISTANCE)
         {
             return false;
@@ -2381,17 +2379,17 @@ public class StandardRuntime : GameRuntime
             lagTime                         = totalTime - m;
         }
         
-        float defDist                       = Mathf.Abs(shooter.transform.position.x - lucky.transform.position.x);
+        float defDist                       = Mathf.Abs(shooter.transform.position.x - blocker.transform.position.x);
         if(defDist >= 1f)
         {
-            bool isLeft                     = IsLeft(GetForwardVectorToOppositeCourt(lucky.SetPlayerSlot), shooter.transform.position - lucky.transform.position);
+            bool isLeft                     = IsLeft(GetForwardVectorToOppositeCourt(blocker.SetPlayerSlot), shooter.transform.position - blocker.transform.position);
             animationType                   = isLeft ? AnimationsType.NETBLOCK_LEFT : AnimationsType.NETBLOCK_RIGHT;
         }
 
-        collisionData                       = ComputeCollisionData(lucky, animationType);
-        characterManager.SetPlayerActionPosition(lucky, lucky.transform.position, GetForwardVectorToOppositeCourt(lucky.SetPlayerSlot) * collisionData.animationForward.z, true, 0f, Mathf.Min(AUTO_RUN_DISTANCE/lucky.OriginalMovementSpeed, animationDelay));
-        characterManager.SetPlayerActionAnimation(animationType, lucky, animationDelay + lagTime + m / ratio, ratio, lucky.SetPlayerSlot);
-        LockCharacter(lucky, animationManager.returnTotalTimeByType(animationType) + animationDelay);
+        collisionData                       = ComputeCollisionData(blocker, animationType);
+        characterManager.SetPlayerActionPosition(blocker, blocker.transform.position, GetForwardVectorToOppositeCourt(blocker.SetPlayerSlot) * collisionData.animationForward.z, true, 0f, Mathf.Min(AUTO_RUN_DISTANCE/blocker.OriginalMovementSpeed, animationDelay));
+        characterManager.SetPlayerActionAnimation(animationType, blocker, animationDelay + lagTime + m / ratio, ratio, blocker.SetPlayerSlot);
+        LockCharacter(blocker, animationManager.returnTotalTimeByType(animationType) + animationDelay);
 
         return true;
     }
@@ -2461,18 +2459,18 @@ public class StandardRuntime : GameRuntime
         float angleA                                    = Vector3.Angle(courtSide, blockSide) / 180f * Mathf.PI;
         float angleS                                    = Vector3.Angle(oppositeSide, angleDir)/ 180f * Mathf.PI;    
         
-        float gotam                                     = Mathf.Sin(angleS) * (lengthAB / Mathf.Sin(Mathf.PI - angleA - angleS));
-        float time2                                     = ballController.GetTimeAtDisplacement(trajectoryID, gotam);
+        float blockDisplacement                         = Mathf.Sin(angleS) * (lengthAB / Mathf.Sin(Mathf.PI - angleA - angleS));
+        float blockTime                                 = ballController.GetTimeAtDisplacement(trajectoryID, blockDisplacement);
 
-        if (time2 < 0 || time2 > ballController.GetTimeOfFlight(trajectoryID))
+        if (blockTime < 0 || blockTime > ballController.GetTimeOfFlight(trajectoryID))
         {
             return willCollide;
         }
 
-        time                                            = time2;
+        time                                            = blockTime;
 
         // Check if this path will lead to a blockage
-        Vector3 ultimateTargetPoint                     = ballController.GetPositionAtTime(trajectoryID, time2, true);
+        Vector3 ultimateTargetPoint                     = ballController.GetPositionAtTime(trajectoryID, blockTime, true);
         
         willCollide                                     = IsPointWithinLines(collisionData.corners[0], collisionData.corners[3], collisionData.corners[1], collisionData.corners[2], ultimateTargetPoint);
         willCollide                                     &= IsPointWithinLines(collisionData.corners[0], collisionData.corners[1], collisionData.corners[3], collisionData.corners[2], ultimateTargetPoint);
@@ -2494,10 +2492,10 @@ public class StandardRuntime : GameRuntime
 
     protected float GetDistanceToNet(Vector3 position)
     {
-        Vector3 pos2 = grid.Position;
-        pos2.x = position.x;
+        Vector3 netPoint = grid.Position;
+        netPoint.x = position.x;
 
-        return (Vector3.ProjectOnPlane(pos2 - position, Vector3.up).magnitude);
+        return (Vector3.ProjectOnPlane(netPoint - position, Vector3.up).magnitude);
     }
     
     protected float ClosestDistance(Vector3 source, Vector3 dir, Vector3 point)
@@ -2506,9 +2504,9 @@ public class StandardRuntime : GameRuntime
         Vector2 end = new Vector2(point.x, point.z);
         Vector2 trajection = new Vector2(dir.x, dir.z);
 
-        Vector2 angleB = end - start;
+        Vector2 toPoint = end - start;
 
-        float closestDistance = Mathf.Max(0, (angleB.x * trajection.x + angleB.y * trajection.y) / trajection.magnitude);
+        float closestDistance = Mathf.Max(0, (toPoint.x * trajection.x + toPoint.y * trajection.y) / trajection.magnitude);
 
         Vector2 closest = start + closestDistance / trajection.magnitude * trajection;
 
@@ -2517,7 +2515,7 @@ public class StandardRuntime : GameRuntime
     
     protected void ComputeTeamAssistAI(PlayerSlot player)
     {
-        CharacterController mainCharacterX                 = characterManager.GetMainCharacter(player);
+        CharacterController mainCharacter                  = characterManager.GetMainCharacter(player);
 
         if(IsGameInService() || currentContactCount > 0)
         {
@@ -2528,24 +2526,24 @@ public class StandardRuntime : GameRuntime
         
         var controllers = characterManager.getCharacterControllerList;
         
-        float closestSqrDist = float.MaxValue;
+        float closestDist = float.MaxValue;
         CharacterController characterController = null;
         for(int i = 0; i < controllers.Count; ++i)
         {
             CharacterController character = controllers[i];
 
-            if(character == mainCharacterX || character.SetPlayerSlot != player || IsCharacterBusy(character))
+            if(character == mainCharacter || character.SetPlayerSlot != player || IsCharacterBusy(character))
             {
                 continue;
             }
 
             float dist = (ballController.EndPoint - character.transform.position).magnitude;
-            if(characterController == null || dist < closestSqrDist)
+            if(characterController == null || dist < closestDist)
             {
                 characterController = character;
             }
 
-            closestSqrDist = Mathf.Min(closestSqrDist, dist);
+            closestDist = Mathf.Min(closestDist, dist);
         }
 
         if(characterController == null)
@@ -2553,21 +2551,21 @@ public class StandardRuntime : GameRuntime
             return;
         }
 
-        float dist2 = (ballController.EndPoint - mainCharacterX.transform.position).magnitude;
-        float comp = closestSqrDist/dist2;
+        float mainDist = (ballController.EndPoint - mainCharacter.transform.position).magnitude;
+        float distanceRatio = closestDist/mainDist;
 
-        if(comp > 0.7f)
+        if(distanceRatio > 0.7f)
         {
-            var dir1 = (ballController.EndPoint - mainCharacterX.transform.position).normalized;
+            var dir1 = (ballController.EndPoint - mainCharacter.transform.position).normalized;
             var dir2 = (ballController.EndPoint - characterController.transform.position).normalized;
-            var dt = Vector3.Dot(dir1, dir2);
+            var dot = Vector3.Dot(dir1, dir2);
 
-            if(dist2 <= 0.3f * grid.InnerWidth)
+            if(mainDist <= 0.3f * grid.InnerWidth)
             {
                 return;    
             }
             
-            if(dt > 0f && dt >= 0.5f)
+            if(dot > 0f && dot >= 0.5f)
             {
                 return;
             }
@@ -2581,7 +2579,7 @@ public class StandardRuntime : GameRuntime
             float timeToRetrieve                    = totalTime;
             float stopTime                          = totalTime + animationManager.returnTotalTimeByType(action.animationType);
             
-            float movementTime                      = Mathf.Min(closestSqrDist/characterController.OriginalMovementSpeed, totalTime - animationManager.returnHitTimeByType(action.animationType));
+            float movementTime                      = Mathf.Min(closestDist/characterController.OriginalMovementSpeed, totalTime - animationManager.returnHitTimeByType(action.animationType));
             float lateral                           = movementTime;
 
             ballController.SetProgressCap(action.impactTime);
